@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class OptionsItem : MainMenuItem
+{
+	public override void OnConfirmSelection(AbstractControls aControls)
+	{
+		base.OnConfirmSelection(aControls);
+		mMenu.TransitionToNextMenu(OptionsMenu.Instance);
+	}
+}

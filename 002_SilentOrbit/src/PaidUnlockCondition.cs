@@ -1,0 +1,6 @@
+public class PaidUnlockCondition : AbstractUnlockCondition
+{
+    public override void RetrieveConditionValue(PlatformUser aUser)
+    {
+    }
+}

@@ -1,0 +1,13 @@
+public class SteamOnlineConditionSelector : OnlineGameConditionSelection
+{
+    public override void OnConfirmSelection(AbstractControls aControls)
+    {
+        (mMenu as LobbyLevelSelectMenu).DoHostLevelSelection();
+    }
+
+    public override void OnMouseEnter()
+    {
+        if (SteamLobbyManager.Instance.IsLobbyOwner)
+            base.OnMouseEnter();
+    }
+}
