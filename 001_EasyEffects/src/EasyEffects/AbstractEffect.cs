@@ -161,6 +161,9 @@ namespace EasyEffects
         {
             // Drops the object reference so a pooled effect does not hold onto it.
             mAffectedGameObject = null;
+            // Also clears what a stopped effect keeps, so its next user does not inherit its loops or callback.
+            mNbrLoops = 0;
+            OnFinished = null;
         }
     }
 }

@@ -59,6 +59,12 @@ namespace EasyEffects
             return aEffect;
         }
 
+        public T GetEffect<T>() where T : AbstractEffect, new()
+        {
+            // For effects with no object (tweens, waits, queues); Initialize marks them managed.
+            return GetEffect<T>(null);
+        }
+
         /// <summary>
         /// Removed from both lists before pooling, so a reused instance is never updated twice.
         /// </summary>

@@ -9,15 +9,6 @@ namespace EasyEffects
     {
         private Vector3 mMoveByValue;
 
-        public override AbstractEffect Start(bool aNeedsRegistration)
-        {
-            base.Start(aNeedsRegistration);
-            // The stored offset has the start position added to it on each Start, so the easing
-            // amount becomes start plus offset.
-            mMoveByValue = mMoveByValue + mOriginalPosition;
-            return this;
-        }
-
         public override void Update()
         {
             base.Update();

@@ -25,5 +25,32 @@ namespace EasyEffects
 
             CheckFinish();
         }
+
+        public override AbstractEffect Start( bool aNeedsRegistration )
+        {
+            base.Start( aNeedsRegistration );
+            mStartPosition = mUseLocal ? mTransform.localPosition : mTransform.position;
+            return this;
+        }
+
+        public static MoveToEffect Create(GameObject aAffectedGameObject, Vector3 aMoveToValue, float aDuration)
+        {
+            return Create( aAffectedGameObject, aMoveToValue, aDuration, Easings.LINEAR, true );
+        }
+
+        public static MoveToEffect Create(GameObject aAffectedGameObject, Vector3 aMoveToValue, float aDuration, AbstractEasing aEasing)
+        {
+            return Create( aAffectedGameObject, aMoveToValue, aDuration, aEasing, true );
+        }
+
+        public static MoveToEffect Create(GameObject aAffectedGameObject, Vector3 aMoveToValue, float aDuration, AbstractEasing aEasing, bool aStopOtherPositionEffects)
+        {
+            if (aStopOtherPositionEffects)
+                StopOtherPositionsEffects( aAffectedGameObject );
+            MoveToEffect t = SimpleSingleton<EffectsManager>.Instance.GetEffect<MoveToEffect>( aAffectedGameObject );
+            t.mEndPosition = aMoveToValue;
+            t.FillEssentialInfo( aDuration, aEasing );
+            return t;
+        }
     }
 }

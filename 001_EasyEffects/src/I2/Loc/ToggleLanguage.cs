@@ -20,6 +20,7 @@ namespace I2.Loc
                 i = 0;
             else
                 i = (i + 1) % langs.Count;
+            LocalizationManager.CurrentLanguage = langs[i];
 
 			Invoke( "test", 3 );
         }

@@ -1,0 +1,50 @@
+// Stand-in for the Unity engine (UnityEngine): plain but runnable; MonoBehaviour with coroutines and Invoke, and the yield instructions.
+using System;
+using System.Collections;
+
+namespace UnityEngine
+{
+    public class MonoBehaviour : Behaviour
+    {
+        internal bool awoken, live, started, startQueued;
+        internal Engine.Callbacks cb;
+
+        public bool useGUILayout { get; set; } = true;
+
+        public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCo(this, routine, null); }
+        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
+        public Coroutine StartCoroutine(string methodName, object value)
+        {
+            var m = Engine.FindMethod(GetType(), methodName, value != null);
+            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType)) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
+            var e = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
+            return Engine.StartCo(this, e, methodName);
+        }
+        public void StopCoroutine(IEnumerator routine) { Engine.StopCo(this, c => c.root == routine); }
+        public void StopCoroutine(Coroutine routine) { Engine.StopCo(this, c => routine != null && c == routine.state); }
+        public void StopCoroutine(string methodName) { Engine.StopCo(this, c => c.name == methodName); }
+        public void StopAllCoroutines() { Engine.StopCo(this, c => true); }
+
+        public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
+        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
+        public void CancelInvoke() { Engine.CancelInvokes(this, null); }
+        public void CancelInvoke(string methodName) { Engine.CancelInvokes(this, methodName); }
+        public bool IsInvoking() { return Engine.invokes.Exists(i => i.owner == this); }
+        public bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => i.owner == this && i.name == methodName); }
+
+        public static void print(object message) { Debug.Log(message); }
+    }
+
+    public class YieldInstruction { }
+    public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
+    public sealed class WaitForEndOfFrame : YieldInstruction { }
+    public sealed class WaitForFixedUpdate : YieldInstruction { }
+    public sealed class Coroutine : YieldInstruction { internal Engine.CoState state; }
+    public class AsyncOperation : YieldInstruction
+    {
+        public bool isDone { get; internal set; }
+        public float progress { get; internal set; }
+        public int priority { get; set; }
+        public bool allowSceneActivation { get; set; } = true;
+    }
+}
