@@ -40,20 +40,20 @@ public class BaseStatsScreen : ChainsawBehaviour
 	/// </summary>
 	protected static Dictionary<EGameModes, List<EStats>> mStatsToShowPerGameMode = new Dictionary<EGameModes, List<EStats>>()
 	{
-		{ EGameModes.FLAG_CAPTURE,		new List<EStats>() {EStats.Points, EStats.Kill, EStats.Death}},
-		{ EGameModes.CAPTURE_THE_FLAG,	new List<EStats>() {EStats.FlagCapture, EStats.Kill, EStats.Death}},
-		{ EGameModes.DODGEBALL,			new List<EStats>() {EStats.Points, EStats.GrailCapture, EStats.Kill, EStats.Death}},
-		{ EGameModes.ELIMINATION,		new List<EStats>() {EStats.Points, EStats.Kill, EStats.Death}},
-		{ EGameModes.SOCCER,			new List<EStats>() {EStats.SoccerGoal, EStats.Kill, EStats.Death}},
-		{ EGameModes.TREASURE_HUNT,		new List<EStats>() {EStats.Points, EStats.Kill, EStats.Death}},
-		{ EGameModes.SUDDEN_DEATH,		new List<EStats>() {EStats.Kill, EStats.Death}},
-		{ EGameModes.TEAM_DEATHMATCH,	new List<EStats>() {EStats.Points, EStats.Kill, EStats.Death}},
-		{ EGameModes.CTF_CTA,			new List<EStats>() {EStats.Points, EStats.Kill, EStats.Death}},
-		{ EGameModes.COOP_ONLY,			new List<EStats>() {EStats.Points, EStats.Kill, EStats.Death}},
-		{ EGameModes.FFA,				new List<EStats>() {EStats.Points, EStats.Kill, EStats.Death}},
-		{ EGameModes.MULTI_BALL,		new List<EStats>() {EStats.Points, EStats.Kill, EStats.Death}},
-		{ EGameModes.SLOW_AXE,			new List<EStats>() {EStats.Points, EStats.Kill, EStats.Death}},
-		{ EGameModes.SLOW_MIDGET,		new List<EStats>() {EStats.Points, EStats.Kill, EStats.Death}}
+		{ EGameModes.Gladiator,			new List<EStats>() {EStats.Points, EStats.Kill, EStats.Death}},
+		{ EGameModes.CaptureTheFlag,		new List<EStats>() {EStats.FlagCapture, EStats.Kill, EStats.Death}},
+		{ EGameModes.Grail,				new List<EStats>() {EStats.Points, EStats.GrailCapture, EStats.Kill, EStats.Death}},
+		{ EGameModes.LastManStanding,	new List<EStats>() {EStats.Points, EStats.Kill, EStats.Death}},
+		{ EGameModes.Soccer,			new List<EStats>() {EStats.SoccerGoal, EStats.Kill, EStats.Death}},
+		{ EGameModes.Domination,			new List<EStats>() {EStats.Points, EStats.Kill, EStats.Death}},
+		{ EGameModes.Permadeath,			new List<EStats>() {EStats.Kill, EStats.Death}},
+		{ EGameModes.TeamDeathmatch,		new List<EStats>() {EStats.Points, EStats.Kill, EStats.Death}},
+		{ EGameModes.JailBreak,			new List<EStats>() {EStats.Points, EStats.Kill, EStats.Death}},
+		{ EGameModes.Moba,				new List<EStats>() {EStats.Points, EStats.Kill, EStats.Death}},
+		{ EGameModes.KillThemAll,		new List<EStats>() {EStats.Points, EStats.Kill, EStats.Death}},
+		{ EGameModes.SoulHunter,			new List<EStats>() {EStats.Points, EStats.Kill, EStats.Death}},
+		{ EGameModes.ArmsRace,			new List<EStats>() {EStats.Points, EStats.Kill, EStats.Death}},
+		{ EGameModes.SerialKiller,		new List<EStats>() {EStats.Points, EStats.Kill, EStats.Death}}
 	};
 	
 	public static BaseStatsScreen Instance { get { return mInstance; } }

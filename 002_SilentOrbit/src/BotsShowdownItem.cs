@@ -15,7 +15,7 @@ public class BotsShowdownItem : MainMenuItem
 
     /* ------------------------------------------------- */
 
-    override public void OnConfirmSelection(ControlsController.AbstractControls aControls)
+    override public void OnConfirmSelection(AbstractControls aControls)
     {
         base.OnConfirmSelection(aControls);
 

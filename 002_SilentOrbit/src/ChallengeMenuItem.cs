@@ -5,7 +5,7 @@ public class ChallengeMenuItem : MainMenuItem
         base.Awake();
     }
 
-    public override void OnConfirmSelection(ControlsController.AbstractControls aControls)
+    public override void OnConfirmSelection(AbstractControls aControls)
     {
         base.OnConfirmSelection(aControls);
         // Goes to the challenge character select instead of the standard one.

@@ -47,6 +47,10 @@ public enum EGameStatus
 
     // result
     RESULT_SCREEN,
+
+    // match just ended, before the result screen
+    PermadeathEnd,
+    PVPEnd,
 }
 /// <summary>
 /// This enum is separate from ELobbyState below. The two share no values, so convert between them

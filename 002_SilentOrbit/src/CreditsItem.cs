@@ -1,6 +1,6 @@
 public class CreditsItem : MainMenuItem
 {
-    public override void OnConfirmSelection(ControlsController.AbstractControls aControls)
+    public override void OnConfirmSelection(AbstractControls aControls)
     {
         // Base confirm handling is not called here.
         mMenu.TransitionToNextMenu(CreditsMenu.Instance);

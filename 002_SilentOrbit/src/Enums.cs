@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 
-public class Enums
+public static class Enums
 {
 	/// <summary>
 	/// Caches each enum's ToString result so a name is produced only once per value. The cache
@@ -8,7 +8,7 @@ public class Enums
 	/// </summary>
 	private static Dictionary<object, string> mEnumsNameLookup = new Dictionary<object, string>();
 
-	public static string Stringify(object aEnum)
+	public static string Stringify(this System.Enum aEnum)
 	{
 		string value = null;
 		if (!mEnumsNameLookup.TryGetValue(aEnum, out value))

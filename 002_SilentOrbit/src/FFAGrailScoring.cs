@@ -47,7 +47,7 @@ public class FFAGrailScoring : AbstractScoring
 	/// </summary>
 	public override void Capture (Capturable aCapturable)
 	{
-        if (aCapturable.CapturableType == ECapturable.Grail)
+        if (aCapturable.CapturableType == ECapturable.Graal)
 	    {
             // Feedback
             GameObject feedbackGO = UIFeedbackSpawner.Instance.RequestFeedback(EFeedbacks.GRAIL_CAPTURED.Name, mCenteredFeedbackPos.position);

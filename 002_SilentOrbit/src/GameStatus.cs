@@ -11,7 +11,7 @@ public static class GameStatus
     //=================================================================================
     // FIELDS
     //=================================================================================
-    static private EGameStatus mCurrentGameStatus = EGameStatus.TITLE;
+    static private EGameStatus mCurrentGameStatus = EGameStatus.SPLASH_SCREEN;
 
     //=================================================================================
     // GET,SET OPERATIONS

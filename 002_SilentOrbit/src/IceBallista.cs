@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Bolt;
+using SmoothMoves;
 
 public class IceBallista : EntityBehaviour<IIceBalistaState>, IContainsAdditionalData
 {

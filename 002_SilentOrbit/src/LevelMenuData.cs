@@ -3,6 +3,11 @@ using Bolt;
 
 //violating the gmaemanager pattern thing.
 public class LevelMenuData : Bolt.EntityBehaviour<IMenuLevelData> {
+	public const string GameModeChangedEvent = LevelMenuDataEvents.GAME_MODE_CHANGED;
+	public const string BotDifficultyChangedEvent = LevelMenuDataEvents.BOT_DIFF_CHANGED;
+	public const string AdditionalInfoChangedEvent = LevelMenuDataEvents.ADDITIONAL_INFO_CHANGED;
+	public const string LevelDataDestroyedEvent = LevelMenuDataEvents.DATA_OBJECT_DESTROYED;
+	public const string CountdownStartedEvent = XboxOneMenuCallbacksEvents.COUNTDOWN_STARTED;
 	/// <summary>
 	/// Set by whichever instance ran Awake last. The server polls this for null to decide whether
 	/// to request a new level data object.

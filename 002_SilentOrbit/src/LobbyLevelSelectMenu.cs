@@ -49,7 +49,7 @@ public class LobbyLevelSelectMenu : OnlineLevelSelectMenu
 			return;
 
 		bool isHost = SteamLobbyManager.Instance.IsLobbyOwner;
-		if (!isHost && SteamLobbyManager.Instance.GetLobbyState() != ELobbyState.NoGame)
+		if (!isHost && SteamLobbyManager.Instance.GetLobbyState() != ELobbyState.LevelSelection)
 		{
 			TransitionToNextMenu(MultiplayerCharacterSelectionMenu.MultiplayerInstance);
 			return;

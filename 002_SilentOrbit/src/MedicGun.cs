@@ -1,4 +1,5 @@
 using UnityEngine;
+using Bolt;
 using Smooth.Delegates;
 
 /// <summary>

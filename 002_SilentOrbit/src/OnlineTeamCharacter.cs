@@ -61,7 +61,7 @@ public class OnlineTeamCharacter : TeamCharacter
     {
         get
         {
-            return new SteamUserCharacterInfo(steamUser, steamUserPlayerId, mPlayerId, mTeamId);
+            return new SteamUserCharacterInfo(steamUser, steamUserPlayerId, mPlayerId, mTeamId, false);
         }
     }
 }

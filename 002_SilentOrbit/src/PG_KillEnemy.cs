@@ -114,7 +114,7 @@ public class PG_KillEnemy : PrimaryGoal {
 		
 		// Melee bots retarget every 0.2 s when close, drill or kamikaze every frame, snipers every
 		// 0.65 s; otherwise every 0.5 s.
-		if (mGoalManager.PowerUpControllerAI.CurrentWeaponController.Weapon.WeaponType == EPowerUp.NormalWeapon)
+		if (mGoalManager.PowerUpControllerAI.CurrentWeaponController.Weapon.WeaponType == EPowerUp.Sword)
 		{
 			if (mTarget != null && (mTarget.transform.position - mGoalManager.transform.position).sqrMagnitude < 12)
 			{

@@ -14,7 +14,7 @@ public class PermadeathStats : ChainsawBehaviour
     private StatEntry mBestKills;
     private StatEntry mBestWave;
     private ControlsVisual mControlsVisual;
-    private ControlsController.AbstractControls mControls;
+    private AbstractControls mControls;
     private AudioObject mMusic;
     private bool mShown;
 

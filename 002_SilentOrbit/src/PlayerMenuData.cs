@@ -5,6 +5,8 @@ using System.Collections.Generic;
 
 
 public class PlayerMenuData : Bolt.EntityBehaviour<IMenuPlayerData> {
+	public const string PlayerLeftEvent = PlayerMenuDataEvents.PLAYER_LEFT;
+	public const string SkinChangedEvent = PlayerMenuDataEvents.SKIN_CHANGED;
 	
 	/// <summary>
 	/// Round-robin cursor over mAllData. The server uses it to pick who controls the level

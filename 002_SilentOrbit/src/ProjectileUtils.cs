@@ -8,7 +8,7 @@ public static class ProjectileUtils{
 	/// and sets aHitPosition to zero, so test the collider to detect a miss, not the position.
 	/// </summary>
 	public static Collider CheckCollision(Vector3 aStartPos, Vector3 aDirection, float aDistance, out Vector3 aHitPosition){
-		int lLayermask = 1 << (int)EBoltLayer.WALL | 
+		int lLayermask = 1 << (int)ELayer.DestructibleWall | 
 			1 << 9 | 
 			1 << 19;
 

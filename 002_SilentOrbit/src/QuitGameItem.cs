@@ -26,7 +26,7 @@ public class QuitGameItem : AbstractMenuItem
         this.mOriginalText = this.mTextField.text;
     }
 
-    public override void OnConfirmSelection(ControlsController.AbstractControls aControls)
+    public override void OnConfirmSelection(AbstractControls aControls)
     {
         // Locked while the leave popup is open; only the deny path unlocks it, the accept path
         // leaves the menu locked.

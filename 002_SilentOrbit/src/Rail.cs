@@ -28,8 +28,8 @@ public class Rail : ChainsawBehaviour {
 	private int mHitCountAchivementCondition = 3;
 	
 	private void Init () {
-		int lLayerCharacter	= 1 << (int)EBoltLayer.CHARACTER;
-		int lLayerWall 		= 1 << (int)EBoltLayer.WALL;
+		int lLayerCharacter	= 1 << (int)ELayer.Player;
+		int lLayerWall 		= 1 << (int)ELayer.DestructibleWall;
 		int lLayerIndestructible	= (1 << 19) | (1 << 25);
 		mLayerMask = lLayerCharacter | lLayerWall | lLayerIndestructible;
 		
@@ -156,7 +156,7 @@ public class Rail : ChainsawBehaviour {
 			bool lSameTeam = (mTempCharacter.TeamId == mRailGun.Character.TeamId);
 			lHitTarget = lHitTarget && !lSameTeam;
 		}
-		else if (aCollider.gameObject.layer == (int)EBoltLayer.WALL) {
+		else if (aCollider.gameObject.layer == (int)ELayer.DestructibleWall) {
 			PlayHitFx(transform.position);
 			// Walls are destroyed only on the machine controlling the shooter. The hit effect
 			// plays on every machine.

@@ -27,7 +27,7 @@ public class ResumeGameItem : AbstractMenuItem
         this.mOriginalText = this.mTextField.text;
     }
 
-    public override void OnConfirmSelection(ControlsController.AbstractControls aControls)
+    public override void OnConfirmSelection(AbstractControls aControls)
     {
         // No lock or popup here; confirming unpauses at once.
         PauseManager.Instance.DoUnpause(true);

@@ -24,7 +24,7 @@ public class SGC_ArmsRace : SecondaryGoalController
 		if (!this.mGoalManager.PowerUpControllerAI.IsKamikazeActive)
 		{
 			bool flag = false;
-			if (!this.mIsInDefenseMode && DataManager.Instance.AIDifficulty < ECharacterDifficulty.Veteran)
+			if (!this.mIsInDefenseMode && DataManager.Instance.AIDifficulty < EAiDifficulty.Hard)
 			{
 				flag = this.UpdateDefense();
 			}

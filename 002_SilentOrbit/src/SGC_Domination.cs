@@ -25,7 +25,7 @@ public class SGC_Domination : SecondaryGoalController
 		if (!this.mGoalManager.PowerUpControllerAI.IsKamikazeActive)
 		{
 			this.mTempBool_1 = false;
-			if (!this.mIsInDefenseMode && DataManager.Instance.AIDifficulty < ECharacterDifficulty.Veteran)
+			if (!this.mIsInDefenseMode && DataManager.Instance.AIDifficulty < EAiDifficulty.Hard)
 			{
 				this.mTempBool_1 = this.UpdateDefense();
 			}

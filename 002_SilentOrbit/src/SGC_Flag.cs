@@ -40,7 +40,7 @@ public class SGC_Flag : SecondaryGoalController
 			return;
 		}
 		this.mTempBool_1 = false;
-		if (!this.mIsInDefenseMode && DataManager.Instance.AIDifficulty < ECharacterDifficulty.Veteran)
+		if (!this.mIsInDefenseMode && DataManager.Instance.AIDifficulty < EAiDifficulty.Hard)
 		{
 			this.mTempBool_1 = this.UpdateDefense();
 		}
@@ -113,7 +113,7 @@ public class SGC_Flag : SecondaryGoalController
 	{
 		// Carriers react to close enemies only on Rookie. Non-carriers react at any difficulty
 		// below Veteran.
-		if (DataManager.Instance.AIDifficulty == ECharacterDifficulty.Rookie || !this.mGoalManager.CharacterAI.HasCapturable)
+		if (DataManager.Instance.AIDifficulty == EAiDifficulty.Easy || !this.mGoalManager.CharacterAI.HasCapturable)
 		{
 			if (this.mGoalManager.ClosestEnemy != null)
 			{

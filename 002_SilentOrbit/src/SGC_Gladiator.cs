@@ -21,7 +21,7 @@ public class SGC_Gladiator : SecondaryGoalController
 		if (!this.mGoalManager.PowerUpControllerAI.IsKamikazeActive)
 		{
 			this.mTempBool_1 = false;
-			if (!this.mIsInDefenseMode && DataManager.Instance.AIDifficulty < ECharacterDifficulty.Veteran)
+			if (!this.mIsInDefenseMode && DataManager.Instance.AIDifficulty < EAiDifficulty.Hard)
 			{
 				this.mTempBool_1 = this.UpdateDefense();
 			}
@@ -70,7 +70,7 @@ public class SGC_Gladiator : SecondaryGoalController
 	{
 		// Close-enemy defense happens only on Rookie. Other difficulties below Veteran never enter
 		// defense mode here.
-		if (DataManager.Instance.AIDifficulty == ECharacterDifficulty.Rookie && this.mGoalManager.ClosestEnemy != null)
+		if (DataManager.Instance.AIDifficulty == EAiDifficulty.Easy && this.mGoalManager.ClosestEnemy != null)
 		{
 			this.mDistanceFromClosestEnemySqr = (this.mGoalManager.transform.position - this.mGoalManager.ClosestEnemy.transform.position).sqrMagnitude;
 			if (this.mDistanceFromClosestEnemySqr < 7f)

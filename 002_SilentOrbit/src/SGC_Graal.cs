@@ -28,7 +28,7 @@ public class SGC_Graal : SecondaryGoalController
 		if (!this.mGoalManager.PowerUpControllerAI.IsKamikazeActive)
 		{
 			this.mTempBool_1 = false;
-			if (!this.mIsInDefenseMode && DataManager.Instance.AIDifficulty < ECharacterDifficulty.Veteran)
+			if (!this.mIsInDefenseMode && DataManager.Instance.AIDifficulty < EAiDifficulty.Hard)
 			{
 				this.mTempBool_1 = this.UpdateDefense();
 			}
@@ -97,7 +97,7 @@ public class SGC_Graal : SecondaryGoalController
 	private bool UpdateDefense()
 	{
 		// Carriers defend only on Rookie. Non-carriers defend below Veteran.
-		if (DataManager.Instance.AIDifficulty == ECharacterDifficulty.Rookie || !this.mGoalManager.CharacterAI.HasCapturable)
+		if (DataManager.Instance.AIDifficulty == EAiDifficulty.Easy || !this.mGoalManager.CharacterAI.HasCapturable)
 		{
 			if (this.mGoalManager.ClosestEnemy != null)
 			{

@@ -36,7 +36,7 @@ public class SGC_JailBreak : SecondaryGoalController
         mIsDefenseActivated = false;
         // Close-range defence runs only below Hard difficulty and not during the one-second
         // defence cooldown.
-        if(!mIsInDefenseMode && DataManager.Instance.AIDifficulty < AIDifficulty.Hard)
+        if(!mIsInDefenseMode && DataManager.Instance.AIDifficulty < EAiDifficulty.Hard)
             mIsDefenseActivated = UpdateDefense();
 
         mClosestWeapon = PowerUpManager.Instance.FindBestClosestWeapon(mGoalManager.PowerUpControllerAI);

@@ -31,7 +31,7 @@ public class SGC_KTA : SecondaryGoalController
             return;
 
         mTempBool_1 = false;
-        if (!mIsInDefenseMode && DataManager.Instance.AIDifficulty < AIDifficulty.Hard)
+        if (!mIsInDefenseMode && DataManager.Instance.AIDifficulty < EAiDifficulty.Hard)
 			mTempBool_1 = UpdateDefense();
 
 		if(!mTempBool_1 && !mIsInDefenseMode && !mIsOccupied)

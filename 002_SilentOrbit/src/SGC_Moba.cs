@@ -31,7 +31,7 @@ public class SGC_Moba : SecondaryGoalController
         mTempBool_1 = false;
         // The inner check in UpdateDefense narrows defence further to Easy only, although Normal
         // also passes this gate.
-        if (!mIsInDefenseMode && DataManager.Instance.AIDifficulty < AIDifficulty.Hard)
+        if (!mIsInDefenseMode && DataManager.Instance.AIDifficulty < EAiDifficulty.Hard)
 			mTempBool_1 = UpdateDefense();
 
 		if(!mTempBool_1 && !mIsInDefenseMode && !mIsOccupied)
@@ -84,7 +84,7 @@ public class SGC_Moba : SecondaryGoalController
     {
         // Only Easy bots defend in this mode, so mDistanceFromClosestEnemySqr is refreshed only on
         // Easy.
-        if (DataManager.Instance.AIDifficulty == AIDifficulty.Easy && mGoalManager.ClosestEnemy != null)
+        if (DataManager.Instance.AIDifficulty == EAiDifficulty.Easy && mGoalManager.ClosestEnemy != null)
         {
             mDistanceFromClosestEnemySqr = (mGoalManager.transform.position - mGoalManager.ClosestEnemy.transform.position).sqrMagnitude;
 

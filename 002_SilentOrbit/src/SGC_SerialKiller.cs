@@ -30,7 +30,7 @@ public class SGC_SerialKiller : SecondaryGoalController
 
         mTempBool_1 = false;
         // Defence runs only below Hard difficulty and outside the one-second cooldown.
-        if (!mIsInDefenseMode && DataManager.Instance.AIDifficulty < AIDifficulty.Hard)
+        if (!mIsInDefenseMode && DataManager.Instance.AIDifficulty < EAiDifficulty.Hard)
             mTempBool_1 = UpdateDefense();
 
         if (!mTempBool_1 && !mIsInDefenseMode && !mIsOccupied)

@@ -29,7 +29,7 @@ public class SGC_Soccer : SecondaryGoalController
             return;
 
         mTempBool_1 = false;
-        if (!mIsInDefenseMode && DataManager.Instance.AIDifficulty < AIDifficulty.Hard)
+        if (!mIsInDefenseMode && DataManager.Instance.AIDifficulty < EAiDifficulty.Hard)
 			mTempBool_1 = UpdateDefense();
 
 		if(!mTempBool_1 && !mIsInDefenseMode && !mIsOccupied)
@@ -86,7 +86,7 @@ public class SGC_Soccer : SecondaryGoalController
 	bool UpdateDefense()
 	{
         // Only Easy difficulty defends here, even though the caller lets Normal through.
-        if (DataManager.Instance.AIDifficulty == AIDifficulty.Easy && mGoalManager.ClosestEnemy != null)
+        if (DataManager.Instance.AIDifficulty == EAiDifficulty.Easy && mGoalManager.ClosestEnemy != null)
 		{
 			mDistanceFromClosestEnemySqr = (mGoalManager.transform.position - mGoalManager.ClosestEnemy.transform.position).sqrMagnitude;
 

@@ -33,7 +33,7 @@ public class SGC_SoulHunter : SecondaryGoalController
             return;
 
 		bool tempBool_1 = false;
-        if (!mIsInDefenseMode && DataManager.Instance.AIDifficulty < AIDifficulty.Hard)
+        if (!mIsInDefenseMode && DataManager.Instance.AIDifficulty < EAiDifficulty.Hard)
 			tempBool_1 = UpdateDefense();
 
 		if(!tempBool_1 && !mIsInDefenseMode && !mIsOccupied)

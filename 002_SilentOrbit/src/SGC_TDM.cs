@@ -32,7 +32,7 @@ public class SGC_TDM : SecondaryGoalController {
 
 		// The defense check runs only below Hard difficulty and never during the one-second
 		// defense window.
-		if (!mIsInDefenseMode && DataManager.Instance.AIDifficulty < EAIDifficulty.Hard) {
+		if (!mIsInDefenseMode && DataManager.Instance.AIDifficulty < EAiDifficulty.Hard) {
 			mTempBool_1 = UpdateDefense();
 		}
 
@@ -77,7 +77,7 @@ public class SGC_TDM : SecondaryGoalController {
 	/// when the defend goal is added, and SetReadyForDefense reopens the check one second later.
 	/// </summary>
 	private bool UpdateDefense() {
-		if (DataManager.Instance.AIDifficulty == EAIDifficulty.Easy && mGoalManager.ClosestEnemy != null) {
+		if (DataManager.Instance.AIDifficulty == EAiDifficulty.Easy && mGoalManager.ClosestEnemy != null) {
 			mDistanceFromClosestEnemySqr = (mGoalManager.transform.position - mGoalManager.ClosestEnemy.transform.position).sqrMagnitude;
 			if (mDistanceFromClosestEnemySqr < 7f) {
 				mGoalManager.AddSecondaryGoal(ESecondaryGoal.DefendFromAttacker);

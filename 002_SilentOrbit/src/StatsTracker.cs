@@ -45,7 +45,7 @@ public class StatsTracker : ChainsawBehaviour
         PlatformManager.StatsTracker.UpdateStatForPlayer(user, aStat, aUpdateBy);
     }
 
-    public void UpdateStateWithPlayer(Character aPlayer, ETrackedStat aStat, int aUpdateBy)
+    public void UpdateStateWithPlayer(Character aPlayer, ETrackedStat aStat, int aUpdateBy = 1)
     {
         if(aPlayer == null)
         {

@@ -49,6 +49,6 @@ public class SteamScreenshotHook : ChainsawBehaviour
         {
             return false;
         }
-        return DataManager.Instance.PlayingCharacters.Exists(player => player.characterType == (int)ECharacters.White);
+        return DataManager.Instance.PlayingCharacters.Exists(player => player.characterType == CharacterSelectVisuals.WHITE.SkinId - 1);
     }
 }

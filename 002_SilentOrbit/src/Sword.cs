@@ -145,7 +145,7 @@ public class Sword : Weapon {
 		
 		bool lHitTarget = mHitable != null;
 		
-		if (aCollider.gameObject.layer == (int)EBoltLayer.CHARACTER) {
+		if (aCollider.gameObject.layer == (int)ELayer.Player) {
 			// Objects on the CHARACTER layer must carry a Character component for the team check.
 			mIsOnSameTeam = aCollider.gameObject.GetComponent<Character>().TeamId == this.Character.TeamId;
 			lHitTarget = lHitTarget && !mIsOnSameTeam;

@@ -1,6 +1,7 @@
 using pumpkin.display;
 using pumpkin.text;
 using UnityEngine;
+using Bolt;
 using System.Collections.Generic;
 using I2.Loc;
 

@@ -1,5 +1,6 @@
 using pumpkin.display;
 using UnityEngine;
+using Bolt;
 
 /// <summary>
 /// A character slot that shares its skin and selection with other clients through PlayerMenuData.

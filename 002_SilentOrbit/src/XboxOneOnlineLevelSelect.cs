@@ -160,7 +160,7 @@ public class XboxOneOnlineLevelSelect : OnlineLevelSelectMenu
 			Locked = true;
 			// The random mode picks a map first; RandomizeSelections then leads to confirming
 			// after the visual delay.
-			if (LevelMenuData.Instance.state.gameMode == (int)EGameModes.WINTER_RANDOM)
+			if (LevelMenuData.Instance.state.gameMode == (int)EGameModes.Random)
 			{
 				StartCoroutine(RandomizeSelections());
 			}
@@ -283,7 +283,7 @@ public class XboxOneOnlineLevelSelect : OnlineLevelSelectMenu
 
 		DataManager.Instance.AIDifficulty = (EAiDifficulty)LevelMenuData.Instance.state.aiDifficulty;
 		DataManager.Instance.CurrentMap = MapsManager.Instance.GetMapByName(LevelMenuData.Instance.state.mapScene);
-		DataManager.Instance.IsRandom = LevelMenuData.Instance.state.gameMode == (int)EGameModes.WINTER_RANDOM;
+		DataManager.Instance.IsRandom = LevelMenuData.Instance.state.gameMode == (int)EGameModes.Random;
 
 		DataManager.Instance.IsOnline = true;
 	}

@@ -38,7 +38,7 @@ public class AudioController : SingletonMonoBehaviour<AudioController>
 	static AudioObject sMusic;
 	static int sPlaylistIndex;
 	public static float DefaultClipLength = 1f;
-	public static List<string> MusicPlaylist = new List<string>();
+	public static readonly List<string> MusicPlaylist = new List<string>();
 
 	static AudioController()
 	{

@@ -73,23 +73,21 @@ public class Pathfinder2D : MonoBehaviour
 	public int HeuristicAggression;
 	// Up to this many percent of random extra cost per step, so paths spread out.
 	public int RandomizePathFactor;
-	public Rect MapLimit;
+	public Rect MapLimit => new Rect(MapStartPosition.x, MapStartPosition.y, MapEndPosition.x - MapStartPosition.x, MapEndPosition.y - MapStartPosition.y);
 
 	Node[,] mMap;
 	int mWidth, mHeight;
 
-	void Awake()
-	{
-		if (mInstance == null || mInstance == this) mInstance = this;
-		Create();
-	}
+	// The newest one is the Instance; its grid is built at Start (once the scene's walls exist) or at first use.
+	void Awake() { mInstance = this; }
+
+	void Start() { if (mMap == null) Create(); }
 
 	public void Create()
 	{
 		if (mMap != null) foreach (var n in mMap) Node.Release(n);
 		mWidth = Mathf.Max(1, Mathf.RoundToInt((MapEndPosition.x - MapStartPosition.x) / Tilesize));
 		mHeight = Mathf.Max(1, Mathf.RoundToInt((MapEndPosition.y - MapStartPosition.y) / Tilesize));
-		MapLimit = new Rect(MapStartPosition.x, MapStartPosition.y, mWidth * Tilesize, mHeight * Tilesize);
 		mMap = new Node[mWidth, mHeight];
 		for (int i = 0; i < mWidth; i++)
 			for (int j = 0; j < mHeight; j++)
@@ -101,6 +99,7 @@ public class Pathfinder2D : MonoBehaviour
 
 	Node At(Vector2 id)
 	{
+		if (mMap == null) Create();
 		int i = (int)id.x, j = (int)id.y;
 		return i >= 0 && j >= 0 && i < mWidth && j < mHeight ? mMap[i, j] : null;
 	}

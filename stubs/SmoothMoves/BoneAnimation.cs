@@ -7,6 +7,7 @@ using UnityEngine;
 
 namespace SmoothMoves
 {
+	[System.Serializable]
 	public class AnimationClipSM
 	{
 		public string animationName;

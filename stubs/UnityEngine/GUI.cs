@@ -58,4 +58,5 @@ namespace UnityEngine
 		public static string TextField(Rect r, string text) => text;
 	}
 }
-namespace UnityEngine.UI { }
+// ArmsRace only imports this namespace; a type must stand in it for the import to resolve across assemblies.
+namespace UnityEngine.UI { internal static class NamespaceAnchor { } }

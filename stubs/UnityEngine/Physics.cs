@@ -380,7 +380,8 @@ namespace UnityEngine
 				}
 			var prev = contacts; contacts = now;
 			foreach (var kv in now) Send(kv.Key.Item1, kv.Key.Item2, kv.Value, prev.TryGetValue(kv.Key, out var was) && was == kv.Value ? "Stay" : "Enter");
-			foreach (var kv in prev) if (!now.ContainsKey(kv.Key) && kv.Key.Item1 != null && kv.Key.Item2 != null) Send(kv.Key.Item1, kv.Key.Item2, kv.Value, "Exit");
+			// As the engine does: no Exit when a collider was disabled, deactivated or destroyed.
+			foreach (var kv in prev) if (!now.ContainsKey(kv.Key) && kv.Key.Item1.Live && kv.Key.Item2.Live) Send(kv.Key.Item1, kv.Key.Item2, kv.Value, "Exit");
 		}
 		static void Separate(Collider a, Collider b, Vector3 n, float depth)
 		{
@@ -390,6 +391,7 @@ namespace UnityEngine
 		}
 		static void Push(Rigidbody r, Vector3 n, float d)
 		{
+			var c = r.constraints; if ((c & RigidbodyConstraints.FreezePositionX) != 0) n.x = 0; if ((c & RigidbodyConstraints.FreezePositionY) != 0) n.y = 0; if ((c & RigidbodyConstraints.FreezePositionZ) != 0) n.z = 0;
 			r.transform.position += n * d; float vn = Vector3.Dot(r.velocity, n); if (vn < 0) r.velocity -= n * vn;
 		}
 		static void Send(Collider a, Collider b, bool trig, string phase)

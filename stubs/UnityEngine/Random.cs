@@ -36,7 +36,8 @@ namespace UnityEngine
 		static readonly string[] names = new string[32];
 		static LayerMask() { ResetNames(); }
 		internal static void ResetNames() { Array.Clear(names, 0, 32); names[0] = "Default"; names[1] = "TransparentFX"; names[2] = "Ignore Raycast"; names[4] = "Water"; names[5] = "UI"; }
-		public static void SetLayerName(int layer, string name) { names[layer] = name; }
+		// Host API: names a layer (a name belongs to one layer only, so naming 18 "UI" takes it from the built-in 5).
+		public static void SetLayerName(int layer, string name) { for (int i = 0; i < 32; i++) if (names[i] == name) names[i] = null; names[layer] = name; }
 		int m_Mask;
 		public int value { get => m_Mask; set => m_Mask = value; }
 		public static implicit operator int(LayerMask m) => m.m_Mask;

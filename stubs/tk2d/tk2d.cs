@@ -4,6 +4,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+[System.Serializable]
 public class tk2dSpriteDefinition
 {
 	public string name;

@@ -31,6 +31,6 @@ public class MovieClipBehaviour : MonoBehaviour
 		// A clip placed inside another clip's tree runs with that tree.
 		if (movieClip.parent != null) return;
 		float step = 1f / MovieClip.frameRate;
-		for (mTime += Time.deltaTime; mTime >= step; mTime -= step) movieClip.Tick();
+		for (mTime += Time.deltaTime; mTime >= step - 1e-5f; mTime -= step) movieClip.Tick();
 	}
 }

@@ -1,0 +1,5 @@
+public enum ECapturable
+{
+	Flag,
+	Graal
+}
