@@ -1,5 +1,5 @@
 // Stand-in for the Steamworks platform service (Steamworks.NET): user, friends, apps, controller, networking,
-// screenshots and remote storage; plain. Settings: STEAM_PERSONA_NAME (default "Player"),
+// screenshots and remote storage; plain (Steam controllers only as the host sets them). Settings: STEAM_PERSONA_NAME (default "Player"),
 // STEAM_REMOTE_STORAGE_DIR (default ./steam_remote_storage), STEAM_SCREENSHOT_DIR (default ./steam_screenshots).
 using System;
 using System.Collections.Generic;
@@ -56,8 +56,11 @@ namespace Steamworks
 
 	public static class SteamController
 	{
-		// No Steam controllers are connected.
-		public static bool GetControllerState(uint controllerIndex, out SteamControllerState_t state) { state = new SteamControllerState_t(); return false; }
+		// None is connected unless the host sets a state for an index (Host_SetControllerState; null unplugs it).
+		static readonly Dictionary<uint, SteamControllerState_t> sStates = new Dictionary<uint, SteamControllerState_t>();
+		static SteamController() { UnityEngine.Engine.Resetting += sStates.Clear; }
+		public static void Host_SetControllerState(uint controllerIndex, SteamControllerState_t? state) { if (state.HasValue) sStates[controllerIndex] = state.Value; else sStates.Remove(controllerIndex); }
+		public static bool GetControllerState(uint controllerIndex, out SteamControllerState_t state) { return sStates.TryGetValue(controllerIndex, out state); }
 		public static void TriggerHapticPulse(uint controllerIndex, ESteamControllerPad pad, ushort durationMicroSec) { }
 	}
 

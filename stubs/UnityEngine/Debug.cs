@@ -5,16 +5,13 @@ namespace UnityEngine
 {
     public sealed class Debug
     {
-        public static bool isDebugBuild { get { return true; } }
         public static void Log(object message) { Engine.Write("Log", message); }
         public static void Log(object message, Object context) { Engine.Write("Log", message); }
         public static void LogFormat(string format, params object[] args) { Engine.Write("Log", string.Format(format, args)); }
         public static void LogWarning(object message) { Engine.Write("Warning", message); }
         public static void LogWarning(object message, Object context) { Engine.Write("Warning", message); }
-        public static void LogWarningFormat(string format, params object[] args) { Engine.Write("Warning", string.Format(format, args)); }
         public static void LogError(object message) { Engine.Write("Error", message); }
         public static void LogError(object message, Object context) { Engine.Write("Error", message); }
-        public static void LogErrorFormat(string format, params object[] args) { Engine.Write("Error", string.Format(format, args)); }
         public static void LogException(Exception exception) { Engine.Report(exception); }
         public static void LogException(Exception exception, Object context) { Engine.Report(exception); }
         public static void DrawLine(Vector3 start, Vector3 end) { }

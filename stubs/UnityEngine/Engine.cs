@@ -107,13 +107,13 @@ namespace UnityEngine
         {
             pendingLoad = null; quitPending = false;
             foreach (var g in objects.ToArray()) if (!g.destroyed && g.transform.parentTr == null) { try { DestroyNow(g); } catch (Exception e) { Report(e); } }
-            foreach (var g in objects) g.destroyed = true;
-            Resetting?.Invoke();
+            foreach (var g in objects) { g.destroyed = true; foreach (var c in g.components) c.destroyed = true; }
             PlayerPrefs.Save(); PlayerPrefs.Unload();
             objects.Clear(); behaviours.Clear(); fixedList.Clear(); updateList.Clear(); lateList.Clear(); pendingStarts.Clear();
             pendingDestroys.Clear(); invokes.Clear(); coroutines.Clear(); Scenes.Clear(); builders.Clear(); resources.Clear();
             Log.Clear(); Exceptions.Clear(); QuitRequested = false; anyMouse = false; hover = pressed = null; fixedAcc = 0; fixedSteps = 0;
             Time.Clear(); Input.Clear(); Application.Clear(); Screen.Clear(); Physics.ResetState();
+            Resetting?.Invoke();
         }
 
         // ---- registries ----
@@ -377,11 +377,11 @@ namespace UnityEngine
         }
         static void Compact()
         {
+            coroutines.RemoveAll(x => x.done);
             if (!dirty) return;
             dirty = false;
             objects.RemoveAll(x => x.destroyed);
             foreach (var l in new[] { behaviours, fixedList, updateList, lateList }) l.RemoveAll(x => x.destroyed);
-            coroutines.RemoveAll(x => x.done);
         }
 
         // ---- level loading ----
@@ -395,7 +395,6 @@ namespace UnityEngine
         {
             var l = pendingLoad;
             if (l == null) return;
-            if (l.op != null && !l.op.allowSceneActivation) { l.op.progress = 0.9f; return; }
             pendingLoad = null;
             LoadNow(l.name, l.index, l.additive);
             if (l.op != null) { l.op.progress = 1f; l.op.isDone = true; }
@@ -433,7 +432,7 @@ namespace UnityEngine
             if (e == null) return null;
             if (b.destroyed || b.go == null || !b.go.activeInHierarchy)
             {
-                Debug.LogError("Coroutine couldn't be started because the the game object '" + b.name + "' is inactive!");
+                Debug.LogError("Coroutine couldn't be started because the game object '" + b.name + "' is inactive!");
                 return null;
             }
             var co = new CoState { owner = b, root = e, name = name };

@@ -5,8 +5,7 @@ namespace UnityEngine
     {
         public int width { get; set; }
         public int height { get; set; }
-        public int refreshRate { get; set; }
-        public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
+        public override string ToString() { return width + " x " + height; }
     }
 
     public sealed class Screen
@@ -15,18 +14,17 @@ namespace UnityEngine
         internal static void Clear() { w = 1280; h = 720; fullScreen = false; showCursor = true; lockCursor = false; QualitySettings.vSyncCount = 1; QualitySettings.level = 3; Cursor.visible = true; Cursor.lockState = CursorLockMode.None; }
         public static int width { get { return w; } }
         public static int height { get { return h; } }
-        public static float dpi { get { return 96f; } }
         public static bool fullScreen { get; set; }
         public static bool showCursor { get; set; } = true;
         public static bool lockCursor { get; set; }
-        public static Resolution currentResolution { get { return new Resolution { width = w, height = h, refreshRate = 60 }; } }
+        public static Resolution currentResolution { get { return new Resolution { width = w, height = h }; } }
         public static Resolution[] resolutions
         {
             get
             {
                 var s = new[] { 800, 600, 1024, 768, 1280, 720, 1366, 768, 1600, 900, 1920, 1080 };
                 var r = new Resolution[s.Length / 2];
-                for (int i = 0; i < r.Length; i++) r[i] = new Resolution { width = s[2 * i], height = s[2 * i + 1], refreshRate = 60 };
+                for (int i = 0; i < r.Length; i++) r[i] = new Resolution { width = s[2 * i], height = s[2 * i + 1] };
                 return r;
             }
         }

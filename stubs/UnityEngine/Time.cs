@@ -12,10 +12,8 @@ namespace UnityEngine
 
         public static float time { get { return (float)(inFixed ? fixedNow : now); } }
         public static float deltaTime { get { return inFixed ? fixedDt : dt; } }
-        public static float smoothDeltaTime { get { return dt; } }
         public static float unscaledTime { get { return (float)unscaledNow; } }
         public static float unscaledDeltaTime { get { return unscaledDt; } }
-        public static float fixedTime { get { return (float)fixedNow; } }
         public static float fixedDeltaTime { get { return fixedDt; } set { fixedDt = value > 0 ? value : fixedDt; } }
         public static float realtimeSinceStartup { get { return (float)real; } }
         public static float timeSinceLevelLoad { get { return (float)(now - levelStart); } }
