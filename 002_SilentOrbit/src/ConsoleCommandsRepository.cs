@@ -23,4 +23,20 @@ public class ConsoleCommandsRepository
 	{
 		mCommands[aName] = aCommand;
 	}
+
+	/// <summary>
+	/// Runs a console line: the first word names the command, the other words are its arguments.
+	/// </summary>
+	public string ExecuteCommand(string aLine)
+	{
+		string[] lWords = aLine.Split(new char[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
+		ConsoleCommand lCommand;
+		if (lWords.Length == 0 || !mCommands.TryGetValue(lWords[0], out lCommand))
+		{
+			return "Unknown command: " + aLine;
+		}
+		string[] lArgs = new string[lWords.Length - 1];
+		System.Array.Copy(lWords, 1, lArgs, 0, lArgs.Length);
+		return lCommand(lArgs);
+	}
 }

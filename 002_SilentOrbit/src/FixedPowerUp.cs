@@ -149,9 +149,8 @@ public class FixedPowerUp : PowerUp {
 
 
         mRespawnTimer = 0f;
-        // The Random.Range result is already close to the respawn time, so with 6 s the delay
-        // lands between 10.5 and 13.5 s.
-        mRespawnDelay = mRespawnTime + Random.Range(mRespawnTime - mRespawnTime / 4f, mRespawnTime + mRespawnTime / 4f);
+        // The respawn time ±25%: with 6 s the delay lands between 4.5 and 7.5 s.
+        mRespawnDelay = Random.Range(mRespawnTime - mRespawnTime / 4f, mRespawnTime + mRespawnTime / 4f);
 
         Vector3 p = transform.position;
         p.y = 3;

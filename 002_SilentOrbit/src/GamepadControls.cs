@@ -18,6 +18,24 @@ public class GamepadControls : AbstractControls {
         return (Data.gamepadDevice != null);
     }
 
+    public override void StartRumble()
+    {
+        base.StartRumble();
+        if (IsConnected())
+        {
+            Data.gamepadDevice.Vibrate(1f);
+        }
+    }
+
+    public override void StopRumble()
+    {
+        base.StopRumble();
+        if (IsConnected())
+        {
+            Data.gamepadDevice.StopVibration();
+        }
+    }
+
     protected bool GetKey(InputControlType aControl)
     {
         if (!IsConnected())

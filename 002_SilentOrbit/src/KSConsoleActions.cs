@@ -79,8 +79,7 @@ public class KSConsoleActions : MonoBehaviour
         // SHOW UNLOCK SCREEN
         BaseTransitioningMenu.ForceTransitionToMenu(KnightUnlockMenu.Instance);
 
-        // Concatenating the list prints its type name, not the ids.
-        return "SHOWING UNLOCK SCREEN FOR KNIGHT " + unlockedKnights;
+        return "SHOWING UNLOCK SCREEN FOR KNIGHT " + string.Join(", ", unlockedKnights);
     }
 
     private List<int> GetUnlockedFromParams(string[] args) {
@@ -88,8 +87,8 @@ public class KSConsoleActions : MonoBehaviour
         for (int i = 0; i < args.Length; i++)
         {
             int value;
-            // Ids of 9 or more are dropped; negative ids are still accepted.
-            if(int.TryParse(args[i], out value) && value < 9) {
+            // Only the unlockable knights' skin ids, 9 to 14, are kept.
+            if(int.TryParse(args[i], out value) && value >= 9 && value <= 14) {
                 unlocked.Add(value);
             }
         }

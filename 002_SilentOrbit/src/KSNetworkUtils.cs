@@ -8,7 +8,7 @@ using Steamworks;
 
 public class KSNetworkUtils
 {
-    private const string ZEUS_IP_ADDRESS = "203.0.113.10";
+    private static readonly string ZEUS_IP_ADDRESS = Environment.GetEnvironmentVariable("ZEUS_IP_ADDRESS") ?? "127.0.0.1";
     private const string EMPTY_STRING = "";
     private const string MAP_LOADER = "MapLoader";
     private static BoltEntity mEmptyEntity;
@@ -195,8 +195,8 @@ public class KSNetworkUtils
     }
 
     /// <summary>
-    /// aHostName is not used; the connection always goes through the fixed Zeus address on port
-    /// 24000.
+    /// aHostName is not used; the connection always goes through the Zeus address (setting
+    /// ZEUS_IP_ADDRESS, this machine by default) on port 24000.
     /// </summary>
     public static void ConnectClient(string aHostName)
     {

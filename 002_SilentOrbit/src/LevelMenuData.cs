@@ -62,7 +62,7 @@ public class LevelMenuData : Bolt.EntityBehaviour<IMenuLevelData> {
 		state.AddCallback("mapScene", OnMapChanged);
 		state.AddCallback("aiDifficulty", OnBotDifficultyChanged);
 		state.AddCallback("additionalInfo", OnAdditionalInfoChanged);
-		// Both countdown properties share a handler that does nothing.
+		// Both countdown properties share a handler that tells the menus when the countdown started.
 		state.AddCallback("lastCountdownTime", OnCountdownMenuChanged);
 		state.AddCallback("lastCountdownMenu", OnCountdownMenuChanged);
 		state.AddCallback("currentSelectorIndex", OnSelectorIndexChanged );
@@ -78,7 +78,9 @@ public class LevelMenuData : Bolt.EntityBehaviour<IMenuLevelData> {
 	}
 	
 	private void OnCountdownMenuChanged()
-	{}
+	{
+		GlobalEvents.Dispatch(CountdownStartedEvent, state.lastCountdownTime, state.lastCountdownMenu);
+	}
 	
 	public void ChangeCurrentIndex( int aCurrentIndex )
 	{

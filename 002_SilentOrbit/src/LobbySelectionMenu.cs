@@ -308,7 +308,7 @@ public class LobbySelectionMenu : AbstractMenuWithItems
 
 		CancelTransitionWithCondition();
 
-		StartCoroutine (RefreshPeriodic ());
+		StartCoroutine ("RefreshPeriodic");
 	}
 
 	private void CreateNewLobby()
@@ -326,7 +326,7 @@ public class LobbySelectionMenu : AbstractMenuWithItems
 	{
 		mLobbyJoined = false;
 		
-		StartCoroutine(WaitForFailure());
+		StartCoroutine("WaitForFailure");
 		
 		SteamLobbyManager.Instance.OnLobbyJoinedEvent += OnLobbyJoined;
 		
@@ -402,7 +402,7 @@ public class LobbySelectionMenu : AbstractMenuWithItems
 		// Only the first local player's controls drive this menu.
 		mControls = new AbstractControls[1]{ ControlsManager.Instance.GetControlsByInstanceId(DataManager.Instance.PlayingCharacters[0].inputInstanceId) };
 
-		StartCoroutine (RefreshPeriodic ());
+		StartCoroutine ("RefreshPeriodic");
 	}
 
 	/// <summary>
@@ -429,7 +429,7 @@ public class LobbySelectionMenu : AbstractMenuWithItems
 
 	private void GetLobbies()
 	{
-		StartCoroutine(WaitForLobbiesRequest());
+		StartCoroutine("WaitForLobbiesRequest");
 		
 		mLocked = true;
 		

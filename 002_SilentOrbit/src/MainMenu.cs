@@ -404,10 +404,10 @@ public class MainMenu : AbstractMenuWithItems
 			mAnimatedMenu.Play("MainMenuDown");
 		}
 
-		FillWithOffset(mCurrentIndex);
 		AudioController.Play(ESound.MainMenuChange.ToString());
 
 		base.ChangeItem(aMovement);
+		FillWithOffset(mCurrentIndex);
 	}
 
 	public override void PlayNextSound()

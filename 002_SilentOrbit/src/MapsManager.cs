@@ -81,7 +81,7 @@ public class MapsManager: MonoBehaviour
 	{
 		MapMetaData aResult;
 
-        Stream stream = File.Open(filePath, FileMode.Open);
+        using Stream stream = File.Open(filePath, FileMode.Open);
         var formatter = new BinaryFormatter();
         aResult = (MapMetaData)formatter.Deserialize(stream);
         stream.Close();
@@ -190,7 +190,7 @@ public class MapsManager: MonoBehaviour
 	{
 		List<SavedObject> aSavedObjects = null;
 
-        Stream stream = File.Open(Application.dataPath + @"/StreamingAssets/Data/MapData/" + aMapName + MAP_EXTENSION, FileMode.Open);
+        using Stream stream = File.Open(Application.dataPath + @"/StreamingAssets/Data/MapData/" + aMapName + MAP_EXTENSION, FileMode.Open);
         var formatter = new BinaryFormatter();
 		aSavedObjects = (List<SavedObject>)formatter.Deserialize(stream);
         stream.Close();		

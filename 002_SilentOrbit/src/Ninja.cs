@@ -144,7 +144,7 @@ public class Ninja : CharacterAI {
 
 		CharacterManager.Instance.RemoveNinja(this);
 		if (mOwnerAI != null) {
-			mOwnerAI.AddNinja(this);
+			mOwnerAI.RemoveNinja(this);
 			mOwnerAI = null;
 		}
 

@@ -21,7 +21,7 @@ public class ResolutionSelector : SelectorMenuItem
         mResolutionItems = new List<Resolution>(Screen.resolutions);
         
         // -1 when the current screen size is not in the supported list; the selection is then left
-        // unset.
+        // unset and a confirm keeps the current size.
         mCurrentSelected = mResolutionItems.FindIndex(res => res.width == Screen.currentResolution.width
                                                   && res.height == Screen.currentResolution.height);
         
@@ -32,6 +32,7 @@ public class ResolutionSelector : SelectorMenuItem
         }
         else
         {
+            mCurrentResolution = Screen.currentResolution;
             Debug.Log("Resolution not supported");
         }
     }

@@ -95,7 +95,7 @@ public class SteamLobbyManager : ChainsawBehaviour
     {
         if (obj.steamID == SteamUser.GetSteamID().m_SteamID)
         {
-            SteamMatchmaking.LeaveLobby(mCurrentLobbyID);
+            LeaveLobby();
             BaseTransitioningMenu.ForceTransitionToMenu(LobbySelectionMenu.Instance);
         }
     }

@@ -118,7 +118,7 @@ public class SteamNewTeamSelectionMenu : NewTeamSelectionMenu
 			}
 
 			++lPlayersCount;
-			mAvailableSkins.Remove(lData.skinId + 1);
+			mAvailableSkins.Remove(lData.skinId);
 		}
 
 		SetupBots(lPlayersCount);

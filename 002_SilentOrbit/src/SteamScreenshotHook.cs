@@ -8,6 +8,8 @@ public class SteamScreenshotHook : ChainsawBehaviour
 
     void Start()
     {
+        mScreenshotCallback = Steamworks.Callback<Steamworks.ScreenshotRequested_t>.Create(OnScreenshotRequest);
+        Steamworks.SteamScreenshots.HookScreenshots(true);
     }
     
     void Update()

@@ -205,11 +205,10 @@ public class WallManager : ChainsawBehaviour
 
 	public void AddTempWall(Vector3 aPosition)
 	{
-		// Floors x and y and zeroes z, but GetWallId reads x and z.
 		aPosition.Set(
 			(int)Mathf.Floor(aPosition.x),
 			(int)Mathf.Floor(aPosition.y),
-			0);
+			(int)Mathf.Floor(aPosition.z));
 		Vector2 id = GetWallId(aPosition);
 		if(Pathfinder2D.Instance.IsTileWalkable(id))
 		{
@@ -224,7 +223,7 @@ public class WallManager : ChainsawBehaviour
 		aPosition.Set(
 			(int)Mathf.Floor(aPosition.x),
 			(int)Mathf.Floor(aPosition.y),
-			0);
+			(int)Mathf.Floor(aPosition.z));
 		Vector2 id = GetWallId(aPosition);
 		return Pathfinder2D.Instance.IsTileWalkable(id);
 	}

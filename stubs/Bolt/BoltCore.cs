@@ -184,13 +184,11 @@ namespace Bolt
 
     public static class Zeus
     {
-        // No master server runs in this process: the address the code names is replaced by the setting
-        // BOLT_ZEUS_ADDRESS (default 127.0.0.1), and nothing is sent.
+        // No master server runs in this process: the endpoint given is recorded and nothing is sent.
         public static UdpEndPoint EndPoint { get; private set; }
         public static void Connect(UdpEndPoint endpoint)
         {
-            var a = Environment.GetEnvironmentVariable("BOLT_ZEUS_ADDRESS");
-            EndPoint = new UdpEndPoint(string.IsNullOrEmpty(a) ? UdpIPv4Address.Localhost : UdpIPv4Address.Parse(a), endpoint.Port);
+            EndPoint = endpoint;
             BoltLog.Info("Zeus: master server " + EndPoint + " is not reachable from this process");
         }
     }

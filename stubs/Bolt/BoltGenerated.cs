@@ -29,6 +29,8 @@ public static class BoltPrefabs
     public static readonly PrefabId PowerUp_Cannon = new PrefabId(21);
     public static readonly PrefabId PowerUp_Crossbow = new PrefabId(22);
     public static readonly PrefabId Soul = new PrefabId(23);
+    public static readonly PrefabId LevelMenuData = new PrefabId(24);
+    public static readonly PrefabId PlayerMenuData = new PrefabId(25);
 }
 
 public interface ICharacterState : IState { string userName { get; set; } bool isWalking { get; set; } bool holdingAttack { get; set; } bool hasHorse { get; set; } bool hasUnicorn { get; set; } bool shielded { get; set; } NetworkTransform transform { get; } void Attack(); System.Action OnAttack { get; set; } }
@@ -119,6 +121,12 @@ namespace Bolt
         public virtual void OnEvent(CapturableDroppedResponse evnt) { }
         public virtual void OnEvent(CapturablePickedUpResponse evnt) { }
         public virtual void OnEvent(CharacterSelectionRequest evnt) { }
+        public virtual void OnEvent(CharacterSelectionResponse evnt) { }
+        public virtual void OnEvent(ConsoleOnlineMenuConfirm evnt) { }
+        public virtual void OnEvent(CreateLevelDataForUID evnt) { }
+        public virtual void OnEvent(RandomizeMapNotification evnt) { }
+        public virtual void OnEvent(RandomizeTeamNotification evnt) { }
+        public virtual void OnEvent(TeamChangeResponse evnt) { }
         public virtual void OnEvent(ClientReadyToLoadMapNotification evnt) { }
         public virtual void OnEvent(DestroyHorseResponse evnt) { }
         public virtual void OnEvent(DestroyShieldResponse evnt) { }

@@ -52,6 +52,11 @@ namespace InControl
 
 		public void SetControlValue(InputControlType type, float value) { GetControl(type).RawValue = value; }
 
+		// The motors' strength the game last set (0 = still); the host reads it.
+		public float LeftMotor, RightMotor;
+		public void Vibrate(float intensity) { LeftMotor = RightMotor = intensity; }
+		public void StopVibration() { LeftMotor = RightMotor = 0f; }
+
 		public virtual void Update(ulong tick)
 		{
 			var values = new Dictionary<InputControlType, float>();

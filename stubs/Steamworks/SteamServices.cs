@@ -73,7 +73,12 @@ namespace Steamworks
 	public static class SteamScreenshots
 	{
 		static uint sLast;
-		static SteamScreenshots() { UnityEngine.Engine.Resetting += () => sLast = 0; }
+		static bool sHooked;
+		static SteamScreenshots() { UnityEngine.Engine.Resetting += () => { sLast = 0; sHooked = false; }; }
+
+		public static void HookScreenshots(bool bHook) { sHooked = bHook; }
+		// The overlay's screenshot key: a game that hooks screenshots is asked for one (nothing is drawn here otherwise).
+		public static void TriggerScreenshot() { if (sHooked) SteamAPI.Post(new ScreenshotRequested_t()); }
 
 		// Writes the top-down packed RGB image as a PNG file into STEAM_SCREENSHOT_DIR.
 		public static ScreenshotHandle WriteScreenshot(byte[] pubRGB, uint cubRGB, int nWidth, int nHeight)

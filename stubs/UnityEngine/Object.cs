@@ -47,7 +47,8 @@ namespace UnityEngine
 
         public static Object FindObjectOfType(Type type) { var l = Engine.FindAll(type, false, true); return l.Count > 0 ? l[0] : null; }
         public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-        public static Object[] FindObjectsOfType(Type type) { return Engine.FindAll(type, false).ToArray(); }
+        // The array's element type is the type asked for, as the engine's (callers cast it with `as T[]`).
+        public static Object[] FindObjectsOfType(Type type) { var l = Engine.FindAll(type, false); var a = (Object[])Array.CreateInstance(type, l.Count); l.CopyTo(a); return a; }
         public static T[] FindObjectsOfType<T>() where T : Object
         {
             var l = new List<T>(); foreach (var o in Engine.FindAll(typeof(T), false)) l.Add((T)o); return l.ToArray();
