@@ -217,9 +217,7 @@ public class AbstractLeaderboardMenu : AbstractMenuWithItems
 
 	protected override void Update()
 	{
-		// Movement is always turned off here, so the base update never moves the selection on this
-		// screen.
-		this.mCanMove = false;
+		// Movement stays off until the rows are populated.
 		if (!this.mPopulated)
 		{
 			this.mCanMove = false;

@@ -62,8 +62,8 @@ public class BaseChallengeHud : ChainsawBehaviour
     {
         get
         {
-            // Unlike the HUD, this passes whole seconds.
-            return StringUtil.StringifyTime(Mathf.FloorToInt(CurrentTime), true);
+            // Milliseconds as the HUD shows them, without the milliseconds part.
+            return StringUtil.StringifyTime(Mathf.FloorToInt(CurrentTime * 1000.0f), true);
         }
     }
 }

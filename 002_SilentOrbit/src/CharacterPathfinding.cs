@@ -162,7 +162,7 @@ public class CharacterPathfinding : Pathfinding2D
     }
 
     /// <summary>
-    /// Targets are clamped into the map rectangle on x and y before pathing. Calls are ignored on
+    /// Targets are clamped into the map rectangle on x and z before pathing. Calls are ignored on
     /// clients, when inactive or once the game has ended.
     /// </summary>
     public void MoveTo(Vector3 aTarget)
@@ -185,10 +185,10 @@ public class CharacterPathfinding : Pathfinding2D
         else if (aTarget.x > Pathfinder2D.Instance.MapLimit.xMax)
             aTarget.x = Pathfinder2D.Instance.MapLimit.xMax;
 
-        if (aTarget.y < Pathfinder2D.Instance.MapLimit.yMin)
-            aTarget.y = Pathfinder2D.Instance.MapLimit.yMin;
-        else if (aTarget.y > Pathfinder2D.Instance.MapLimit.yMax)
-            aTarget.y = Pathfinder2D.Instance.MapLimit.yMax;
+        if (aTarget.z < Pathfinder2D.Instance.MapLimit.yMin)
+            aTarget.z = Pathfinder2D.Instance.MapLimit.yMin;
+        else if (aTarget.z > Pathfinder2D.Instance.MapLimit.yMax)
+            aTarget.z = Pathfinder2D.Instance.MapLimit.yMax;
 
         if (mIsForcingDirectMove)
         {

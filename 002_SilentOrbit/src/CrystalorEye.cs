@@ -210,8 +210,8 @@ public class CrystalorEye : ChainsawBehaviour, IHitable {
 	}
 
 	private void ResumeIdle() {
-		mPoissonAnimation.CrossFade("Hit");
-		mShadow.CrossFade("Hit");
+		mPoissonAnimation.CrossFade("Idle");
+		mShadow.CrossFade("Idle");
 	}
 
 	private void Kill() {

@@ -170,7 +170,7 @@ public class Goal : ChainsawBehaviour
         mTempVector3_1 *= 5;
         mTempVector3_1 += mGoalManager.transform.position;
 
-        if (Pathfinder2D.Instance.MapLimit.Contains(mTempVector3_1) == true)
+        if (Pathfinder2D.Instance.MapLimit.Contains(new Vector2(mTempVector3_1.x, mTempVector3_1.z)) == true)
         {
             return mTempVector3_1;
         }
@@ -182,22 +182,22 @@ public class Goal : ChainsawBehaviour
                 tempInt = -tempInt;
             }
 
-            // Rotates the absolute point, not the offset, by 90 degrees about the origin in the XY
+            // Rotates the absolute point, not the offset, by 90 degrees about the origin in the XZ
             // plane, with a random sign.
             float tempFloat = mTempVector3_1.x;
-            mTempVector3_1.x = -mTempVector3_1.y;
-            mTempVector3_1.y = tempFloat;
+            mTempVector3_1.x = -mTempVector3_1.z;
+            mTempVector3_1.z = tempFloat;
 
             mTempVector3_1 *= tempInt;
 
-            if (Pathfinder2D.Instance.MapLimit.Contains(mTempVector3_1) == true)
+            if (Pathfinder2D.Instance.MapLimit.Contains(new Vector2(mTempVector3_1.x, mTempVector3_1.z)) == true)
             {                
                 return mTempVector3_1;
             }
             else
             {
                 mTempVector3_1 *= -1;
-                if (Pathfinder2D.Instance.MapLimit.Contains(mTempVector3_1) == true)
+                if (Pathfinder2D.Instance.MapLimit.Contains(new Vector2(mTempVector3_1.x, mTempVector3_1.z)) == true)
                 {
                     return mTempVector3_1;
                 }

@@ -18,8 +18,9 @@ public class JailZone : ChainsawBehaviour, IContainsAdditionalData
 	void OnTriggerEnter(Collider aCollider)
 	{
 		mTempCharacter = aCollider.GetComponent<Character>();
-		// A character is jailed when it enters a zone belonging to the other team.
-		if(!mTempCharacter.IsJailed && mTempCharacter.TeamId != mTeamId) {
+		// A character is jailed when it enters a zone belonging to the other team; other colliders
+		// (a sword, a bot's front trigger) are let through.
+		if(mTempCharacter != null && !mTempCharacter.IsJailed && mTempCharacter.TeamId != mTeamId) {
 			mTempCharacter.IsJailed = true;
 		}
 	}
@@ -27,7 +28,7 @@ public class JailZone : ChainsawBehaviour, IContainsAdditionalData
 	void OnTriggerExit(Collider aCollider)
 	{
 		mTempCharacter = aCollider.GetComponent<Character>();
-		if(mTempCharacter.TeamId != mTeamId) {
+		if(mTempCharacter != null && mTempCharacter.TeamId != mTeamId) {
 			mTempCharacter.IsJailed = false;
 		}
 	}

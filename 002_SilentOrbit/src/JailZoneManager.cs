@@ -56,12 +56,10 @@ public class JailZoneManager : ChainsawBehaviour
 		JailDoorButton[] buttons = FindObjectsOfType (typeof(JailDoorButton)) as JailDoorButton[];
 		for(int i=0;i<buttons.Length;i++)
 		{
-			if(buttons[0].mTeamId == 1) {
-				mBlueDoorButton = buttons[0];
-				mRedDoorButton = buttons[1];
+			if(buttons[i].mTeamId == 1) {
+				mBlueDoorButton = buttons[i];
 			} else {
-				mBlueDoorButton = buttons[1];
-				mRedDoorButton = buttons[0];
+				mRedDoorButton = buttons[i];
 			}
 		}
 	}

@@ -88,7 +88,7 @@ public class PG_LastManStanding : PG_GoToTarget {
 						}
 						else
 						{
-							mClosestEnemyOfClosestEnemy = CharacterManager.Instance.GetClosestEnemyAlive(mGoalManager.CharacterAI.TeamId, mGoalManager.ClosestEnemy.transform.position);
+							mClosestEnemyOfClosestEnemy = CharacterManager.Instance.GetClosestEnemyAlive(mGoalManager.ClosestEnemy.TeamId, mGoalManager.ClosestEnemy.transform.position);
 							if (mClosestEnemyOfClosestEnemy != null)
 							{
 								mTempVector3_2 = mGoalManager.transform.position - mClosestEnemyOfClosestEnemy.transform.position;

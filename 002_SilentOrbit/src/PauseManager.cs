@@ -183,6 +183,9 @@ public class PauseManager : ChainsawBehaviour
 		iTween.Resume();
 		AudioController.UnpauseAll();
 
+		// Presses the other players made while paused stay latched in their controls (nothing
+		// clears them then); dropped here so they do not pause the game again at once.
+		ControlsManager.Instance.AllControls.ForEach(c => c.ClearControls());
 		mIsGamePaused = false;
 
 		if (mPausingPlayer != null && mPausingPlayer.player != null)

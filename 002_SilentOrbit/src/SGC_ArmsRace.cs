@@ -131,6 +131,7 @@ public class SGC_ArmsRace : SecondaryGoalController
 					this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindPowerUp);
 					this.SetOccupied();
 				}
+				return;
 			}
 			else if ((double)this.mWeaponDistanceSqr < (double)this.mPowerUpDistanceSqr)
 			{
@@ -141,7 +142,7 @@ public class SGC_ArmsRace : SecondaryGoalController
 				flag = false;
 			}
 		}
-		else if (flag)
+		if (flag)
 		{
 			this.mChosenClosestWeapon = this.mClosestWeapon;
 			this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindWeapon);

@@ -130,6 +130,7 @@ public class SGC_Domination : SecondaryGoalController
 						this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindPowerUp);
 						this.SetOccupied();
 					}
+					return;
 				}
 				else if ((double)this.mWeaponDistanceSqr < (double)this.mPowerUpDistanceSqr)
 				{
@@ -140,7 +141,7 @@ public class SGC_Domination : SecondaryGoalController
 					flag = false;
 				}
 			}
-			else if (flag)
+			if (flag)
 			{
 				this.mChosenClosestWeapon = this.mClosestWeapon;
 				this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindWeapon);

@@ -158,6 +158,7 @@ public class SGC_Flag : SecondaryGoalController
 				{
 					this.FindPowerUp();
 				}
+				return;
 			}
 			else if ((double)this.mWeaponDistanceSqr < (double)this.mPowerUpDistanceSqr)
 			{
@@ -168,7 +169,7 @@ public class SGC_Flag : SecondaryGoalController
 				flag = false;
 			}
 		}
-		else if (flag)
+		if (flag)
 		{
 			this.FindWeapon();
 		}
@@ -218,6 +219,7 @@ public class SGC_Flag : SecondaryGoalController
 				{
 					this.FindPowerUp();
 				}
+				return;
 			}
 			else if ((double)this.mWeaponDistanceSqr < (double)this.mPowerUpDistanceSqr)
 			{
@@ -228,7 +230,7 @@ public class SGC_Flag : SecondaryGoalController
 				flag = false;
 			}
 		}
-		else if (flag)
+		if (flag)
 		{
 			this.FindWeapon();
 		}

@@ -129,6 +129,7 @@ public class SGC_Gladiator : SecondaryGoalController
 						this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindPowerUp);
 						this.SetOccupied();
 					}
+					return;
 				}
 				else if ((double)this.mWeaponDistanceSqr < (double)this.mPowerUpDistanceSqr)
 				{
@@ -139,7 +140,7 @@ public class SGC_Gladiator : SecondaryGoalController
 					flag = false;
 				}
 			}
-			else if (flag)
+			if (flag)
 			{
 				this.mChosenClosestWeapon = this.mClosestWeapon;
 				this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindWeapon);

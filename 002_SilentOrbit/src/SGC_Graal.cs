@@ -147,6 +147,7 @@ public class SGC_Graal : SecondaryGoalController
 					this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindPowerUp);
 					this.SetOccupied();
 				}
+				return;
 			}
 			else if ((double)this.mWeaponDistanceSqr < (double)this.mPowerUpDistanceSqr)
 			{
@@ -157,7 +158,7 @@ public class SGC_Graal : SecondaryGoalController
 				flag = false;
 			}
 		}
-		else if (flag)
+		if (flag)
 		{
 			this.mChosenClosestWeapon = this.mClosestWeapon;
 			this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindWeapon);
@@ -213,6 +214,7 @@ public class SGC_Graal : SecondaryGoalController
 					this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindPowerUp);
 					this.SetOccupied();
 				}
+				return;
 			}
 			else if ((double)this.mWeaponDistanceSqr < (double)this.mPowerUpDistanceSqr)
 			{
@@ -223,7 +225,7 @@ public class SGC_Graal : SecondaryGoalController
 				flag = false;
 			}
 		}
-		else if (flag)
+		if (flag)
 		{
 			this.mChosenClosestWeapon = this.mClosestWeapon;
 			this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindWeapon);

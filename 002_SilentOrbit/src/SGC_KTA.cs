@@ -139,11 +139,10 @@ public class SGC_KTA : SecondaryGoalController
                     mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindPowerUp);
                     SetOccupied();
 				}
+				return;
 			}
 			else if(mWeaponDistanceSqr < mPowerUpDistanceSqr)
 			{
-				// These branches only clear a local flag and add no goal, so on a clear winner
-				// nothing is chosen this call.
 				powerUpGoalPossible = false;
 			}
 			else
@@ -151,7 +150,7 @@ public class SGC_KTA : SecondaryGoalController
 				weaponGoalPossible = false;
 			}
 		}
-		else if(weaponGoalPossible)
+		if(weaponGoalPossible)
 		{
             mChosenClosestWeapon = mClosestWeapon;
 

@@ -136,11 +136,10 @@ public class SGC_LMS : SecondaryGoalController
                     mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindPowerUp);
                     SetOccupied();
 				}
+				return;
 			}
 			else if(mWeaponDistanceSqr < mPowerUpDistanceSqr)
 			{
-				// Only the local flag changes here, so no goal is added when one pickup is clearly
-				// nearer.
 				powerUpGoalPossible = false;
 			}
 			else
@@ -148,7 +147,7 @@ public class SGC_LMS : SecondaryGoalController
 				weaponGoalPossible = false;
 			}
 		}
-		else if(weaponGoalPossible)
+		if(weaponGoalPossible)
 		{
             mChosenClosestWeapon = mClosestWeapon;
 

@@ -146,10 +146,10 @@ public class SGC_Moba : SecondaryGoalController
                     mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindPowerUp);
                     SetOccupied();
 				}
+				return;
 			}
 			else if(mWeaponDistanceSqr < mPowerUpDistanceSqr)
 			{
-				// These branches only change a local flag, so no goal is added here.
 				powerUpGoalPossible = false;
 			}
 			else
@@ -157,7 +157,7 @@ public class SGC_Moba : SecondaryGoalController
 				weaponGoalPossible = false;
 			}
 		}
-		else if(weaponGoalPossible)
+		if(weaponGoalPossible)
 		{
             mChosenClosestWeapon = mClosestWeapon;
 

@@ -139,10 +139,10 @@ public class SGC_SerialKiller : SecondaryGoalController
 
                     mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindPowerUp);
                 }
+                return;
             }
             else if (mWeaponDistanceSqr < mPowerUpDistanceSqr)
             {
-                // Only local flags change here, so no goal is added this call.
                 powerUpGoalPossible = false;
             }
             else
@@ -150,7 +150,7 @@ public class SGC_SerialKiller : SecondaryGoalController
                 weaponGoalPossible = false;
             }
         }
-        else if (weaponGoalPossible)
+        if (weaponGoalPossible)
         {
             mChosenClosestWeapon = mClosestWeapon;
             mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindWeapon);

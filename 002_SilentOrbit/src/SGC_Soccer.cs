@@ -141,6 +141,7 @@ public class SGC_Soccer : SecondaryGoalController
                     mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindPowerUp);
                     SetOccupied();
 				}
+				return;
 			}
 			else if(mWeaponDistanceSqr < mPowerUpDistanceSqr)
 			{
@@ -151,7 +152,7 @@ public class SGC_Soccer : SecondaryGoalController
 				weaponGoalPossible = false;
 			}
 		}
-		else if(weaponGoalPossible)
+		if(weaponGoalPossible)
 		{
             mChosenClosestWeapon = mClosestWeapon;
 

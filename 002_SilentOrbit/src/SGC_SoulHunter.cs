@@ -138,10 +138,10 @@ public class SGC_SoulHunter : SecondaryGoalController
 					mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindPowerUp);
                     SetOccupied();
 				}
+				return;
 			}
 			else if(mWeaponDistanceSqr < mPowerUpDistanceSqr)
 			{
-				// Only the local flag changes here, so a clear winner adds no goal.
 				powerUpGoalPossible = false;
 			}
 			else
@@ -149,7 +149,7 @@ public class SGC_SoulHunter : SecondaryGoalController
 				weaponGoalPossible = false;
 			}
 		}
-		else if(weaponGoalPossible)
+		if(weaponGoalPossible)
 		{
             mChosenClosestWeapon = mClosestWeapon;
 

@@ -18,7 +18,7 @@ public class SG_MedicGun : SG_GoToTarget {
 	}
 
 	public override void Enter() {
-		base.Exit();
+		base.Enter();
 		mUpdateTargetDelay = 0.8f;
 	}
 

@@ -37,6 +37,7 @@ public class XboxOneOnlineCharacterSelectionMenu : CharacterSelectionMenu
     protected override void Start()
     {
         base.Start();
+        GlobalEvents.RegisterEvent(LevelMenuData.CountdownStartedEvent, OnCountdownStarted);
     }    
 
     private void OnCountdownStarted(GlobalEventObject obj)

@@ -45,7 +45,7 @@ public class XboxOneOnlineCharacterSelectionSlot : CharacterSelectionSlot
     {
         if (mJoined.CanJoin())
         {
-            var evnt = CharacterSelectionRequest.Create(GlobalTargets.OthersOnOrder);
+            var evnt = CharacterSelectionRequest.Create(GlobalTargets.OnlyServer);
             evnt.skinId = mCurrentSkin;
             evnt.uid = mData.state.UID;
             evnt.Send();

@@ -42,6 +42,7 @@ public static class BoltNetwork
 
     // ---- host/test API ----
     public static void RegisterPrefab(PrefabId id, GameObject prefab) { PrefabDatabase.Register(id, prefab); }
+    internal static void Later(Action a) { later.Add(a); }
     // Runs the deferred work now (what the poller does each Update), e.g. for a host that drives no frames.
     public static void Poll()
     {
@@ -192,7 +193,9 @@ public static class BoltNetwork
         entityList.Add(e);
         if (e.persistThroughSceneLoads) Object.DontDestroyOnLoad(e.gameObject);
         e.EnsureState(null);
+        e.attaching = true;
         foreach (var b in e.Behaviours()) Safe(b.Attached);
+        e.attaching = false;
         Each(l => l.EntityAttached(e));
     }
 
@@ -302,7 +305,7 @@ public class BoltEntity : MonoBehaviour
     public bool persistThroughSceneLoads;
     internal PrefabId pid;
     [NonSerialized] internal NetworkId nid;
-    [NonSerialized] internal bool attached, control;
+    [NonSerialized] internal bool attached, control, attaching;
     [NonSerialized] internal object state;
 
     public bool isAttached { get { return attached; } }

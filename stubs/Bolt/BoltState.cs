@@ -1,6 +1,7 @@
 // Stand-in for the Bolt network library's entity states: one concrete state per entity, made at run time for its
 // I*State interface (System.Reflection.DispatchProxy). Properties hold values (strings start as ""); setting one to
-// a different value calls its AddCallback handlers at once; a trigger method Xxx() calls the OnXxx delegate;
+// a different value calls its AddCallback handlers at once (at the next frame when set inside Attached, and for a handler
+// added in the frame of the change, as the library raises callbacks in its next update); a trigger method Xxx() calls the OnXxx delegate;
 // arrays are fixed-size NetworkArray_Objects (size from [BoltArray]); transform is a NetworkTransform.
 using System;
 using System.Collections;
@@ -47,6 +48,7 @@ namespace Bolt
     {
         readonly Dictionary<string, object> values = new Dictionary<string, object>();
         readonly Dictionary<string, List<Delegate>> callbacks = new Dictionary<string, List<Delegate>>();
+        readonly Dictionary<string, int> changed = new Dictionary<string, int>();
         Type iface;
         public BoltEntity Entity { get; private set; }
 
@@ -65,6 +67,8 @@ namespace Bolt
                 var path = (string)args[0];
                 if (!callbacks.TryGetValue(path, out var l)) callbacks[path] = l = new List<Delegate>();
                 if (n == "AddCallback") l.Add((Delegate)args[1]); else l.Remove((Delegate)args[1]);
+                // A handler added in the frame its property changed still hears of it at the library's next update.
+                if (n == "AddCallback" && changed.TryGetValue(path, out var f) && f == Time.frameCount) { var d = (Delegate)args[1]; BoltNetwork.Later(() => Raise(d, path)); }
                 return null;
             }
             if (n.StartsWith("get_")) return Get(n.Substring(4), m.ReturnType);
@@ -73,15 +77,23 @@ namespace Bolt
                 var p = n.Substring(4);
                 var old = Get(p, m.GetParameters()[0].ParameterType);
                 values[p] = args[0];
+                if (!Equals(old, args[0])) changed[p] = Time.frameCount;
                 if (!Equals(old, args[0]) && callbacks.TryGetValue(p, out var l))
-                    foreach (var d in l.ToArray())
-                        try { if (d is PropertyCallbackSimple s) s(); else if (d is PropertyCallback c) c((IState)(object)this, p, null); }
-                        catch (Exception e) { Debug.LogException(e); }
+                {
+                    Action raise = () => { foreach (var d in l.ToArray()) Raise(d, p); };
+                    if (Entity != null && Entity.attaching) BoltNetwork.Later(raise); else raise();
+                }
                 return null;
             }
             // A trigger: Xxx() raises the OnXxx callback.
             if (values.TryGetValue("On" + n, out var t) && t is Action a) a();
             return null;
+        }
+
+        void Raise(Delegate d, string p)
+        {
+            try { if (d is PropertyCallbackSimple s) s(); else if (d is PropertyCallback c) c((IState)(object)this, p, null); }
+            catch (Exception e) { Debug.LogException(e); }
         }
 
         object Get(string p, Type type)

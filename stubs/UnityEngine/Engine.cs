@@ -514,7 +514,8 @@ namespace UnityEngine
             {
                 if (i.cancelled) continue;
                 if (i.owner == null) { i.cancelled = true; continue; }
-                if (Time.now + 1e-6 < i.at || !i.owner.go.activeInHierarchy) continue;
+                // As the engine does, an Invoke runs on an inactive object too (only coroutines stop with it).
+                if (Time.now + 1e-6 < i.at) continue;
                 if (i.rate >= 0) i.at += Math.Max(i.rate, 0); else i.cancelled = true;
                 var m = FindMethod(i.owner.GetType(), i.name, false);
                 if (m == null || m.GetParameters().Length != 0) Debug.LogError("Trying to Invoke method: " + i.owner.GetType().Name + "." + i.name + " couldn't be called.");
