@@ -46,9 +46,8 @@ public class BossLeaderboardData : ChainsawBehaviour, IContainsAdditionalData
 		{
 			mData.Add(aKey, 0);
 		}
-		// Keeps the highest value seen; a first negative value is stored as 0 because the key
-		// starts at 0.
-		mData[aKey] = Mathf.Max(mData[aKey], aValue);
+		// Caps the value at aValue, the most the level holds.
+		mData[aKey] = Mathf.Min(mData[aKey], aValue);
 	}
 
 	public int GetData(ELeaderboardData aKey)

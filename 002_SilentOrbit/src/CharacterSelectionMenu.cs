@@ -95,7 +95,9 @@ public class CharacterSelectionMenu : BaseCharacterSelectionMenu
 	{
 		CharacterSelectionSlot lSlot = base.HandlePlayerJoin(aControls) as CharacterSelectionSlot;
 
-		lSlot.SetToCharacterFromDataWithControls( GetUnselectedSkin(), aControls );
+		// No slot is left for a ninth player; the base gives null then.
+		if( lSlot != null )
+			lSlot.SetToCharacterFromDataWithControls( GetUnselectedSkin(), aControls );
 
 		return lSlot;
 	}

@@ -40,8 +40,9 @@ public class DestructibleWall : DynamicGridObject
 		        break;
     	}
     	
-    	// The shadow is a sibling under the parent, found by name; a missing one is allowed.
-    	var shadow = transform.parent.gameObject.GetChildByName(SHADOW);
+    	// The shadow is a sibling under the parent, found by name; a missing one is allowed, and a
+    	// temporary wall has no parent.
+    	var shadow = transform.parent == null ? null : transform.parent.gameObject.GetChildByName(SHADOW);
     	if (shadow != null)
     		shadow.SetActive(false);
     	

@@ -42,8 +42,7 @@ public class DominationScoring : AbstractTeamScoring
 		mOtherScore = 0;
 		mZoneScore = 0;
 		
-		// Writes under the player id while the other updates use the team id.
-		mUI.SetScoreForPlayer(mCharacter.Id, TeamScore);
+		mUI.SetScoreForPlayer(mCharacter.TeamId, TeamScore);
 	}
 
 	public void AddPointsForDomination (DominationZone aZone)

@@ -64,6 +64,9 @@ public class DominationZone : Bolt.EntityBehaviour<IEmptyState>
 			return;
 
 		mTempCharacterInZone = aCollider.GetComponent<Character>();
+		// A knight's sword or any other non-character collider takes nothing.
+		if(mTempCharacterInZone == null)
+			return;
 
 		// A capture only happens when the zone is empty or the entering character is on a
 		// different team than the current holder, so a teammate entering never resets the timer.

@@ -146,7 +146,8 @@ public class KSConsoleActions : MonoBehaviour
         DataManager.Instance.CurrentMap = MapsManager.Instance.GetMapByName(args[0]);
         DataManager.Instance.AIDifficulty = EAiDifficulty.Medium;
 
-        //GO!
+        //GO! (behind the transition, as the menus start a map: the level starts when it hides)
+        Transition.Instance.Show();
         KSNetworkUtils.StartServer(45432);
         BoltNetwork.LoadScene(MAP_LOADER);
 

@@ -87,7 +87,7 @@ public class PermadeathLevelObjective : AbstractChallengeLevelObjective
 		mWaveCount ++;
 		if (mWaveCount == 30)
 		{
-			BossLevelObjective.Instance.ChallengeCompleteAchievement(EChallenges.DARK_KNIGHTS);
+			ChallengeCompleteAchievement(EChallenges.DARK_KNIGHTS);
 			Invoke("Win", 1.5f);
 		}
 		else

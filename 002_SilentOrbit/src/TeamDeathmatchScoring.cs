@@ -5,13 +5,13 @@ using Random = UnityEngine.Random;
 public class TeamDeathmatchScoring : AbstractTeamScoring
 {
 	/// <summary>
-	/// Writes under the player id while kills and walls write under the team id.
+	/// Writes under the team id, as kills and walls do.
 	/// </summary>
 	public override void Reset ()
 	{
 		base.Reset();
 
-		mUI.SetScoreForPlayer(mCharacter.Id, TeamScore);
+		mUI.SetScoreForPlayer(mCharacter.TeamId, TeamScore);
 	}
 
     public override void Kill (int aNbrKillsInRow, Character aCharacterKilled)

@@ -34,6 +34,6 @@ public class TeamFlagScoring : AbstractTeamScoring
 	{
 		base.Reset();
 
-		mUI.SetScoreForPlayer(mCharacter.Id, mScore);
+		mUI.SetScoreForPlayer(mCharacter.TeamId, TeamScore);
 	}
 }

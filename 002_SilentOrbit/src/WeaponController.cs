@@ -88,7 +88,7 @@ public class WeaponController : ChainsawBehaviour
 
             Invoke("UseWeaponAfterReactionTime", (mReactionTime + Random.Range(-mHalfReactionTime, mHalfReactionTime)));
         }
-        else
+        else if (mReactionTime <= 0.0f)
         {
             mWeapon.Use();
         }

@@ -77,11 +77,14 @@ namespace Bolt
                 var p = n.Substring(4);
                 var old = Get(p, m.GetParameters()[0].ParameterType);
                 values[p] = args[0];
-                if (!Equals(old, args[0])) changed[p] = Time.frameCount;
-                if (!Equals(old, args[0]) && callbacks.TryGetValue(p, out var l))
+                if (Equals(old, args[0])) return null;
+                // A deferred raise reaches the handlers added until then; otherwise later handlers of this frame are raised on their own.
+                bool later = Entity != null && Entity.attaching && callbacks.ContainsKey(p);
+                if (!later) changed[p] = Time.frameCount;
+                if (callbacks.TryGetValue(p, out var l))
                 {
                     Action raise = () => { foreach (var d in l.ToArray()) Raise(d, p); };
-                    if (Entity != null && Entity.attaching) BoltNetwork.Later(raise); else raise();
+                    if (later) BoltNetwork.Later(raise); else raise();
                 }
                 return null;
             }

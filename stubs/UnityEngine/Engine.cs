@@ -412,7 +412,7 @@ namespace UnityEngine
                     Application.loaded = index; Application.loadedName = name;
                 }
                 if (builders.TryGetValue(name, out var build) && build != null) { try { build(); } catch (Exception e) { Report(e); } }
-                if (!additive) foreach (var b in behaviours.ToArray()) if (b.live) Call(b, CB(b).OnLevelWasLoaded, index);
+                if (!additive) foreach (var b in behaviours.ToArray()) if (b.live && Call(b, CB(b).OnLevelWasLoaded, index) is IEnumerator e) StartCo(b, e, null);   // may be a coroutine, as Start
             }
             finally { loading = false; }
         }

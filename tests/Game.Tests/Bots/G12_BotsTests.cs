@@ -1,23 +1,90 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
-using Xunit.Abstractions;
 
+// Job G12: bots in a running match: goals per mode, secondary goals, weapon use by difficulty, paths on the 2D grid.
 public class G12_BotsTests
 {
-	readonly ITestOutputHelper o;
-	public G12_BotsTests(ITestOutputHelper o) { this.o = o; }
+	static bool InWall(Vector3 p, float x, float z0, float z1) { return Mathf.Abs(p.x - x) < 0.5f && p.z > z0 && p.z < z1; }
 
 	[Fact]
-	public void G12_Scratch()
+	public void G12_LastManStandingBotTakesTheNearerPowerUpThenItsNinjasAndItKillTheKnight()
 	{
-		bool ok = MatchScene.Start(EGameModes.TeamDeathmatch, 1, EAiDifficulty.Easy, 2);
-		o.WriteLine("started " + ok + " bots " + MatchScene.Bots.Length);
-		var bot = MatchScene.Bots.First();
-		var p = MatchScene.Players.First();
-		o.WriteLine("bot " + bot.transform.position + " p " + p.transform.position + " goal " + bot.GoalManager.CurrentPrimaryGoal + " active " + bot.GoalManager.IsActive);
-		for (int i = 0; i < 10; i++) { Engine.Run(0.5f); o.WriteLine("bot " + bot.transform.position + " alive " + bot.IsAlive + " p " + p.transform.position + " alive " + p.IsAlive + " sec " + bot.GoalManager.CurrentSecondaryGoal); }
-		foreach (var e in Engine.Exceptions.Take(5)) o.WriteLine(e.ToString());
-		o.WriteLine("exc " + Engine.Exceptions.Count);
+		Assert.True(BotsScene.Start(EGameModes.LastManStanding, EAiDifficulty.Medium, BotsScene.PowerUpPoint(12, 0), BotsScene.PowerUpPoint(12, 4, true)));
+		var bot = MatchScene.Bots.Single();
+		var knight = MatchScene.Players.Single();
+		Assert.IsType<PG_LastManStanding>(bot.GoalManager.CurrentPrimaryGoal);
+		Assert.IsType<SGC_LMS>(bot.GoalManager.SecondaryGoalController);
+
+		// Boots 6 units away, a ninja power-up 10 units away: the picker sends the bot to the nearer one, which it picks up.
+		PowerUpManager.Instance.SpawnCustomPowerUp(EPowerUp.Boots);
+		PowerUpManager.Instance.SpawnCustomPowerUp(EPowerUp.Ninja);
+		Assert.True(MatchScene.RunUntil(() => bot.GoalManager.CurrentSecondaryGoal is SG_FindPowerUp, 2f));
+		Assert.True(MatchScene.RunUntil(() => bot.PowerUpController.BootsCount == 1, 5f));
+
+		// Then the ninjas: its four ninjas run their own goal; the knight is hunted down and killed.
+		Assert.True(MatchScene.RunUntil(() => bot.NinjasOwned.Count == 4, 15f));
+		Assert.All(bot.NinjasOwned, n => Assert.IsType<PG_Ninja>(n.GoalManager.CurrentPrimaryGoal));
+		Assert.True(MatchScene.RunUntil(() => !knight.IsAlive, 20f));
+		Assert.True(bot.IsAlive);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void G12_PickerChoosesTheNearerOfAWeaponAndAPowerUpBothInReach()
+	{
+		// Off the way to the knight: a sword upgrade 10 units away, boots 6 units away (both within the pickers' reach of ~17 units, not tied).
+		Assert.True(BotsScene.Start(EGameModes.LastManStanding, EAiDifficulty.Medium, BotsScene.PowerUpPoint(12, 0), BotsScene.PowerUpPoint(12, 4, true)));
+		var bot = MatchScene.Bots.Single();
+		PowerUpManager.Instance.SpawnCustomPowerUp(EPowerUp.Sword);
+		PowerUpManager.Instance.SpawnCustomPowerUp(EPowerUp.Boots);
+		Assert.True(MatchScene.RunUntil(() => bot.GoalManager.CurrentSecondaryGoal != null, 2f));
+		Assert.IsType<SG_FindPowerUp>(bot.GoalManager.CurrentSecondaryGoal);
+		Assert.Equal(EPowerUp.Boots, bot.GoalManager.SecondaryGoalController.ClosestPowerUp.mType);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void G12_SwordReactionTimeAndReachFollowTheDifficulty()
+	{
+		// The bot stands still (its legs stopped); a knight steps in front of it: seconds until the sword swings, -1 if it does not within 3 s.
+		float Swing(EAiDifficulty difficulty, float distance)
+		{
+			BotsScene.Start(EGameModes.TeamDeathmatch, difficulty);
+			var bot = MatchScene.Bots.Single();
+			bot.Pathfinding.Deactivate();
+			MatchScene.Players.Single().transform.position = bot.transform.position + bot.transform.right * distance;
+			float t = Time.time;
+			bool swung = MatchScene.RunUntil(() => bot.PowerUpController.CurrentWeapon.IsBeingUsed, 3f);
+			Assert.Empty(Engine.Exceptions);
+			return swung ? Time.time - t : -1f;
+		}
+		// Reaction: (value^2 / 10) x 0.65..1.3 +- half; reach: 3.5 - (0.2 + 0.5 x value) x 0.67..1.
+		Assert.InRange(Swing(EAiDifficulty.Easy, 1f), 0f, 0.35f);
+		Assert.InRange(Swing(EAiDifficulty.Extreme, 1f), 0.5f, 3f);
+		Assert.InRange(Swing(EAiDifficulty.Easy, 2.6f), 0f, 0.35f);
+		Assert.Equal(-1f, Swing(EAiDifficulty.Extreme, 2.6f));
+	}
+
+	[Fact]
+	public void G12_PathGoesAroundAWallAndNoneLeadsIntoAClosedRoom()
+	{
+		// A wall at x = 9.5 from z = -11 to -1 between the bot and (6, -6); a closed room of walls around (-6, 6).
+		var room = BotsScene.Map(BotsScene.Wall(-8.5f, 3, 8), BotsScene.Wall(-3.5f, 3, 8),
+			Enumerable.Range(-8, 5).Select(x => BotsScene.Wall(x + 0.5f, 3, 3)[0]), Enumerable.Range(-8, 5).Select(x => BotsScene.Wall(x + 0.5f, 8, 8)[0]));
+		Assert.True(BotsScene.Start(EGameModes.TeamDeathmatch, EAiDifficulty.Medium, BotsScene.Map(BotsScene.Wall(9.5f, -11, -2), room)));
+		var bot = MatchScene.Bots.Single();
+		bot.GoalManager.Deactivate();
+		var path = bot.Pathfinding;
+
+		path.MoveTo(new Vector3(6, 0, -6));
+		Assert.NotEmpty(path.Path);
+		Assert.True(MatchScene.RunUntil(() => { Assert.False(InWall(bot.transform.position, 9.5f, -11, -1)); return (bot.transform.position - new Vector3(6, 0, -6)).magnitude < 0.6f; }, 5f));
+
+		path.MoveTo(new Vector3(-6, 0, 6));
+		Assert.Empty(path.Path);
+		Engine.Run(2f);
+		Assert.True(bot.transform.position.x > 0);
+		Assert.Empty(Engine.Exceptions);
 	}
 }

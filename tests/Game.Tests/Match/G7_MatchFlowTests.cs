@@ -50,6 +50,8 @@ public class G7_MatchFlowTests
 		Press(KeyCode.Space, MatchScene.Pad(1));
 		Assert.True(MatchScene.RunUntil(() => Application.loadedLevelName == "StartMenus", 5f));
 		Assert.True(Time.time - shown < 10f);
+		Assert.True(MatchScene.RunUntil(() => NewLevelSelectionMenu.Instance.gameObject.activeSelf && !Transition.Instance.IsShown, 5f));
+		Assert.Equal(EGameModes.TeamDeathmatch, NewLevelSelectionMenu.Instance.GetComponentInChildren<GameModeSelector>().CurrentGameMode);
 		Assert.Empty(Engine.Exceptions);
 	}
 }

@@ -55,14 +55,14 @@ public class G16_OnlineLobbyTests
 		return default(T);
 	}
 
-	static void Rejoin(CSteamID lobby, CSteamID user)
+	static void Joins(CSteamID lobby, CSteamID user)
 	{
 		SteamMatchmaking.Host_AddMember(lobby, user);
 		SteamMatchmaking.Host_SetLobbyMemberData(lobby, user, "nbrPlayers", "1");
 	}
 
 	[Fact]
-	public void G16_ClientFindsJoinsChatsAndFollowsTheHostToCharacterSelect()
+	public void G16_ClientJoinsChatsFollowsTheHostToTheGameStartAndIsKicked()
 	{
 		OnlineScene.Boot();
 		var rival = OnlineScene.Rival(1);
@@ -90,6 +90,15 @@ public class G16_OnlineLobbyTests
 		Assert.Same(MultiplayerCharacterSelectionMenu.MultiplayerInstance, BaseTransitioningMenu.CurrentMenu);
 		Assert.Equal(EAiDifficulty.Hard, DataManager.Instance.AIDifficulty);
 		Assert.Equal("Test_Grail", DataManager.Instance.CurrentMap.mapScene);
+
+		// The host starts: the client covers the screen and, told the host's Steam id, starts Bolt to connect to it.
+		OnlineScene.Say(lobby, rival, EChatMessageType.NEXT_ACTION_MENU);
+		Engine.Run(1.5f);
+		OnlineScene.Say(lobby, rival, EChatMessageType.CLIENTS_JOIN_GAME_NOTIFICATION, Proto(new SteamClientJoinGameNotification(rival.m_SteamID)));
+		Engine.Run(1f);
+		Assert.True(DataManager.Instance.IsOnline);
+		Assert.True(BoltNetwork.isClient);
+		Assert.IsType<UdpKit.SteamPlatform>(BoltLauncher.Platform);
 
 		OnlineScene.Say(lobby, rival, EChatMessageType.KICK_PLAYER, Proto(new SteamKickMessage(Me.m_SteamID)));
 		Engine.Run(2f);
@@ -137,7 +146,7 @@ public class G16_OnlineLobbyTests
 		Engine.Run(2f);
 		var lobby = Lobbies.CurrentLobbyId;
 		var rival = OnlineScene.Rival(1);
-		Rejoin(lobby, rival);
+		Joins(lobby, rival);
 		Engine.Run(1f);
 		OnlineScene.Press(KeyCode.Return);
 		Engine.Run(2f);
@@ -151,7 +160,7 @@ public class G16_OnlineLobbyTests
 		Assert.False(answer.success);
 
 		var late = OnlineScene.Rival(5);
-		Rejoin(lobby, late);
+		Joins(lobby, late);
 		Engine.Run(0.5f);
 		Assert.Equal(late.m_SteamID, Answer<SteamKickMessage>(lobby, EChatMessageType.KICK_PLAYER).steamID);
 		Assert.Empty(Engine.Exceptions);
@@ -168,7 +177,7 @@ public class G16_OnlineLobbyTests
 		Assert.True(Lobbies.IsLobbyOwner);
 		Assert.Same(LobbyLevelSelectMenu.LobbyInstance, BaseTransitioningMenu.CurrentMenu);
 		var rival = OnlineScene.Rival(1);
-		Rejoin(lobby, rival);
+		Joins(lobby, rival);
 		Engine.Run(1f);
 		Assert.Equal("2", SteamMatchmaking.GetLobbyData(lobby, "nbrPlayers"));
 
@@ -204,5 +213,14 @@ public class G16_OnlineLobbyTests
 		ClientReadyToLoadMapNotification.Create(GlobalTargets.OnlyServer).Send();
 		Assert.True(MatchScene.RunUntil(() => Application.loadedLevelName == "MapLoader", 1f));
 		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void G16_ClientByHostNameGoesThroughTheZeusAddressOfThisMachine()
+	{
+		OnlineScene.Boot();
+		KSNetworkUtils.ConnectClient("host");
+		Assert.True(BoltNetwork.isClient);
+		Assert.Equal(new UdpKit.UdpEndPoint(UdpKit.UdpIPv4Address.Localhost, 24000).ToString(), Zeus.EndPoint.ToString());
 	}
 }

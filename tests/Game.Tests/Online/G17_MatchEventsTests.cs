@@ -10,7 +10,7 @@ public class G17_MatchEventsTests
 	static void Deliver() { Engine.Frame(); Engine.Frame(); }
 
 	[Fact]
-	public void G17_GameplayEventsThroughBoltMoveFreezeKillRespawnScoreAndSpawnNinjas()
+	public void G17_GameplayEventsThroughBoltMoveFreezeSwingKillRespawnScoreAndSpawnNinjas()
 	{
 		Assert.True(MatchScene.Start(EGameModes.Grail, 2, EAiDifficulty.None, 4));
 		var blue = MatchScene.Players.Single(c => c.SkinId == 0);
@@ -25,6 +25,9 @@ public class G17_MatchEventsTests
 		var empty = RemoveEmptySpawnsNotification.Create(GlobalTargets.Everyone);
 		empty.spawnId = 4;
 		empty.Send();
+		var swing = StartWeaponUseResponse.Create(GlobalTargets.Everyone);
+		swing.character = red.entity;
+		swing.Send();
 		var freeze = FreezePlayerNotification.Create(GlobalTargets.Everyone);
 		freeze.player = blue.entity;
 		freeze.Send();
@@ -35,6 +38,7 @@ public class G17_MatchEventsTests
 		Assert.Equal(90f, spawn3.rotation.eulerAngles.y, 3);
 		Assert.False(SpawnPointManager.Instance.GetSpawnTransform(4).gameObject.activeSelf);
 		Assert.True(blue.IsFrozen);
+		Assert.True(red.PowerUpController.CurrentWeapon.IsBeingUsed);
 
 		var death = PlayerDeathResponse.Create(GlobalTargets.Everyone);
 		death.dead = red.entity; death.killer = blue.entity; death.timestamp = BoltNetwork.serverTime;

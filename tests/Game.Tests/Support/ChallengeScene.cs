@@ -1,13 +1,13 @@
 // ChallengeScene: the challenge levels on top of MatchScene (test scaffold for G13–G14).
-//   ChallengeScene.Boot()            MatchScene.Boot + fonts, controls bar, FX/feedback/skeleton pools, the challenge map prefabs,
-//                                    the six challenge maps (Permadeath_01..06), the keyboard player signed in, and the ChallengesMenu
-//                                    (items Challenge1..6 as a scene holds them, with SteamTemporaryChallengeMenuChanger when steam).
-//   ChallengeScene.StartLevel(scene)  the challenge's map started as the menu starts it; Row(row): a leaderboard row's texts.
-//   ChallengeScene.Nests             the nest level's nests once loaded; Leaderboard: the BossLeaderboard of the loaded level.
+//   Boot()             MatchScene.Boot + fonts, controls bar, skeleton pool, the six challenge maps (Permadeath_01..06: dark knight
+//                      waves, nests, -, trolls, -, crystalor) with their HUD and score screen, the keyboard signed in with its storage,
+//                      and the ChallengesMenu (SteamTemporaryChallengeMenuChanger on it unless steamMenu is false).
+//   ShowMenu(), StartLevel(scene), Row(row): the menu shown; a challenge started as the menu starts it; a score row's texts.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using Bolt;
 using UnityEngine;
 
 public static class ChallengeScene
@@ -27,16 +27,18 @@ public static class ChallengeScene
 		MatchScene.Boot();
 		Environment.SetEnvironmentVariable("STEAM_REMOTE_STORAGE_DIR", Path.Combine(Path.GetTempPath(), "challenges-" + Guid.NewGuid().ToString("N")));
 		MatchScene.ExtraCommonObjects += Pools;
-		MatchScene.Prefabs[BoltPrefabs.Player.Value].tag = "Player";
-		MatchScene.Prefabs[BoltPrefabs.Enemy.Value].tag = "AI";
 		var m = MatchScene.Managers;
 		m.AddComponent<PopupSpawner>();
 		Fonts f = m.AddComponent<Fonts>();
 		f.standardFont = Obj("StandardFont", m.transform, typeof(tk2dFontData)).GetComponent<tk2dFontData>();
 		f.goldenFont = Obj("GoldenFont", m.transform, typeof(tk2dFontData)).GetComponent<tk2dFontData>();
 		MapPrefabs();
-		for (int i = 1; i <= 6; i++) AddMap("Permadeath_0" + i);
+		AddMap("Permadeath_03");
+		AddMap("Permadeath_05");
+		AddMap("Permadeath_01", Enumerable.Range(0, 3).Select(i => Saved("PermaEnemySpawn", new Vector3(8 + 3 * i, 0, -8), "PermaSpawnId", i)).ToArray());
 		AddMap("Permadeath_02", Saved("NestLevel", Vector3.zero), Saved("Nest", new Vector3(-4, 0, -6)), Saved("Nest", new Vector3(40, 0, 10)));
+		AddMap("Permadeath_04", Saved("TrollLevel", Vector3.zero));
+		AddMap("Permadeath_06", Saved("Crystalor", new Vector3(20, 0, 0)));
 		Engine.Frame();
 		ControlsBar(m.transform);
 		DataManager.Instance.ClearPlayingPlayers();
@@ -72,8 +74,17 @@ public static class ChallengeScene
 		Text("txtTime", hud.transform);
 		Engine.RegisterResource("Maps/ChallengeHud", hud);
 		var data = Prefab("BossLeaderboardData", typeof(BossLeaderboardData));
-		LeaderboardMenu(data.transform);
+		LeaderboardMenu(data.transform, typeof(BossLeaderboard));
 		Engine.RegisterResource("Maps/BossLeaderboardData", data);
+		var waves = Prefab("PermadeathBoard");
+		LeaderboardMenu(waves.transform, typeof(PermadeathLeaderboard));
+		Engine.RegisterResource("Maps/PermadeathBoard", waves);
+		hud = Prefab("PermadeathHud", typeof(PermadeathHUD));
+		foreach (var n in new[] { "txtTime", "txtKills", "txtWave" }) Text(n, hud.transform);
+		Engine.RegisterResource("Maps/PermadeathHud", hud);
+		Engine.RegisterResource("Maps/PermaEnemySpawn", Prefab("PermaEnemySpawn", typeof(PermaEnemySpawn)));
+		// The dark knight: a bot knight as the match scaffold makes it, with the permadeath AI.
+		BoltNetwork.RegisterPrefab(BoltPrefabs.DarkKnight, MatchScene.Knight("DarkKnight", true, typeof(CharacterPathfinding), typeof(GoalManager), typeof(PowerUpControllerAI), typeof(PermadeathDKAI)));
 		Engine.RegisterResource("Maps/NestLevel", Prefab("NestLevel", typeof(NestManager), typeof(CreatureManager)));
 		var nest = Prefab("Nest", typeof(BoxCollider), typeof(Nest));
 		foreach (var n in new[] { "SpawnPosition" }) Obj(n, nest.transform);
@@ -81,6 +92,52 @@ public static class ChallengeScene
 		foreach (var n in new[] { "VisualOn", "VisualOff" }) Sprite(n, nest.transform);
 		nest.GetComponent<Nest>().mEnemyPrefab = Creature();
 		Engine.RegisterResource("Maps/Nest", nest);
+		Engine.RegisterResource("Maps/TrollLevel", Trolls());
+		Engine.RegisterResource("Maps/Crystalor", Crystalor());
+	}
+
+	static GameObject Bone(string name, Transform parent) { return Obj(name, parent, typeof(Animation), typeof(SmoothMoves.BoneAnimation)); }
+
+	// Eight trolls placed under the manager's children "0".."7", each with its spike points, impact effect and skeleton.
+	static GameObject Trolls()
+	{
+		var troll = Prefab("Troll", typeof(Rigidbody), typeof(BoxCollider));
+		troll.GetComponent<Rigidbody>().useGravity = false;
+		troll.tag = "Creature";
+		for (int i = 1; i <= 5; i++) Obj("Pic" + i, troll.transform);
+		Obj("TrollImpactFx", troll.transform, typeof(ParticleSystem)); Obj("Skeleton", troll.transform);
+		troll.AddComponent<Troll>().mAnimationPrefab = Prefab("TrollAnimation", typeof(Animation), typeof(SmoothMoves.BoneAnimation));
+		var level = Prefab("TrollLevel");
+		for (int i = 0; i < 8; i++) Obj("" + i, level.transform).transform.localPosition = new Vector3(4 + 3 * (i % 4), 0, -6 + 6 * (i / 4));
+		var manager = level.AddComponent<TrollManager>();
+		manager.mTrollPrefab = troll;
+		manager.mTrollPicPrefab = Prefab("TrollPic", typeof(Rigidbody), typeof(SphereCollider), typeof(TrollPic));
+		return level;
+	}
+
+	// The crystal boss: body and shadow animations, shield effects, eight eyes around it, and its projectile.
+	static GameObject Crystalor()
+	{
+		var c = Prefab("Crystalor", typeof(CharacterController), typeof(Oscillator));
+		Bone("Animation_Center", c.transform); Bone("Shadow", c.transform);
+		var shield = Obj("Shield", c.transform);
+		Obj("Fx", Obj("ShieldFx", shield.transform).transform, typeof(ParticleSystem)); Obj("Fx", Obj("ShieldFx2", shield.transform).transform, typeof(ParticleSystem));
+		shield.AddComponent<CrystalorShield>();
+		for (int i = 0; i < 8; i++)
+		{
+			var eye = Obj("Eye" + i, c.transform, typeof(CharacterController));
+			eye.transform.localPosition = Quaternion.Euler(0, 45 * i, 0) * new Vector3(4, 0, 0);
+			Obj("Arc", eye.transform, typeof(ParticleEmitter), typeof(LightningArc)).GetComponent<LightningArc>().target = eye.transform;
+			var stuff = Obj("Stuff2", Obj("Stuff", eye.transform).transform);
+			Bone("PoissonAnimation", stuff.transform); Bone("Crystal", Obj("CrystalShield", stuff.transform).transform); Bone("Shadow", stuff.transform); Obj("Skeleton", stuff.transform);
+			eye.AddComponent<CrystalorEye>();
+		}
+		var boss = c.AddComponent<global::Crystalor>();
+		var shot = Prefab("CrystalorProjectile", typeof(Rigidbody), typeof(SphereCollider));
+		shot.GetComponent<Rigidbody>().useGravity = false; shot.GetComponent<SphereCollider>().isTrigger = true;
+		Obj("Sprite", shot.transform); shot.AddComponent<CrystalorProjectile>();
+		boss.mProjectilePrefab = boss.mLaserPrefab = shot;
+		return c;
 	}
 
 	// A skeleton: goals, sword, animation and pathfinding as the creature's Awake and Start ask for them.
@@ -101,23 +158,26 @@ public static class ChallengeScene
 	}
 
 	// The score screen: titles, eight rows, the current-score row, the failure text and its controls bar.
-	static void LeaderboardMenu(Transform parent)
+	static void LeaderboardMenu(Transform parent, Type board)
 	{
-		var lb = Obj("BossLeaderboard", parent);
+		var lb = Obj(board.Name, parent);
+		int columns = board == typeof(PermadeathLeaderboard) ? 5 : 4;
 		lb.SetActive(false);
 		var titles = Obj("Titles", lb.transform);
-		for (int c = 0; c < 4; c++) Text("Col" + c, titles.transform);
+		for (int c = 0; c < columns; c++) Text("Col" + c, titles.transform);
 		for (int r = 0; r < 8; r++)
 		{
 			var row = Obj("Row" + r, lb.transform, typeof(BoxCollider));
-			for (int c = 0; c < 4; c++) Text("Col" + c, row.transform);
+			for (int c = 0; c < columns; c++) Text("Col" + c, row.transform);
 			row.AddComponent<LeaderboardVisualEntry>().orderIndex = r;
 		}
 		var current = Obj("Current", lb.transform);
-		Text("Title", current.transform); Text("Col0", current.transform); Text("Col1", current.transform);
+		Text("Title", current.transform);
+		for (int c = 0; c < columns - 2; c++) Text("Col" + c, current.transform);
 		Text("CannotConnect", lb.transform);
 		ControlsBar(lb.transform);
-		lb.AddComponent<BossLeaderboard>().secondColumnTitle = "leaderboard_kills";
+		var menu = lb.AddComponent(board);
+		if (menu is BossLeaderboard boss) boss.secondColumnTitle = "leaderboard_kills";
 		lb.SetActive(true);
 	}
 
@@ -125,7 +185,9 @@ public static class ChallengeScene
 	public static void AddMap(string scene, params SavedObject[] level)
 	{
 		MatchScene.AddMap(scene, EGameModes.Permadeath, false, 1);
-		var content = new List<SavedObject> { Saved("ChallengeHud", Vector3.zero), Saved("BossLeaderboardData", Vector3.zero, "Level", "leaderboard_kills") };
+		bool waves = scene == "Permadeath_01";
+		var content = new List<SavedObject> { waves ? Saved("PermadeathHud", Vector3.zero) : Saved("ChallengeHud", Vector3.zero),
+			waves ? Saved("PermadeathBoard", Vector3.zero) : Saved("BossLeaderboardData", Vector3.zero, "Level", "leaderboard_kills") };
 		content.AddRange(level);
 		AppendContent(scene, content);
 	}

@@ -1,7 +1,8 @@
 // MatchScene: a local match as the engine would find it (test scaffold shared by the job tests). API:
-//   Boot()                                  Engine.Reset; layers; placeholder clips; Bolt prefabs (Player, Enemy, Ninja knights, ClientPlayersData,
-//                                           MapData, ...) as blank placeholders carrying the game's components; the persistent managers; scene
-//                                           builders for "MapLoader", "CommonObjectsScene" (level managers, HUD, FX) and "StartMenus".
+//   Boot()                                  MenuScene.Reset + MenuScene.Managers; layers; placeholder clips; Bolt prefabs (Player, Enemy, Ninja knights,
+//                                           ClientPlayersData, MapData, ...) as blank placeholders carrying the game's components; the persistent
+//                                           Managers (maps, conditions, stats, transition); scene builders "MapLoader", "CommonObjectsScene", "StartMenus".
+//   Menus()                                 (after Boot) maps of every offline mode, then "StartMenus" loaded: MenuScene's menus + selection menus.
 //   AddMap(scene, mode, team, n, extra...)  writes a map (metadata + .kmap with n spawn points + extra SavedObjects) for MapsManager.
 //   Prepare(mode, players, bots, spawns)    Boot + a map of that mode + players signed in and joined (0 = keyboard, i >= 1 = Pad(i)), data set
 //                                           as the menus leave it (skin i, teams 1/2 alternating). Change prefabs/PowerUps/hooks after this.
@@ -27,6 +28,8 @@ public static class MatchScene
 	public static event Action<GameObject> ExtraCommonObjects;
 	public static GameObject Managers;
 	public static readonly List<GameObject> PowerUps = new List<GameObject>();
+	public static readonly List<SavedObject> ExtraMapContent = new List<SavedObject>();
+	public static Action AfterBoot;
 	static readonly List<InputDevice> pads = new List<InputDevice>();
 
 	public static Character[] Characters { get { return UnityEngine.Object.FindObjectsOfType<Character>().Where(c => !(c is Ninja)).ToArray(); } }
@@ -95,9 +98,11 @@ public static class MatchScene
 			InputManager.AttachDevice(dev);
 			list.Add(cm.AllControls.OfType<GamepadControls>().First(g => g.Data.gamepadDevice == dev));
 		}
-		// The first signs in as the main menu does; the others join as guests.
+		// The first signs in and loads its saved data (options...) as the main menu does; the others join as guests.
 		PlatformManager.Users.PromptUserSignin(list[0], false);
 		cm.FirstControl = list[0];
+		GameUserDataLoader.LoadUserData(list[0].User);
+		RunUntil(() => DataManager.Instance.OptionsData != null, 3f);
 		for (int i = 1; i < n; i++) PlatformManager.Users.GetDummyUser(list[i]);
 		Engine.Frame();
 		foreach (var c in list) DataManager.Instance.CreateAndAddNewPlayerData(c);
@@ -107,11 +112,14 @@ public static class MatchScene
 	public static void Boot()
 	{
 		MenuScene.Reset();
-		pads.Clear(); Prefabs.Clear(); PowerUps.Clear(); ExtraCommonObjects = null;
+		pads.Clear(); Prefabs.Clear(); PowerUps.Clear(); ExtraMapContent.Clear(); ExtraCommonObjects = null;
 		foreach (ELayer l in Enum.GetValues(typeof(ELayer))) LayerMask.SetLayerName((int)l, l.ToString());
 		Clips();
 		RegisterPrefabs();
-		Engine.RegisterScene("StartMenus", () => { });
+		// The menus scene (also loaded back after a match): MenuScene's menus without their transition (the persistent one serves),
+		// then the selection menus (CharacterSelectionMenu, NewLevelSelectionMenu + selectors, KnightUnlockMenu, NewTeamSelectionMenu).
+		Engine.RegisterScene("StartMenus", () => { MenuScene.BuildMenus(false); Scene(SelectionMenus); });
+		Engine.RegisterResource("Art/random_map", new Texture2D(4, 4));
 		Engine.RegisterScene("MapLoader", () => Scene(() => Obj("MapLoader", null, typeof(MapLoader), typeof(CommonObjectsLoadedChecker))));
 		Engine.RegisterScene("CommonObjectsScene", () => Scene(CommonObjects));
 		if (Directory.Exists(MapsFolder)) Directory.Delete(MapsFolder, true);
@@ -119,6 +127,7 @@ public static class MatchScene
 		Directory.CreateDirectory(MapsFolder + "/MapData");
 		MenuScene.Managers();
 		Scene(Persistent);
+		AfterBoot?.Invoke();
 	}
 
 	// The managers the boot leaves for the whole run besides MenuScene's (the platform adds the Steam managers and the game
@@ -130,17 +139,12 @@ public static class MatchScene
 		Clip(Obj("Transition", cam.transform, typeof(Transition)), "Transition");
 	}
 
-	// The menus for a local match (after Boot, before any frame): a map for every offline mode (Map_<mode>, 8 spawn points),
-	// MenuScene's menus, then the selection menus (CharacterSelectionMenu, NewLevelSelectionMenu with its selectors,
-	// NewTeamSelectionMenu with 8 slots) and the main menu's transition moved onto the persistent camera.
+	// The menus for a local match (after Boot, before any frame): a map for every offline mode (Map_<mode>, 8 spawn points), then the
+	// "StartMenus" scene loaded as the boot loads it (MenuScene's menus + the selection menus, see Boot) and started by one frame.
 	public static void Menus()
 	{
 		foreach (var m in DataManager.Instance.UnlockedOfflineModes.Where(m => m != EGameModes.Random)) AddMap("Map_" + m, m, IsTeamMode(m), 8);
-		var own = Transition.Instance;
-		MenuScene.Menus();
-		Transition.Instance.transform.SetParent(own.transform.parent, false);
-		UnityEngine.Object.Destroy(own.gameObject);
-		Scene(SelectionMenus);
+		Engine.LoadLevelNow("StartMenus");
 		Engine.Frame();
 	}
 
@@ -165,6 +169,7 @@ public static class MatchScene
 		Selector<GameConditionSelector>(ls, 2);
 		Selector<BotsDifficultySelector>(ls, 3);
 
+		Clip(Obj("KnightUnlockMenu", null, typeof(KnightUnlockMenu)), "KnightUnlock");
 		var ts = Obj("NewTeamSelectionMenu", null, typeof(NewTeamSelectionMenu));
 		for (int i = 0; i < 8; i++)
 		{
@@ -202,6 +207,7 @@ public static class MatchScene
 			content.Add(s);
 		}
 		content.AddRange(extra);
+		content.AddRange(ExtraMapContent);
 		var bf = new BinaryFormatter();
 		using (var f = File.Create(MapsFolder + "/MapMetadata/" + scene + ".mapdata")) bf.Serialize(f, meta);
 		using (var f = File.Create(MapsFolder + "/MapData/" + scene + ".kmap")) bf.Serialize(f, content);
@@ -252,7 +258,7 @@ public static class MatchScene
 	{
 		Register(BoltPrefabs.ClientPlayersData, Keep(Prefab("ClientPlayersData", typeof(ClientDataHandler))));
 		Register(BoltPrefabs.MapData, Keep(Prefab("MapData", typeof(MapData))));
-		Register(BoltPrefabs.NetworkFXRequester, Keep(Prefab("NetworkFXRequester")));
+		Register(BoltPrefabs.NetworkFXRequester, Keep(Prefab("NetworkFXRequester", typeof(RemoteFXTriggerer))));
 		Register(BoltPrefabs.PlayerServerData, Prefab("PlayerServerData", typeof(PlayerServerDataHandler)));
 		Register(BoltPrefabs.BoltEmptyEntity, Prefab("BoltEmptyEntity", typeof(BoltEmptyEntity)));
 		Register(BoltPrefabs.Player, Knight("Player", false, typeof(CharacterPlayer), typeof(PlayerControls), typeof(PowerUpControllerPlayer)));
@@ -269,7 +275,7 @@ public static class MatchScene
 
 	// The knight: root with the character, its controls and power-ups, body and collider; the visual with skin, animation and
 	// indicator; the effects; the weapons (a player holds them as children, a bot through a weapon controller each); a bot's goals.
-	static GameObject Knight(string name, bool bot, params Type[] components)
+	public static GameObject Knight(string name, bool bot, params Type[] components)
 	{
 		var k = Prefab(name, components);
 		k.tag = bot ? "AI" : "Player";
@@ -329,7 +335,7 @@ public static class MatchScene
 	static void CommonObjects()
 	{
 		var root = Obj("CommonObjects", null);
-		Obj("Main Camera", null, typeof(Camera)).tag = "MainCamera";
+		Obj("Main Camera", null, typeof(Camera), typeof(CameraShaker)).tag = "MainCamera";
 		Obj("CenteredFeedbacks", null);
 		var lm = Obj("LevelManager", root.transform, typeof(LevelManager), typeof(SpawnPointManager), typeof(CharacterManager), typeof(PowerUpManager),
 			typeof(PauseManager), typeof(HittableManager), typeof(StatsManager), typeof(WallManager));

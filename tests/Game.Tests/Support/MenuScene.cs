@@ -106,13 +106,24 @@ public static class MenuScene
 	// The "StartMenus" scene: built inactive, then woken in hierarchy order and started by one frame.
 	public static void Menus()
 	{
+		BuildMenus(true);
+		Engine.Frame();
+	}
+
+	// The scene's objects without the frame (usable as a scene builder); transition: false when a persistent Transition
+	// already exists (MatchScene keeps it on InitScene's camera across the match).
+	public static void BuildMenus(bool transition)
+	{
 		var cam = Go("Main Camera", null, typeof(Camera));
 		cam.tag = "MainCamera";
 		cam.GetComponent<Camera>().orthographic = true;
 		cam.transform.position = new Vector3(0, 0, -10);
-		var tr = Go("Transition", cam.transform, typeof(MovieClipBehaviour));
-		tr.GetComponent<MovieClipBehaviour>().swf = "menus.swf"; tr.GetComponent<MovieClipBehaviour>().symbolName = "Transition";
-		tr.AddComponent<Transition>();
+		if (transition)
+		{
+			var tr = Go("Transition", cam.transform, typeof(MovieClipBehaviour));
+			tr.GetComponent<MovieClipBehaviour>().swf = "menus.swf"; tr.GetComponent<MovieClipBehaviour>().symbolName = "Transition";
+			tr.AddComponent<Transition>();
+		}
 		Go("Cursor", null, typeof(KSCursor));
 		var cv = Go("ControlsVisual", null);
 		cv.SetActive(false);
@@ -155,7 +166,6 @@ public static class MenuScene
 		Go("MenuInitFlag", null, typeof(MenuInitFlag));
 
 		foreach (var g in new[] { mm, om, cr }) g.SetActive(true);
-		Engine.Frame();
 	}
 
 	static MouseNavigator Nav(string name, Transform parent, float y, int side)

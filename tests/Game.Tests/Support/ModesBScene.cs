@@ -4,7 +4,6 @@
 //   Builders (a prefab registered as "Maps/<name>", returning the map line): JailZone(team, at), JailDoor(team, at), JailButton(team, at),
 //     JailZoneManager(), SoccerBall(at), SoccerGoal(team, at), Crystal(team, at). Soul (a build): the soul entity prefab and the SoulManager.
 using System;
-using System.Collections.Generic;
 using Bolt;
 using UnityEngine;
 
@@ -29,7 +28,6 @@ public static class ModesBScene
 		var map = MatchScene.Prepare(mode, players);
 		GameConditionsManager.GameConditions[mode].ForceValue(condition);
 		MatchScene.AddMap(map.mapScene, mode, map.teamGame, map.numberOfPlayers, build());
-		MatchScene.ExtraCommonObjects += root => { if (UnityEngine.Object.FindObjectOfType<SkeletonDispenser>() == null) { var s = Child(root, "SkeletonDispenser", typeof(SkeletonDispenser)).GetComponent<SkeletonDispenser>(); s.skeletonPrefabs = new[] { Prefab("Skeleton") }; s.horseSkeletonPrefab = Prefab("HorseSkeleton"); } }; // TEMP
 		return MatchScene.Launch();
 	}
 

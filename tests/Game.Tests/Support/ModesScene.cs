@@ -2,12 +2,15 @@
 //   Builders (each makes the prefab a map file names and registers it as the resource "Maps/<name>", returning the name):
 //     Flag(team), CapturePointFlag(), CapturePoint(), Graal(), DominationZone(), GladiatorArena(), Juggernaut().
 //   ModesScene.At(name, position, key, value, ...)  a map content line (SavedObject) with its additional data.
-//   ModesScene.Start(mode, players, objects...)     MatchScene.Prepare, the mode's condition at its lowest (30 s, 1 round),
-//                                                   the map rewritten with those objects, MatchScene.Launch.
-//   ModesScene.Kill(victim, killer)                 a hit as a weapon deals it (Character.OnHit), once the victim's
-//                                                   spawn invincibility is over; Put(character, position) moves a knight.
-//   ModesScene.Knight(i)                            player i's knight (skin i); Shown(slot): the score HUD text of a slot.
-//   ModesScene.WinnerText()                         the first text of the shown win feedback ("" when none).
+//   ModesScene.Start(mode, players, condition, objects...)  MatchScene.Prepare, the mode's condition forced (seconds, rounds),
+//                                                   every builder below run, the map rewritten with those objects, MatchScene.Launch.
+//   ModesScene.StartOnTowers(mode, players, condition, height)  the same on a tower map (raised spawns, SpawnPointManagerTower).
+//   ModesScene.Kill(victim, killer)                 a hit as a weapon deals it (Character.OnHit), once both are alive and the
+//                                                   victim's spawn invincibility is over; Put(character, position) moves a knight.
+//   ModesScene.Knight(i)                            player i's knight (skin i); Shown(slot): the score HUD text of a slot;
+//                                                   Leader(): the slot the HUD marks as leading (0 for none).
+//   ModesScene.WinnerText()                         the first text of the shown win feedback ("" when none);
+//   ModesScene.FeedbackText(name)                   the same for any feedback clip (e.g. "DrawWipedOut").
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -99,8 +102,11 @@ public static class ModesScene
 		return Register(a);
 	}
 
+	// Kill them all: the juggernaut power, and the minigun it hands the player knights.
 	public static string Juggernaut()
 	{
+		var gun = MatchScene.AddWeapon(MatchScene.Prefabs[BoltPrefabs.Player.Value], typeof(Minigun));
+		Child(gun, "MinigunShootFx1", typeof(ParticleSystem)); Child(gun, "MinigunShootFx2", typeof(ParticleSystem));
 		var j = Trigger(Prefab("JuggernautPower", typeof(BoltEntity)), new Vector3(2, 2, 2));
 		Sprite(j, "Sprite");
 		Child(j, "GlowFx", typeof(ParticleSystem));
@@ -108,15 +114,32 @@ public static class ModesScene
 		return Register(j);
 	}
 
-	// A match of that mode as the setup menus leave it (condition stepped down to its lowest: 30 s, 1 round), the map holding
-	// the mode's objects; runs until the game has started.
-	public static bool Start(EGameModes mode, int players, params SavedObject[] objects)
+	// A match of that mode with its condition forced (seconds, rounds; as the online path does) and the map holding the mode's
+	// objects; runs until the game has started.
+	public static bool Start(EGameModes mode, int players, int condition, params SavedObject[] objects)
+	{
+		return Start(mode, players, condition, false, objects);
+	}
+
+	// The same on a tower map: spawn points raised to that height, and the level's SpawnPointManagerTower in place of SpawnPointManager.
+	public static bool StartOnTowers(EGameModes mode, int players, int condition, float height)
+	{
+		return Start(mode, players, condition, true, Enumerable.Range(1, Math.Max(players, 2))
+			.Select(i => At("SpawnPoint", new Vector3(i % 2 == 1 ? -12 : 12, height, -6), "SpawnId", i)).ToArray());
+	}
+
+	static bool Start(EGameModes mode, int players, int condition, bool towers, SavedObject[] objects)
 	{
 		var map = MatchScene.Prepare(mode, players);
-		for (int i = 0; i < 10; i++) GameConditionsManager.GameConditions[mode].MoveLeft();
+		GameConditionsManager.GameConditions[mode].ForceValue(condition);
 		Objects();
-		MatchScene.AddMap(map.mapScene, mode, map.teamGame, Math.Max(players, 2), objects);
-		MatchScene.ExtraCommonObjects += root => { if (UnityEngine.Object.FindObjectOfType<SkeletonDispenser>() == null) { var s = Child(root, "SkeletonDispenser", typeof(SkeletonDispenser)).GetComponent<SkeletonDispenser>(); s.skeletonPrefabs = new[] { Prefab("Skeleton") }; s.horseSkeletonPrefab = Prefab("HorseSkeleton"); } }; // TEMP until MatchScene has it
+		if (towers) MatchScene.ExtraCommonObjects += root =>
+		{
+			var lm = root.GetComponentsInChildren<LevelManager>(true)[0].gameObject;
+			UnityEngine.Object.DestroyImmediate(lm.GetComponent<SpawnPointManager>());
+			lm.AddComponent<SpawnPointManagerTower>();
+		};
+		MatchScene.AddMap(map.mapScene, mode, map.teamGame, towers ? 0 : Math.Max(players, 2), objects);
 		return MatchScene.Launch();
 	}
 
@@ -126,15 +149,21 @@ public static class ModesScene
 	public static Character Knight(int i) { return MatchScene.Characters.First(c => c.SkinId == i); }
 	// What the score HUD shows in a slot (a player's id in free-for-all, a team's id in team modes).
 	public static string Shown(int slot) { return GameObject.Find("Slot" + slot).GetChildByName("Points").GetComponent<tk2dTextMesh>().text; }
+	// The slot the score HUD marks as leader (0 when none is).
+	public static int Leader() { return Enumerable.Range(1, DataManager.Instance.CurrentMap.teamGame ? 2 : 8).FirstOrDefault(i => GameObject.Find("Slot" + i).GetChildByName("LeaderBG").activeSelf); }
 
 	public static void Kill(Character victim, Character killer)
 	{
+		MatchScene.RunUntil(() => victim.IsAlive && (killer == null || killer.IsAlive), 5f);
 		MatchScene.RunUntil(() => { if (victim.IsAlive) victim.OnHit(killer, EPowerUp.Sword, 1); return !victim.IsAlive; }, 6f);
 	}
 
-	public static string WinnerText()
+	public static string WinnerText() { return FeedbackText("WinGameFeedback"); }
+
+	// The first text of the shown feedback whose name starts with that name ("" when none shows).
+	public static string FeedbackText(string name)
 	{
-		var f = UnityEngine.Object.FindObjectsOfType<WinGameFeedback>().FirstOrDefault(w => w.Visual != null && w.Visual.visible);
+		var f = UnityEngine.Object.FindObjectsOfType<MovieClipWrapperBehaviour>().FirstOrDefault(w => w.name.StartsWith(name) && w.Visual != null && w.Visual.visible);
 		return f == null ? "" : f.Visual.getChildByName<MovieClip>("txt1").getChildByName<TextField>("txt").text;
 	}
 }

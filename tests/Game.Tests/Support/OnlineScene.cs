@@ -57,6 +57,8 @@ public static class OnlineScene
 		UnityEngine.Object.DontDestroyOnLoad(rt);
 		Engine.Frame();
 		Go("MainMenu", null).AddComponent<MainMenu>().enabled = false; // the carousel, asleep under the online menus
+		Engine.RegisterResource("Network/BoltSteamServer", Engine.NewPrefab("BoltSteamServer", typeof(BoltSteamServerUpdater), typeof(BoltSteamServerLateUpdater)));
+		Engine.RegisterResource("Network/BoltSteamClient", Engine.NewPrefab("BoltSteamClient", typeof(BoltSteamClientUpdater), typeof(BoltSteamClientLateUpdater)));
 		var cv = Go("ControlsVisual", null);
 		cv.SetActive(false);
 		foreach (var n in new[] { "Cancel", "Confirm", "Refresh", "CreateLobby" }) { var b = Go(n, cv); Text(b, "Text"); Sprite(b, "Sprite"); }

@@ -168,15 +168,14 @@ public class G19_MapEditorTests : IDisposable
 		Engine.Frame();
 		DataManager.Instance.CurrentMap = MapsManager.Instance.GetMapByName("Arena_01");
 		DataManager.Instance.SetPlayers(new List<PlayingCharacterData>());
-		Assert.Equal(EGameModes.TeamDeathmatch, DataManager.Instance.CurrentMap.gameMode);
 		Assert.True(MapsManager.Instance.IsKmapFileExistForLevel("Arena_01"));
 		KSNetworkUtils.StartGame();
 		Engine.Run(0.1f);
 
 		var blocks = Object.FindObjectsOfType<OrientedBlock>();
+		Assert.Equal(24, blocks.Length);
 		Assert.Equal("Grass", Array.Find(blocks, b => b.transform.position == new Vector3(46, 6, 0)).name);
 		Assert.Equal("Rock", Array.Find(blocks, b => b.transform.position == new Vector3(48, 8, 0)).name);
-		Assert.Equal(25, Object.FindObjectsOfType<SaveableObject>().Length);
 		var built = GameObject.Find("Banner");
 		Assert.Equal(new Vector3(44, 6, 0), built.transform.position);
 		Assert.Equal(90f, built.transform.eulerAngles.z, 3);

@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using InControl;
+using System.Linq;
+using AlienFXManagedWrapper;
 using Steamworks;
 using UnityEngine;
 using Xunit;
@@ -82,6 +84,46 @@ public class G21_ScreenshotRumbleLightsTests : IDisposable
 		Engine.Run(0.15f);
 		Assert.Equal(0f, pad.LeftMotor);
 		Assert.False(controls.Rumbling);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	static void AllLights(Color expected)
+	{
+		var c = LightFXController.Colors;
+		Assert.Equal(2, c.Count);
+		foreach (var light in c.Values)
+			Assert.Equal(new[] { (byte)(expected.r * 255), (byte)(expected.g * 255), (byte)(expected.b * 255), (byte)(expected.a * 255) }, new[] { light.red, light.green, light.blue, light.brightness });
+	}
+
+	[Fact]
+	public void G21_TheLightsFollowTheLeadersColour()
+	{
+		MatchScene.Prepare(EGameModes.TeamDeathmatch, 2);
+		LightFXController.DeviceCount = 1;
+		LightFXController.LightsPerDevice = 2;
+		MatchScene.Managers.AddComponent<AlienFXStarter>();
+		Assert.True(MatchScene.Launch());
+		AllLights(new Color(1f, 1f, 1f, 0.1f));
+
+		// The blue knight kills the red one: its pad rumbles, the blue team leads and the lights fade to its colour.
+		var blue = MatchScene.Players.Single(c => c.SkinId == 0);
+		var red = MatchScene.Players.Single(c => c.SkinId == 1);
+		Engine.SetKey(KeyCode.D, true);
+		Assert.True(MatchScene.RunUntil(() => red.transform.position.x - blue.transform.position.x < 1f, 5f));
+		Engine.SetKey(KeyCode.D, false);
+		Engine.SetKey(KeyCode.Space, true); Engine.Frame();
+		Engine.SetKey(KeyCode.Space, false);
+		Assert.True(MatchScene.RunUntil(() => !red.IsAlive, 0.5f));
+		Assert.Equal(1f, MatchScene.Pad(1).LeftMotor);
+		Engine.Run(0.6f);
+		AllLights(ColorUtil.GetColorFromTeamId(0));
+		Assert.Equal(0f, MatchScene.Pad(1).LeftMotor);
+
+		// Leaving the match takes the score board away: the lights dim back to white.
+		LevelManager.Instance.QuitGame();
+		Assert.True(MatchScene.RunUntil(() => Application.loadedLevelName == "StartMenus", 10f));
+		Engine.Run(0.6f);
+		AllLights(new Color(1f, 1f, 1f, 0.1f));
 		Assert.Empty(Engine.Exceptions);
 	}
 }

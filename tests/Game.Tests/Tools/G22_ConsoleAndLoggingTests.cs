@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using log4net;
 using Steamworks;
 using UnityEngine;
@@ -80,6 +81,39 @@ public class G22_ConsoleAndLoggingTests : IDisposable
 		Assert.Equal("Unknown command: UNLOCK 9", Console.ExecuteCommand("UNLOCK 9"));
 		Assert.Equal("Unknown command:  ", Console.ExecuteCommand(" "));
 		Assert.Empty(KnightUnlockMenu.Instance.unlockedKnights);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void G22_StartmapStartsTheMatchWherePowerUpAndBotCommandsAct()
+	{
+		// A map with five special power-up points and a kamikaze power-up in the game's list; a pad and the keyboard connected.
+		MatchScene.Prepare(EGameModes.TeamDeathmatch, 2);
+		var kamikaze = Engine.NewPrefab("Kamikaze", typeof(BoltEntity), typeof(SphereCollider), typeof(PowerUp));
+		kamikaze.GetComponent<PowerUp>().mType = EPowerUp.Kamikaze;
+		MatchScene.Obj("Visual", kamikaze.transform); MatchScene.Obj("Glow", kamikaze.transform);
+		MatchScene.PowerUps.Add(kamikaze);
+		var point = Engine.NewPrefab("SpecialSpawn", typeof(PowerUpSpawnPoint));
+		point.GetComponent<PowerUpSpawnPoint>().mIsSpecial = true;
+		Engine.RegisterResource("Maps/SpecialSpawn", point);
+		MatchScene.AddMap("Test_TeamDeathmatch", EGameModes.TeamDeathmatch, true, 2,
+			Enumerable.Range(0, 5).Select(i => new SavedObject { ressourcePath = "SpecialSpawn", position = new SerializedVector3(new Vector3(-4 + 2 * i, 0, 4)) }).ToArray());
+		new GameObject("Console").AddComponent<KSConsoleActions>();
+		Engine.Frame();
+
+		// One knight on the first connected pad against medium bots.
+		Assert.Equal("Map Test_TeamDeathmatch loaded properly!", Console.ExecuteCommand("startmap Test_TeamDeathmatch"));
+		Assert.True(MatchScene.RunUntil(() => LevelManager.Instance != null && LevelManager.Instance.GameStarted, 30f));
+		Assert.Same(MatchScene.Pad(1), ((GamepadControls)MatchScene.Players.Single().GetComponent<PlayerControls>().Controls).Data.gamepadDevice);
+		Assert.Equal(EAiDifficulty.Medium, DataManager.Instance.AIDifficulty);
+		Assert.NotEmpty(MatchScene.Bots);
+
+		Console.ExecuteCommand("kamikaze");
+		Engine.Run(0.5f);
+		Assert.Equal(5, UnityEngine.Object.FindObjectsOfType<PowerUp>().Count(p => p.mType == EPowerUp.Kamikaze));
+		Console.ExecuteCommand("disbots");
+		Engine.Run(0.5f);
+		Assert.All(MatchScene.Bots, b => Assert.False(b.GetComponent<CharacterPathfinding>().enabled || b.GetComponent<GoalManager>().IsActive));
 		Assert.Empty(Engine.Exceptions);
 	}
 }

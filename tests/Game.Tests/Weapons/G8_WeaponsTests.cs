@@ -1,0 +1,91 @@
+using System.Linq;
+using InControl;
+using UnityEngine;
+using Xunit;
+
+// Job G8: the weapons and map hazards in a running match: a hit kills, freezes or is shielded as each weapon's code says.
+public class G8_WeaponsTests
+{
+	// The keyboard's knight first, then the others by team (the keyboard's team first).
+	static CharacterPlayer[] Knights(int n)
+	{
+		var me = MatchScene.Players.Single(p => p.PlayerControls.Controls is KeyboardControls);
+		var k = MatchScene.Players.OrderBy(p => p != me).ThenBy(p => p.TeamId != me.TeamId).ToArray();
+		Assert.Equal(n, k.Length);
+		Engine.Run(3.2f); // spawn invincibility over
+		return k;
+	}
+
+	static void PadAttack(Character c)
+	{
+		var pad = ((GamepadControls)((CharacterPlayer)c).PlayerControls.Controls).Data.gamepadDevice;
+		pad.SetControlValue(InputControlType.Action1, 1); Engine.Run(0.2f);
+		pad.SetControlValue(InputControlType.Action1, 0); Engine.Run(0.2f);
+	}
+
+	[Theory]
+	[InlineData(EPowerUp.Sword, 0.6f, 0f, 0.1f)]
+	[InlineData(EPowerUp.Bow, 3f, 0f, 0.1f)]
+	[InlineData(EPowerUp.Crossbow, 3f, 0f, 0.1f)]
+	[InlineData(EPowerUp.Boomerang, 2f, 0f, 0.1f)]
+	[InlineData(EPowerUp.BombSpawner, 1.5f, 0f, 0.1f)]
+	[InlineData(EPowerUp.Cannon, 3f, 0f, 0.1f)]
+	[InlineData(EPowerUp.Minigun, -3f, 0f, 1f)]
+	[InlineData(EPowerUp.RailGun, 5f, 0f, 0.1f)]
+	[InlineData(EPowerUp.LightningStaff, 3f, 0f, 0.1f)]
+	[InlineData(EPowerUp.Drill, 0.6f, 0f, 0.1f)]
+	public void G8_EachWeaponKillsTheEnemyInItsLineOfFire(EPowerUp weapon, float dx, float dz, float hold)
+	{
+		Assert.True(WeaponsScene.Start(EGameModes.TeamDeathmatch, 2));
+		var k = Knights(2);
+		if (weapon != EPowerUp.Sword) k[0].PowerUpController.ForcePowerup(weapon);
+		Assert.Equal(weapon, k[0].PowerUpController.CurrentWeapon.WeaponType);
+		WeaponsScene.Place(k[0], 0, 0); WeaponsScene.Place(k[1], dx, dz);
+		WeaponsScene.Attack(hold);
+		MatchScene.RunUntil(() => !k[1].IsAlive, 4f);
+		Assert.False(k[1].IsAlive);
+		Assert.Equal(k[0].Id, StatsManager.Instance.GetBestPlayerStat(EStats.Kill));
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	// The medic gun makes the closest teammate invincible while it is held; a sword then hits it in vain.
+	[Fact]
+	public void G8_MedicGunProtectsATeammateFromTheEnemySword()
+	{
+		Assert.True(WeaponsScene.Start(EGameModes.TeamDeathmatch, 3));
+		var k = Knights(3); // the medic, its teammate, the enemy
+		k[0].PowerUpController.ForcePowerup(EPowerUp.MedicGun);
+		WeaponsScene.Place(k[0], -4, 0); WeaponsScene.Place(k[1], 0, 0); WeaponsScene.Place(k[2], -0.6f, 0);
+		Engine.SetKey(KeyCode.Space, true);
+		Engine.Run(0.3f);
+		Assert.True(k[1].ProtectedByGun);
+		PadAttack(k[2]);
+		Assert.True(k[1].IsAlive);
+		Engine.SetKey(KeyCode.Space, false);
+		Engine.Run(1f);
+		Assert.False(k[1].ProtectedByGun);
+		PadAttack(k[2]);
+		MatchScene.RunUntil(() => !k[1].IsAlive, 2f);
+		Assert.False(k[1].IsAlive);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	// The map hazards: a flamethrower burns the knight in front of it, the ice ballista of team 1 freezes the enemy it aims at.
+	[Fact]
+	public void G8_FlamethrowerBurnsAndIceBallistaFreezes()
+	{
+		Assert.True(WeaponsScene.Start(EGameModes.TeamDeathmatch, 2, m =>
+		{
+			m.Add(WeaponsScene.At("Flamethrower", -10, 6));
+			m.Add(WeaponsScene.At("IceBallista", 10, -8, new System.Collections.Generic.Dictionary<string, object> { { "BallistaTeamId", 1 } }));
+			m.Add(WeaponsScene.At("Edge", 10, 0));
+		}));
+		var k = Knights(2);
+		WeaponsScene.Place(k[0], -7, 6); WeaponsScene.Place(k[1], 10, -4);
+		bool frozen = false, burnt = false;
+		MatchScene.RunUntil(() => (frozen |= k[1].IsFrozen) & (burnt |= !k[0].IsAlive), 12f);
+		Assert.True(burnt);
+		Assert.True(frozen);
+		Assert.Empty(Engine.Exceptions);
+	}
+}
