@@ -58,7 +58,7 @@ public static class GlobalEvents
 		{
 			return;
 		}
-		GlobalEventObject lEvent = new GlobalEventObject(aEventName, aParameters);
+		GlobalEventObject lEvent = new GlobalEventObject(aParameters);
 		foreach (Action<GlobalEventObject> lListener in lListeners.ToArray())
 		{
 			lListener(lEvent);

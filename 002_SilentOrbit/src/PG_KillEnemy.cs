@@ -33,7 +33,7 @@ public class PG_KillEnemy : PrimaryGoal {
 		
 		mGoalType = EPrimaryGoal.KillEnemy;
 		// Flee targets are only taken while the bot is inside this area, from (0.5, 0.5) to (36.5,
-		// 17.5) in x/y.
+		// 17.5) in x/z.
 		mFleeLimits = new Rect(new Vector2(0.5f, 0.5f), new Vector2(36f, 17f));
 	}
 	
@@ -206,7 +206,7 @@ public class PG_KillEnemy : PrimaryGoal {
 			Invoke("SetReadyForImpulse", 0.4f);
 		}
 		
-		if ((mTarget.transform.position - mGoalManager.transform.position).sqrMagnitude < mFleeDistanceSqr && mIsReadyToFlee && mFleeLimits.Contains(mGoalManager.transform.position))
+		if ((mTarget.transform.position - mGoalManager.transform.position).sqrMagnitude < mFleeDistanceSqr && mIsReadyToFlee && mFleeLimits.Contains(new Vector2(mGoalManager.transform.position.x, mGoalManager.transform.position.z)))
 		{
 			mIsReadyToFlee = false;
 			// Fleeing blocks further flee moves until ReadyToFlee runs mFleeTime seconds later.

@@ -16,7 +16,7 @@ public class SGC_ArmsRace : SecondaryGoalController
 		base.Start();
 	}
 	/// <summary>
-	/// Does nothing while kamikaze is active. The defense check runs only below Veteran difficulty,
+	/// Does nothing while kamikaze is active. The defense check runs only below Hard difficulty,
 	/// and a triggered defense skips item selection for this tick.
 	/// </summary>
 	protected override void UpdateController()

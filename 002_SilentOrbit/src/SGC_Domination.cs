@@ -17,7 +17,7 @@ public class SGC_Domination : SecondaryGoalController
 		base.Start();
 	}
 	/// <summary>
-	/// Skipped during kamikaze. A defense reaction below Veteran difficulty pre-empts item
+	/// Skipped during kamikaze. A defense reaction below Hard difficulty pre-empts item
 	/// selection for this tick.
 	/// </summary>
 	protected override void UpdateController()

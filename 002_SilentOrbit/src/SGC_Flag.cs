@@ -111,8 +111,8 @@ public class SGC_Flag : SecondaryGoalController
 	}
 	private bool UpdateDefense()
 	{
-		// Carriers react to close enemies only on Rookie. Non-carriers react at any difficulty
-		// below Veteran.
+		// Carriers react to close enemies only on Easy. Non-carriers react at any difficulty
+		// below Hard.
 		if (DataManager.Instance.AIDifficulty == EAiDifficulty.Easy || !this.mGoalManager.CharacterAI.HasCapturable)
 		{
 			if (this.mGoalManager.ClosestEnemy != null)

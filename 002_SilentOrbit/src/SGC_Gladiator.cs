@@ -68,7 +68,7 @@ public class SGC_Gladiator : SecondaryGoalController
 	}
 	private bool UpdateDefense()
 	{
-		// Close-enemy defense happens only on Rookie. Other difficulties below Veteran never enter
+		// Close-enemy defense happens only on Easy. Other difficulties below Hard never enter
 		// defense mode here.
 		if (DataManager.Instance.AIDifficulty == EAiDifficulty.Easy && this.mGoalManager.ClosestEnemy != null)
 		{

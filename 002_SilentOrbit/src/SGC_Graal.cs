@@ -96,7 +96,7 @@ public class SGC_Graal : SecondaryGoalController
 	}
 	private bool UpdateDefense()
 	{
-		// Carriers defend only on Rookie. Non-carriers defend below Veteran.
+		// Carriers defend only on Easy. Non-carriers defend below Hard.
 		if (DataManager.Instance.AIDifficulty == EAiDifficulty.Easy || !this.mGoalManager.CharacterAI.HasCapturable)
 		{
 			if (this.mGoalManager.ClosestEnemy != null)

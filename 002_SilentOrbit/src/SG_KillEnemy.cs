@@ -25,8 +25,7 @@ public class SG_KillEnemy : SecondaryGoal {
 	protected override void Awake() {
 		base.Awake();
 		mGoalType = ESecondaryGoal.KillEnemy;
-		// Fleeing is allowed only while x and y lie in 0.5 to 36.5 and 0.5 to 17.5. Contains reads
-		// the Vector3's x and y.
+		// Fleeing is allowed only while x and z lie in 0.5 to 36.5 and 0.5 to 17.5.
 		mFleeLimits = new Rect(new Vector2(0.5f, 0.5f), new Vector2(36, 17));
 	}
 
@@ -158,7 +157,7 @@ public class SG_KillEnemy : SecondaryGoal {
 
 		// Flee only when inside the flee radius, off cooldown and within the limits. Otherwise
 		// advance, unless sniping.
-		if ((mTarget.transform.position - mGoalManager.transform.position).sqrMagnitude < mFleeDistanceSqr && mIsReadyToFlee && mFleeLimits.Contains(mGoalManager.transform.position)) {
+		if ((mTarget.transform.position - mGoalManager.transform.position).sqrMagnitude < mFleeDistanceSqr && mIsReadyToFlee && mFleeLimits.Contains(new Vector2(mGoalManager.transform.position.x, mGoalManager.transform.position.z))) {
 			mIsReadyToFlee = false;
 			Invoke("ReadyToFlee", mFleeTime);
 			mGoalManager.Pathfinding.MoveTo(FindFleePosition(mTarget.transform.position));

@@ -9,6 +9,12 @@ namespace EasyEffects
     {
         private Vector3 mMoveByValue;
 
+        public override AbstractEffect Start(bool aNeedsRegistration)
+        {
+            base.Start(aNeedsRegistration);
+            return this;
+        }
+
         public override void Update()
         {
             base.Update();

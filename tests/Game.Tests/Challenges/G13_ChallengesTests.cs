@@ -45,6 +45,10 @@ public class G13_ChallengesTests
 	{
 		ChallengeScene.Boot();
 		ChallengeScene.ShowMenu();
+		// The challenge character select kept the first player's pick and moved on to the challenges.
+		Assert.False(ChallengeCharacterSelect.ChallengeInstance.gameObject.activeSelf);
+		Assert.True(ChallengeScene.Menu.gameObject.activeSelf);
+		Assert.Equal(ChallengeScene.Keyboard.GetInstanceID(), Assert.Single(DataManager.Instance.PlayingCharacters).inputInstanceId);
 		// On Steam every challenge is open and the sixth is left out of the carousel.
 		Assert.DoesNotContain(Items, i => i.Locked);
 		Assert.False(Item("Permadeath_06").gameObject.activeSelf);

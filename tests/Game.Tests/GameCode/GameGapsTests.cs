@@ -11,18 +11,18 @@ public class GameGapsTests
     public void EventBusDispatchesToItsListenersInOrderUntilUnregistered()
     {
         var seen = new List<string>();
-        Action<GlobalEventObject> a = e => seen.Add("a:" + e.name + ":" + e.parameters[0]);
+        Action<GlobalEventObject> a = e => seen.Add("a:" + e.parameters[0]);
         Action<GlobalEventObject> b = e => seen.Add("b:" + e.parameters.Length);
         GlobalEvents.RegisterEvent("GapsTestEvent", a);
         GlobalEvents.RegisterEvent("GapsTestEvent", b);
         GlobalEvents.RegisterEvent("GapsTestEvent", a);
         GlobalEvents.Dispatch("GapsTestEvent", 7, "x");
-        Assert.Equal(new[] { "a:GapsTestEvent:7", "b:2", "a:GapsTestEvent:7" }, seen);
+        Assert.Equal(new[] { "a:7", "b:2", "a:7" }, seen);
 
         seen.Clear();
         GlobalEvents.UnregisterEvent("GapsTestEvent", a);
         GlobalEvents.Dispatch("GapsTestEvent", 1);
-        Assert.Equal(new[] { "b:1", "a:GapsTestEvent:1" }, seen);
+        Assert.Equal(new[] { "b:1", "a:1" }, seen);
 
         seen.Clear();
         GlobalEvents.UnregisterEvent("GapsTestEvent", a, true);

@@ -49,6 +49,7 @@ public class G6_MatchRulesTests
 		var slots = Object.FindObjectsOfType<NewTeamSelectionSlot>();
 		Assert.Equal(4, slots.Count(s => s.CurrentTeam == 1));
 		Assert.Equal(5, slots.Count(s => s.User != null));
+		Assert.Equal(3, slots.Count(s => s.IsAI));
 		Press(KeyCode.Return); Engine.Run(2f);
 		Assert.True(NewTeamSelectionMenu.Instance.gameObject.activeSelf);
 		Press(pads[3], InputControlType.DPadRight);

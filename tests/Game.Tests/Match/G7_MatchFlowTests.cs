@@ -28,11 +28,12 @@ public class G7_MatchFlowTests
 		Assert.Equal(new[] { 1, 2 }, new[] { blue.TeamId, red.TeamId });
 		Assert.Equal(SpawnPointManager.Instance.GetSpawnPosition(red.Id), red.transform.position);
 
-		// The keyboard walks the blue knight to the red one; a sword swing kills it; it respawns at its spawn point.
-		Engine.SetKey(KeyCode.D, true);
-		Assert.True(MatchScene.RunUntil(() => red.transform.position.x - blue.transform.position.x < 1f, 5f));
-		Engine.SetKey(KeyCode.D, false);
-		Press(KeyCode.Space, MatchScene.Pad(1));
+		// The keyboard and the pad walk the knights to each other; the blue one's sword swing kills the red one; it respawns at its spawn point.
+		Engine.SetKey(KeyCode.D, true); MatchScene.Pad(1).SetControlValue(InputControlType.LeftStickX, -1f);
+		Assert.True(MatchScene.RunUntil(() => red.transform.position.x - blue.transform.position.x < 1.2f, 5f));
+		Engine.SetKey(KeyCode.D, false); MatchScene.Pad(1).SetControlValue(InputControlType.LeftStickX, 0f);
+		Assert.True(blue.transform.position.x > -10f && red.transform.position.x < 10f);
+		Engine.SetKey(KeyCode.Space, true); Engine.Frame(); Engine.SetKey(KeyCode.Space, false);
 		Assert.True(MatchScene.RunUntil(() => !red.IsAlive, 0.5f));
 		Assert.Equal("5 PTS", Text("ScoreUI/Slot1/Points"));
 		Assert.True(MatchScene.RunUntil(() => red.IsAlive, 5f));

@@ -28,7 +28,8 @@ static class ModesB
 
 public class G11_JailBreakTests
 {
-	static bool Start(params SavedObject[] buttons)
+	// Each team's jail, door and button, and a second team-1 button (the manager must still pick the team-2 one as red's).
+	static bool Start()
 	{
 		return ModesBScene.Start(EGameModes.JailBreak, 2, 2, () => new[] { ModesBScene.JailZoneManager(), ModesBScene.JailZone(1, new Vector3(-8, 0, 6)),
 			ModesBScene.JailZone(2, new Vector3(8, 0, 6)), ModesBScene.JailDoor(1, new Vector3(-8, 0, 3)), ModesBScene.JailDoor(2, new Vector3(8, 0, 3)),

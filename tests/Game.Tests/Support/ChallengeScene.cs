@@ -1,11 +1,10 @@
 // ChallengeScene: the challenge levels on top of MatchScene (test scaffold for G13–G14).
-//   Boot()             MatchScene.Boot + fonts, controls bar, skeleton pool, the six challenge maps (Permadeath_01..06: dark knight
+//   Boot()             MatchScene.Boot + controls bar, the six challenge maps (Permadeath_01..06: dark knight
 //                      waves, nests, -, trolls, -, crystalor) with their HUD and score screen, the keyboard signed in with its storage,
 //                      and the ChallengesMenu (SteamTemporaryChallengeMenuChanger on it unless steamMenu is false).
 //   ShowMenu(), StartLevel(scene), Row(row): the menu shown; a challenge started as the menu starts it; a score row's texts.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Bolt;
 using UnityEngine;
@@ -25,13 +24,7 @@ public static class ChallengeScene
 	public static void Boot(bool steamMenu = true)
 	{
 		MatchScene.Boot();
-		Environment.SetEnvironmentVariable("STEAM_REMOTE_STORAGE_DIR", Path.Combine(Path.GetTempPath(), "challenges-" + Guid.NewGuid().ToString("N")));
-		MatchScene.ExtraCommonObjects += Pools;
 		var m = MatchScene.Managers;
-		m.AddComponent<PopupSpawner>();
-		Fonts f = m.AddComponent<Fonts>();
-		f.standardFont = Obj("StandardFont", m.transform, typeof(tk2dFontData)).GetComponent<tk2dFontData>();
-		f.goldenFont = Obj("GoldenFont", m.transform, typeof(tk2dFontData)).GetComponent<tk2dFontData>();
 		MapPrefabs();
 		AddMap("Permadeath_03");
 		AddMap("Permadeath_05");
@@ -56,15 +49,6 @@ public static class ChallengeScene
 		foreach (var n in new[] { "Cancel", "Confirm", "Refresh", "CreateLobby" }) { var g = Obj(n, cv.transform); Text("Text", g.transform); Sprite("Sprite", g.transform); }
 		cv.AddComponent<ControlsVisual>();
 		cv.SetActive(true);
-	}
-
-	// The skeletons creatures leave behind, as blank pooled placeholders.
-	static void Pools(GameObject root)
-	{
-		if (root.GetComponentInChildren<SkeletonDispenser>() != null) return;
-		var s = Obj("SkeletonDispenser", root.transform, typeof(SkeletonDispenser)).GetComponent<SkeletonDispenser>();
-		s.skeletonPrefabs = new[] { Prefab("Skeleton") };
-		s.horseSkeletonPrefab = Prefab("HorseSkeleton");
 	}
 
 	// Map objects as the level files name them ("Maps/<path>"): the challenge HUD and leaderboard, the nest level's managers and nests.
@@ -184,12 +168,11 @@ public static class ChallengeScene
 	// A challenge map: one spawn point, the challenge HUD and leaderboard, and the level's own objects.
 	public static void AddMap(string scene, params SavedObject[] level)
 	{
-		MatchScene.AddMap(scene, EGameModes.Permadeath, false, 1);
 		bool waves = scene == "Permadeath_01";
 		var content = new List<SavedObject> { waves ? Saved("PermadeathHud", Vector3.zero) : Saved("ChallengeHud", Vector3.zero),
 			waves ? Saved("PermadeathBoard", Vector3.zero) : Saved("BossLeaderboardData", Vector3.zero, "Level", "leaderboard_kills") };
 		content.AddRange(level);
-		AppendContent(scene, content);
+		MatchScene.AddMap(scene, EGameModes.Permadeath, false, 1, content.ToArray());
 	}
 
 	public static SavedObject Saved(string path, Vector3 at, params object[] data)
@@ -198,18 +181,6 @@ public static class ChallengeScene
 		for (int i = 0; i + 1 < data.Length; i += 2) s.additionalData[(string)data[i]] = data[i + 1];
 		return s;
 	}
-
-#pragma warning disable SYSLIB0011
-	static void AppendContent(string scene, List<SavedObject> extra)
-	{
-		var path = MatchScene.MapsFolder + "/MapData/" + scene + ".kmap";
-		var bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-		List<SavedObject> content;
-		using (var f = File.OpenRead(path)) content = (List<SavedObject>)bf.Deserialize(f);
-		content.AddRange(extra);
-		using (var f = File.Create(path)) bf.Serialize(f, content);
-	}
-#pragma warning restore SYSLIB0011
 
 	// The challenge level select as the menus scene holds it: the carousel item with one sub-item per challenge, each with its
 	// prerequisite (the previous challenge), inactive until ChallengeCharacterSelect moves on to it.
@@ -228,20 +199,30 @@ public static class ChallengeScene
 			sub.requiredChallengeComplete = i == 1 ? null : "Permadeath_0" + (i - 1);
 		}
 		carousel.AddComponent<ChallengesMenuItem>();
+		Obj("Main Camera", null, typeof(Camera)).tag = "MainCamera";
+		var select = Obj("ChallengeCharacterSelect", null, typeof(MeshRenderer), typeof(MovieClipBehaviour));
+		select.SetActive(false);
+		select.GetComponent<MovieClipBehaviour>().symbolName = "CharacterSelect";
+		Text("Text", Obj("Name1", select.transform, typeof(MeshRenderer), typeof(tk2dSprite), typeof(NameTagHandler)).transform);
+		select.AddComponent<ChallengeCharacterSelect>().nbrSlots = 1;
+		select.SetActive(true);
 		if (steam) menu.AddComponent<SteamTemporaryChallengeMenuChanger>();
 		Menu = menu.AddComponent<ChallengesMenu>();
 		menu.SetActive(true);
 		Engine.Frame();
 	}
 
-	// What ChallengeCharacterSelect's transition does once the knight is picked: the challenges menu shows.
+	// As the main menu's challenge item leads there: the challenge character select restores the first player, who picks
+	// the knight by two confirms, and it moves on to the challenges menu.
 	public static void ShowMenu()
 	{
-		DataManager.Instance.GetDataFromControls(Keyboard).characterType = 0;
 		Transition.Instance.Show();
 		Engine.Run(0.5f);
-		Menu.Show();
+		ChallengeCharacterSelect.ChallengeInstance.Show();
 		Engine.Run(1f);
+		Press(KeyCode.Return);
+		Press(KeyCode.Return);
+		Engine.Run(1.5f);
 	}
 
 	// What ChallengesMenu does on confirm: the transition covers the screen, then the challenge's map through the network start; frames until the countdown ends.

@@ -3,7 +3,8 @@ using InControl;
 using UnityEngine;
 using Xunit;
 
-// Job G8: the weapons and map hazards in a running match: a hit kills, freezes or is shielded as each weapon's code says.
+// Job G8: the weapons and map hazards in a running match: a hit kills, freezes or is warded off as each one's code says, and
+// the kill is counted.
 public class G8_WeaponsTests
 {
 	// The keyboard's knight first, then the others by team (the keyboard's team first).
@@ -23,24 +24,26 @@ public class G8_WeaponsTests
 		pad.SetControlValue(InputControlType.Action1, 0); Engine.Run(0.2f);
 	}
 
+	// The keyboard's knight faces +x with the weapon forced on it (as arms race does) and attacks for `hold` seconds; the enemy
+	// stands dx away on x (the minigun aims by the Weapon bone of the scaffold's skin, which points its bullets to -x).
 	[Theory]
-	[InlineData(EPowerUp.Sword, 0.6f, 0f, 0.1f)]
-	[InlineData(EPowerUp.Bow, 3f, 0f, 0.1f)]
-	[InlineData(EPowerUp.Crossbow, 3f, 0f, 0.1f)]
-	[InlineData(EPowerUp.Boomerang, 2f, 0f, 0.1f)]
-	[InlineData(EPowerUp.BombSpawner, 1.5f, 0f, 0.1f)]
-	[InlineData(EPowerUp.Cannon, 3f, 0f, 0.1f)]
-	[InlineData(EPowerUp.Minigun, -3f, 0f, 1f)]
-	[InlineData(EPowerUp.RailGun, 5f, 0f, 0.1f)]
-	[InlineData(EPowerUp.LightningStaff, 3f, 0f, 0.1f)]
-	[InlineData(EPowerUp.Drill, 0.6f, 0f, 0.1f)]
-	public void G8_EachWeaponKillsTheEnemyInItsLineOfFire(EPowerUp weapon, float dx, float dz, float hold)
+	[InlineData(EPowerUp.Sword, 0.6f, 0.1f)]
+	[InlineData(EPowerUp.Bow, 3f, 0.1f)]
+	[InlineData(EPowerUp.Crossbow, 3f, 0.1f)]
+	[InlineData(EPowerUp.Boomerang, 2f, 0.1f)]
+	[InlineData(EPowerUp.BombSpawner, 1.5f, 0.1f)]
+	[InlineData(EPowerUp.Cannon, 3f, 0.1f)]
+	[InlineData(EPowerUp.Minigun, -3f, 1f)]
+	[InlineData(EPowerUp.RailGun, 5f, 0.1f)]
+	[InlineData(EPowerUp.LightningStaff, 3f, 0.1f)]
+	[InlineData(EPowerUp.Drill, 0.6f, 0.1f)]
+	public void G8_EachWeaponKillsTheEnemyInItsLineOfFire(EPowerUp weapon, float dx, float hold)
 	{
 		Assert.True(WeaponsScene.Start(EGameModes.TeamDeathmatch, 2));
 		var k = Knights(2);
 		if (weapon != EPowerUp.Sword) k[0].PowerUpController.ForcePowerup(weapon);
 		Assert.Equal(weapon, k[0].PowerUpController.CurrentWeapon.WeaponType);
-		WeaponsScene.Place(k[0], 0, 0); WeaponsScene.Place(k[1], dx, dz);
+		WeaponsScene.Place(k[0], 0, 0); WeaponsScene.Place(k[1], dx, 0);
 		WeaponsScene.Attack(hold);
 		MatchScene.RunUntil(() => !k[1].IsAlive, 4f);
 		Assert.False(k[1].IsAlive);
