@@ -5,7 +5,7 @@ using System.Collections.Generic;
 
 namespace AlienFXManagedWrapper
 {
-	public enum LFX_Result { LFX_Success = 0, LFX_Failure = 1, LFX_Error_NoInit = 2, LFX_Error_NoDevs = 3, LFX_Error_NoLights = 4, LFX_Error_BuffSize = 5 }
+	public enum LFX_Result { LFX_Success = 0, LFX_Error_NoInit = 2, LFX_Error_NoDevs = 3, LFX_Error_NoLights = 4 }
 
 	public struct LFX_ColorStruct
 	{

@@ -69,7 +69,6 @@ public class AudioController : SingletonMonoBehaviour<AudioController>
 	public static void SetCategoryVolume(string name, float volume) { GetCategory(name).Volume = volume; }
 	public static float GetCategoryVolume(string name) { return GetCategory(name).Volume; }
 	public static void SetGlobalVolume(float volume) { sGlobalVolume = volume; }
-	public static float GetGlobalVolume() { return sGlobalVolume; }
 
 	public static AudioObject Play(string audioID, float volume = 1f, float delay = 0f, float startTime = 0f)
 	{
@@ -96,9 +95,6 @@ public class AudioController : SingletonMonoBehaviour<AudioController>
 		o.Play(delay, startTime);
 		return o;
 	}
-
-	// Every sound made since the last reset that has not finished or been stopped.
-	public static AudioObject[] GetPlayingAudioObjects() { return sPlaying.FindAll(x => x.IsPlaying() || x.IsPaused()).ToArray(); }
 
 	public static bool IsPlaying(string audioID) { return sPlaying.Exists(x => x.audioID == audioID && x.IsPlaying()); }
 

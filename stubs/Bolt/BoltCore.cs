@@ -5,7 +5,6 @@
 // poller's next Update, as the library raises them from its own update.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Reflection;
 using Bolt;
 using UdpKit;
@@ -46,7 +45,6 @@ namespace Bolt
         public NetworkId(ulong packedValue) { PackedValue = packedValue; }
         public uint Connection { get { return (uint)(PackedValue >> 32); } }
         public uint Entity { get { return (uint)PackedValue; } }
-        public bool IsZero { get { return PackedValue == 0; } }
         public bool Equals(NetworkId o) { return PackedValue == o.PackedValue; }
         public override bool Equals(object o) { return o is NetworkId n && n.PackedValue == PackedValue; }
         public override int GetHashCode() { return PackedValue.GetHashCode(); }
@@ -102,7 +100,7 @@ namespace Bolt
 
     [Flags] public enum BoltNetworkModes { None = 0, Server = 1, Client = 2, Both = 3 }
 
-    // The library's base of generated events: Create(targets | connection | entity), Send(), RaisedBy, FromSelf.
+    // The library's base of generated events: Create(targets | connection | entity), Send(), RaisedBy.
     // Send() hands a copy of each token field through a UdpPacket and delivers the event at the poller's next Update
     // to the listeners in this process that its targets reach (Everyone, AllClients, OnlySelf, OnlyServer on a
     // server; not Others; for entity events Everyone/OnlySelf/OnlyOwner...; a connection target is remote: dropped).
@@ -115,18 +113,15 @@ namespace Bolt
         internal bool toConnection, isEntityEvent;
         public ReliabilityModes Reliability { get; internal set; }
         public BoltConnection RaisedBy { get; internal set; }
-        public bool FromSelf { get { return RaisedBy == null; } }
         public void Send() { BoltNetwork.Raise(this); }
     }
 
     public abstract class Event<T> : Event where T : Event<T>, new()
     {
-        public static T Create() { return Create(GlobalTargets.Everyone); }
         public static T Create(GlobalTargets targets) { return Create(targets, ReliabilityModes.ReliableOrdered); }
         public static T Create(GlobalTargets targets, ReliabilityModes reliability) { return new T { globalTargets = targets, Reliability = reliability }; }
         public static T Create(BoltConnection connection) { return Create(connection, ReliabilityModes.ReliableOrdered); }
         public static T Create(BoltConnection connection, ReliabilityModes reliability) { return new T { toConnection = true, targetConnection = connection, Reliability = reliability }; }
-        public static T Create(BoltEntity entity) { return Create(entity, EntityTargets.Everyone); }
         public static T Create(BoltEntity entity, EntityTargets targets) { return new T { isEntityEvent = true, targetEntity = entity, entityTargets = targets }; }
     }
 
@@ -166,16 +161,13 @@ namespace Bolt
         protected void OnDisable() { BoltNetwork.RemoveGlobalEventListener(this); }
         public virtual void BoltStartBegin() { }
         public virtual void BoltStartDone() { }
-        public virtual void BoltStartFailed() { }
         public virtual void BoltShutdownBegin(AddCallback registerDoneCallback) { }
         public virtual void Connected(BoltConnection connection) { }
         public virtual void Disconnected(BoltConnection connection) { }
-        public virtual void ConnectRequest(UdpEndPoint endpoint, IProtocolToken token) { }
         public virtual void ConnectFailed(UdpEndPoint endpoint, IProtocolToken token) { }
         public virtual void ConnectRefused(UdpEndPoint endpoint, IProtocolToken token) { }
         public virtual void SceneLoadLocalBegin(string map) { }
         public virtual void SceneLoadLocalDone(string map) { }
-        public virtual void SceneLoadRemoteDone(BoltConnection connection) { }
         public virtual void EntityAttached(BoltEntity entity) { }
         public virtual void EntityDetached(BoltEntity entity) { }
         public virtual void ControlOfEntityGained(BoltEntity entity) { }
@@ -215,8 +207,6 @@ public class BoltConnection
 {
     public UdpEndPoint RemoteEndPoint { get; internal set; }
     public uint ConnectionId { get; internal set; }
-    public IProtocolToken ConnectToken { get; internal set; }
-    public IProtocolToken AcceptToken { get; internal set; }
     public float PingNetwork { get; internal set; }
     public int BitsPerSecondIn { get; internal set; }
     public int BitsPerSecondOut { get; internal set; }
@@ -229,9 +219,7 @@ public static class BoltConsole
 {
     public static readonly List<string> Lines = new List<string>();
     static BoltConsole() { Engine.Resetting += Lines.Clear; }
-    public static bool Visible { get; set; }
     public static void Write(string line) { Lines.Add(line); Debug.Log("[Bolt] " + line); }
-    public static void Write(string line, Color color) { Write(line); }
 }
 
 public static class BoltLog
@@ -248,11 +236,9 @@ public static class BoltLauncher
     // No socket is opened: the endpoint is kept for show; single player is a server no one can reach.
     public static UdpEndPoint EndPoint { get; private set; }
     public static void StartServer() { StartServer(UdpEndPoint.Any); }
-    public static void StartServer(int port) { StartServer(new UdpEndPoint(UdpIPv4Address.Any, (ushort)port)); }
     public static void StartServer(UdpEndPoint endpoint) { EndPoint = endpoint; BoltNetwork.Start(BoltNetworkModes.Server); }
     public static void StartSinglePlayer() { StartServer(UdpEndPoint.Any); }
     public static void StartClient() { StartClient(UdpEndPoint.Any); }
-    public static void StartClient(int port) { StartClient(new UdpEndPoint(UdpIPv4Address.Any, (ushort)port)); }
     public static void StartClient(UdpEndPoint endpoint) { EndPoint = endpoint; BoltNetwork.Start(BoltNetworkModes.Client); }
     public static void Shutdown() { BoltNetwork.Shutdown(); }
 }

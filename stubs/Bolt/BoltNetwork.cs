@@ -34,7 +34,6 @@ public static class BoltNetwork
     public static bool isConnected { get { return isServer || (isClient && server != null); } }
     public static float serverTime { get { return running ? Time.time - startTime : 0f; } }
     public static float frameDeltaTime { get { return Time.fixedDeltaTime; } }
-    public static int frame { get { return frames; } }
     public static IEnumerable<BoltEntity> entities { get { return entityList.ToArray(); } }
     public static IEnumerable<BoltConnection> connections { get { return connectionList.ToArray(); } }
     public static IEnumerable<BoltConnection> clients { get { return serverMode ? connectionList.ToArray() : new BoltConnection[0]; } }
@@ -153,7 +152,6 @@ public static class BoltNetwork
     // ---- entities ----
     public static BoltEntity Instantiate(PrefabId prefabId) { return Instantiate(prefabId, null, Vector3.zero, Quaternion.identity); }
     public static BoltEntity Instantiate(PrefabId prefabId, IProtocolToken token) { return Instantiate(prefabId, token, Vector3.zero, Quaternion.identity); }
-    public static BoltEntity Instantiate(PrefabId prefabId, Vector3 position, Quaternion rotation) { return Instantiate(prefabId, null, position, rotation); }
     public static BoltEntity Instantiate(PrefabId prefabId, IProtocolToken token, Vector3 position, Quaternion rotation)
     {
         if (!running) { BoltLog.Error("Instantiate needs Bolt running"); return null; }
@@ -163,7 +161,6 @@ public static class BoltNetwork
         return e;
     }
     // Returns the GameObject (BoltEntity converts from it implicitly), as the callers use both.
-    public static GameObject Instantiate(GameObject prefab) { return Instantiate(prefab, null, Vector3.zero, Quaternion.identity); }
     public static GameObject Instantiate(GameObject prefab, Vector3 position, Quaternion rotation) { return Instantiate(prefab, null, position, rotation); }
     public static GameObject Instantiate(GameObject prefab, IProtocolToken token, Vector3 position, Quaternion rotation)
     {

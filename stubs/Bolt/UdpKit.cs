@@ -12,13 +12,11 @@ namespace UdpKit
         public int Size;
 
         public UdpPacket() : this(new byte[64]) { Size = 0; }
-        public UdpPacket(int capacity) : this(new byte[capacity]) { Size = 0; }
         public UdpPacket(byte[] buffer) { Data = buffer; }
 
         // Setting Data makes the whole buffer readable from the start.
         public byte[] Data { get { return data; } set { data = value ?? new byte[0]; Position = 0; Size = data.Length; } }
         public bool CanRead() { return Position < Size; }
-        public bool CanRead(int bytes) { return Position + bytes <= Size; }
 
         void Need(int n)
         {
@@ -44,24 +42,17 @@ namespace UdpKit
         public byte ReadByte() { return Take(1)[0]; }
         public void WriteBool(bool v) { WriteByte(v ? (byte)1 : (byte)0); }
         public bool ReadBool() { return ReadByte() != 0; }
-        public void WriteShort(short v) { Put(BitConverter.GetBytes(v), 0, 2); }
-        public short ReadShort() { return BitConverter.ToInt16(Take(2), 0); }
-        public void WriteUShort(ushort v) { Put(BitConverter.GetBytes(v), 0, 2); }
-        public ushort ReadUShort() { return BitConverter.ToUInt16(Take(2), 0); }
         public void WriteInt(int v) { Put(BitConverter.GetBytes(v), 0, 4); }
         public int ReadInt() { return BitConverter.ToInt32(Take(4), 0); }
         // With a bit count only the low bits travel (read back unsigned), as on the wire.
         public void WriteInt(int v, int bits) { WriteInt(bits >= 32 ? v : (int)((uint)v & ((1u << bits) - 1))); }
         public int ReadInt(int bits) { return ReadInt(); }
-        public void WriteLong(long v) { Put(BitConverter.GetBytes(v), 0, 8); }
-        public long ReadLong() { return BitConverter.ToInt64(Take(8), 0); }
         public void WriteULong(ulong v) { Put(BitConverter.GetBytes(v), 0, 8); }
         public ulong ReadULong() { return BitConverter.ToUInt64(Take(8), 0); }
         public void WriteFloat(float v) { Put(BitConverter.GetBytes(v), 0, 4); }
         public float ReadFloat() { return BitConverter.ToSingle(Take(4), 0); }
         // Raw bytes, no length prefix: the reader names the count.
         public void WriteByteArray(byte[] v) { if (v != null) Put(v, 0, v.Length); }
-        public void WriteByteArray(byte[] v, int offset, int length) { Put(v, offset, length); }
         public byte[] ReadByteArray(int size) { return Take(size); }
         // A null string is written as -1 and read back as null.
         public void WriteString(string v)
@@ -114,8 +105,6 @@ namespace UdpKit
         public bool Equals(UdpEndPoint o) { return Address == o.Address && Port == o.Port && SteamId.Id == o.SteamId.Id; }
         public override bool Equals(object o) { return o is UdpEndPoint e && Equals(e); }
         public override int GetHashCode() { return Address.GetHashCode() ^ Port ^ SteamId.Id.GetHashCode(); }
-        public static bool operator ==(UdpEndPoint a, UdpEndPoint b) { return a.Equals(b); }
-        public static bool operator !=(UdpEndPoint a, UdpEndPoint b) { return !a.Equals(b); }
         public override string ToString() { return IsSteam ? "[Steam " + SteamId + "]" : "[" + Address + ":" + Port + "]"; }
     }
 

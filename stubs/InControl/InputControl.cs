@@ -1,6 +1,5 @@
 // Stand-in for the InControl input library (InControl): controls hold the value the host set and, after each
 // InputManager.Update, the value of this update and of the one before (WasPressed, WasReleased, HasChanged).
-using UnityEngine;
 
 namespace InControl
 {
@@ -22,7 +21,6 @@ namespace InControl
 		public bool WasPressed => IsPressed && !LastState;
 		public bool WasReleased => !IsPressed && LastState;
 		public bool HasChanged => Value != LastValue;
-		public bool State => IsPressed;
 	}
 
 	public class TwoAxisInputControl
@@ -34,10 +32,5 @@ namespace InControl
 			XAxis = x; YAxis = y; Left = left; Right = right; Up = up; Down = down;
 		}
 
-		public float X => XAxis.Value;
-		public float Y => YAxis.Value;
-		public Vector2 Vector => new Vector2(X, Y);
-		public bool IsPressed => X != 0f || Y != 0f;
-		public bool WasPressed => IsPressed && !(XAxis.LastState || YAxis.LastState);
 	}
 }

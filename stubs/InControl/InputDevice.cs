@@ -1,7 +1,6 @@
 // Stand-in for the InControl input library (InControl): a device attached by the host (InputManager.AttachDevice);
 // the host sets control values with SetControlValue, InputManager.Update makes them current.
 // Stick and d-pad axes and their four directions are kept in step: X = value set on X + Right - Left.
-using System;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -11,7 +10,6 @@ namespace InControl
 	{
 		public string Name;
 		public string Meta = "";
-		public int SortOrder = int.MaxValue;
 		public ulong LastChangeTick;
 
 		readonly Dictionary<InputControlType, InputControl> mControls = new Dictionary<InputControlType, InputControl>();
@@ -26,9 +24,6 @@ namespace InControl
 			new[] { InputControlType.DPadX, InputControlType.DPadLeft, InputControlType.DPadRight },
 			new[] { InputControlType.DPadY, InputControlType.DPadDown, InputControlType.DPadUp },
 		};
-
-		// Declared after Axes, which its constructor reads.
-		public static readonly InputDevice Null = new InputDevice("NullInputDevice");
 
 		public InputDevice(string name)
 		{
@@ -47,8 +42,6 @@ namespace InControl
 			if (!mControls.TryGetValue(type, out c)) mControls[type] = c = new InputControl(type.ToString(), type);
 			return c;
 		}
-
-		public IEnumerable<InputControl> Controls => mControls.Values;
 
 		public void SetControlValue(InputControlType type, float value) { GetControl(type).RawValue = value; }
 
@@ -79,24 +72,10 @@ namespace InControl
 
 		public InputControl LeftStickX => GetControl(InputControlType.LeftStickX);
 		public InputControl LeftStickY => GetControl(InputControlType.LeftStickY);
-		public InputControl RightStickX => GetControl(InputControlType.RightStickX);
-		public InputControl RightStickY => GetControl(InputControlType.RightStickY);
 		public InputControl DPadUp => GetControl(InputControlType.DPadUp);
 		public InputControl DPadDown => GetControl(InputControlType.DPadDown);
 		public InputControl DPadLeft => GetControl(InputControlType.DPadLeft);
 		public InputControl DPadRight => GetControl(InputControlType.DPadRight);
-		public InputControl Action1 => GetControl(InputControlType.Action1);
-		public InputControl Action2 => GetControl(InputControlType.Action2);
-		public InputControl Action3 => GetControl(InputControlType.Action3);
-		public InputControl Action4 => GetControl(InputControlType.Action4);
-		public InputControl LeftTrigger => GetControl(InputControlType.LeftTrigger);
-		public InputControl RightTrigger => GetControl(InputControlType.RightTrigger);
-		public InputControl LeftBumper => GetControl(InputControlType.LeftBumper);
-		public InputControl RightBumper => GetControl(InputControlType.RightBumper);
-
-		public bool MenuWasPressed =>
-			GetControl(InputControlType.Start).WasPressed || GetControl(InputControlType.Back).WasPressed ||
-			GetControl(InputControlType.Select).WasPressed || GetControl(InputControlType.Menu).WasPressed;
 
 		public override string ToString() => Name;
 	}

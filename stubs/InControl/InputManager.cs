@@ -50,8 +50,6 @@ namespace InControl
 			}
 		}
 
-		public static InputDevice ActiveDevice => mActiveDevice ?? InputDevice.Null;
-
 		public static void AttachDevice(InputDevice device)
 		{
 			if (device == null || mDevices.Contains(device)) return;

@@ -67,21 +67,11 @@ namespace InControl
 		public string Meta;
 		public string[] SupportedPlatforms;
 		public string[] JoystickNames;
-		public string[] JoystickRegex;
 		public float Sensitivity = 1f;
 		public float LowerDeadZone = 0.2f;
 		public float UpperDeadZone = 0.9f;
 		public InputControlMapping[] ButtonMappings = new InputControlMapping[0];
 		public InputControlMapping[] AnalogMappings = new InputControlMapping[0];
-
-		public bool HasJoystickName(string joystickName)
-		{
-			if (JoystickNames != null)
-				foreach (var n in JoystickNames) if (string.Equals(n, joystickName, System.StringComparison.OrdinalIgnoreCase)) return true;
-			if (JoystickRegex != null)
-				foreach (var r in JoystickRegex) if (System.Text.RegularExpressions.Regex.IsMatch(joystickName ?? "", r, System.Text.RegularExpressions.RegexOptions.IgnoreCase)) return true;
-			return false;
-		}
 
 		protected static InputControlSource Button(int index) => new UnityButtonSource(index);
 		protected static InputControlSource Analog(int index) => new UnityAnalogSource(index);
@@ -101,6 +91,7 @@ namespace InControl
 
 		public void SetButton(int buttonId, bool down) { mButtons[buttonId] = down; }
 		public void SetAnalog(int analogId, float value) { mAnalogs[analogId] = value; }
+
 		public bool GetButton(int buttonId) { bool b; return mButtons.TryGetValue(buttonId, out b) && b; }
 		public float GetAnalog(int analogId) { float v; return mAnalogs.TryGetValue(analogId, out v) ? v : 0f; }
 

@@ -37,10 +37,6 @@ namespace PathologicalGames
 			return mPools.TryGetValue(pool.poolName, out p) && ReferenceEquals(p, pool) && mPools.Remove(pool.poolName);
 		}
 
-		public SpawnPool this[string key] => mPools[key];
-		public bool ContainsKey(string key) => mPools.ContainsKey(key);
-		public bool TryGetValue(string key, out SpawnPool pool) => mPools.TryGetValue(key, out pool);
-		public int Count => mPools.Count;
 		public void Clear() { mPools.Clear(); }
 	}
 
@@ -107,7 +103,6 @@ namespace PathologicalGames
 		}
 
 		public Transform Spawn(Transform prefab) => Spawn(prefab, Vector3.zero, Quaternion.identity, null);
-		public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot) => Spawn(prefab, pos, rot, null);
 
 		public Transform Spawn(Transform prefab, Vector3 pos, Quaternion rot, Transform parent)
 		{
@@ -116,7 +111,6 @@ namespace PathologicalGames
 			return Spawn(pool, pos, rot, parent);
 		}
 
-		public Transform Spawn(string prefabName) => Spawn(prefabName, Vector3.zero, Quaternion.identity, null);
 		public Transform Spawn(string prefabName, Vector3 pos, Quaternion rot) => Spawn(prefabName, pos, rot, null);
 
 		// The name must be that of a prefab given to CreatePrefabPool (or spawned before).
@@ -158,12 +152,6 @@ namespace PathologicalGames
 					return;
 				}
 			Debug.LogError("SpawnPool " + poolName + ": " + (instance != null ? instance.name : "null") + " was not spawned by this pool");
-		}
-
-		public bool IsSpawned(Transform instance)
-		{
-			foreach (var pool in prefabPools) if (pool.spawned.Contains(instance)) return true;
-			return false;
 		}
 
 	}

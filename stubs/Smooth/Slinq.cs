@@ -41,33 +41,21 @@ namespace Smooth.Slinq
 		public void ForEach(DelegateAction<T> action) { foreach (var t in Items) action(t); }
 		public void ForEach<P>(DelegateAction<T, P> action, P parameter) { foreach (var t in Items) action(t, parameter); }
 
-		public T FirstOrDefault() { foreach (var t in mContext.Source) return t; return default(T); }
 		public T FirstOrDefault(DelegateFunc<T, bool> predicate) { foreach (var t in Items) if (predicate(t)) return t; return default(T); }
 		public T FirstOrDefault<P>(DelegateFunc<T, P, bool> predicate, P parameter) { foreach (var t in Items) if (predicate(t, parameter)) return t; return default(T); }
 
-		public bool Any() { foreach (var t in mContext.Source) return true; return false; }
 		public bool Any(DelegateFunc<T, bool> predicate) { foreach (var t in Items) if (predicate(t)) return true; return false; }
 		public bool Any<P>(DelegateFunc<T, P, bool> predicate, P parameter) { foreach (var t in Items) if (predicate(t, parameter)) return true; return false; }
 
 		public bool All(DelegateFunc<T, bool> predicate) { foreach (var t in Items) if (!predicate(t)) return false; return true; }
-		public bool All<P>(DelegateFunc<T, P, bool> predicate, P parameter) { foreach (var t in Items) if (!predicate(t, parameter)) return false; return true; }
 
 		public bool Contains(T item) { var eq = EqualityComparer<T>.Default; foreach (var t in mContext.Source) if (eq.Equals(t, item)) return true; return false; }
-
-		public int Count() { int n = 0; foreach (var t in mContext.Source) n++; return n; }
 
 		public Slinq<U> Select<U>(DelegateFunc<T, U> selector)
 		{
 			var list = new List<U>();
 			foreach (var t in Items) list.Add(selector(t));
 			return new Slinq<U>(new EnumerableContext<U>(list));
-		}
-
-		public Slinq<T> Where(DelegateFunc<T, bool> predicate)
-		{
-			var list = new List<T>();
-			foreach (var t in Items) if (predicate(t)) list.Add(t);
-			return new Slinq<T>(new EnumerableContext<T>(list));
 		}
 
 		public List<T> ToList() => Items;

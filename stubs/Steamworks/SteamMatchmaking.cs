@@ -203,8 +203,6 @@ namespace Steamworks
 			return l != null && Add(l, user);
 		}
 
-		public static void Host_RemoveMember(CSteamID lobby, CSteamID user) { Lobby l = Find(lobby); if (l != null) Remove(l, user); }
-
 		public static bool Host_SetLobbyData(CSteamID lobby, string key, string value)
 		{
 			Lobby l = Find(lobby);

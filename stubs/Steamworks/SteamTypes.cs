@@ -27,7 +27,7 @@ namespace Steamworks
 	public struct LobbyChatUpdate_t { public ulong m_ulSteamIDLobby; public ulong m_ulSteamIDUserChanged; public uint m_rgfChatMemberStateChange; }
 	public struct LobbyChatMsg_t { public ulong m_ulSteamIDLobby; public ulong m_ulSteamIDUser; public byte m_eChatEntryType; public uint m_iChatID; }
 	public struct P2PSessionRequest_t { public CSteamID m_steamIDRemote; }
-	public struct P2PSessionConnectFail_t { public CSteamID m_steamIDRemote; }
+	public struct P2PSessionConnectFail_t { }
 	public struct UserStatsReceived_t { public EResult m_eResult; public CSteamID m_steamIDUser; }
 	public struct LeaderboardFindResult_t { public SteamLeaderboard_t m_hSteamLeaderboard; public byte m_bLeaderboardFound; }
 	public struct LeaderboardScoreUploaded_t { public byte m_bSuccess; public SteamLeaderboard_t m_hSteamLeaderboard; public byte m_bScoreChanged; public int m_nGlobalRankNew; }

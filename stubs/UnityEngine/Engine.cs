@@ -44,11 +44,9 @@ namespace UnityEngine
 
         public static void SetKey(KeyCode key, bool down) { Input.Set(key, down); }
         public static void SetMouseButton(int button, bool down) { Input.Set(KeyCode.Mouse0 + button, down); }
-        public static void SetButton(string name, bool down) { if (down) Input.buttons.Add(name); else Input.buttons.Remove(name); }
         public static void SetAxis(string name, float value) { Input.axes[name] = value; }
         public static void SetMousePosition(Vector3 position) { Input.mouse = position; }
         public static void TypeText(string text) { Input.pendingText += text; }
-        public static void ReleaseAllInput() { Input.Clear(); }
 
         public static void Run(float seconds, float dt = 1f / 60f)
         {
@@ -97,7 +95,6 @@ namespace UnityEngine
                 ProcessDestroys();
                 if (quitPending) { quitPending = false; foreach (var b in behaviours.ToArray()) if (b.live) Call(b, CB(b).OnApplicationQuit); PlayerPrefs.Save(); }
                 Compact();
-                PlayerPrefs.SaveIfDirty();
                 Input.EndFrame();
             }
             finally { inFrame = false; phase = 0; }

@@ -29,7 +29,6 @@ namespace UnityEngine
         {
             get { return activeSelfFlag && !building && (tr.parentTr == null ? !isAsset : tr.parentTr.gameObject.activeInHierarchy); }
         }
-        public bool CompareTag(string tag) { return this.tag == tag; }
 
         public void SetActive(bool value)
         {
@@ -65,15 +64,6 @@ namespace UnityEngine
             return null;
         }
         public T GetComponent<T>() { foreach (var c in components) if (c is T t) return t; return default(T); }
-        public Component GetComponent(string type)
-        {
-            foreach (var c in components) { var t = c.GetType(); if (t.Name == type || t.FullName == type) return c; }
-            return null;
-        }
-        public Component[] GetComponents(Type type)
-        {
-            var l = new List<Component>(); foreach (var c in components) if (type.IsInstanceOfType(c)) l.Add(c); return l.ToArray();
-        }
         public T[] GetComponents<T>() { var l = new List<T>(); foreach (var c in components) if (c is T t) l.Add(t); return l.ToArray(); }
 
         public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
@@ -87,57 +77,20 @@ namespace UnityEngine
             foreach (var c in t.gameObject.components) if (c is T x) l.Add(x);
             foreach (var ch in t.children) Collect(ch, inactive, l);
         }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            var l = new List<Component>(); Collect(tr, includeInactive, l); return l.FindAll(type.IsInstanceOfType).ToArray();
-        }
         public T GetComponentInChildren<T>() { var a = GetComponentsInChildren<T>(false); return a.Length > 0 ? a[0] : default(T); }
-        public Component GetComponentInChildren(Type type) { var a = GetComponentsInChildren(type); return a.Length > 0 ? a[0] : null; }
-        public T GetComponentInParent<T>()
-        {
-            for (var t = tr; t != null; t = t.parentTr)
-                if (t.gameObject.activeInHierarchy) foreach (var c in t.gameObject.components) if (c is T x) return x;
-            return default(T);
-        }
-        public Component GetComponentInParent(Type type)
-        {
-            for (var t = tr; t != null; t = t.parentTr)
-                if (t.gameObject.activeInHierarchy) { var c = t.gameObject.GetComponent(type); if (c != null) return c; }
-            return null;
-        }
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var l = new List<T>();
-            for (var t = tr; t != null; t = t.parentTr)
-                if (includeInactive || t.gameObject.activeInHierarchy) foreach (var c in t.gameObject.components) if (c is T x) l.Add(x);
-            return l.ToArray();
-        }
 
-        public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
         public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             if (!(activeInHierarchy && Engine.Deliver(this, methodName, value)) && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
         }
-        public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
         public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
         public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
         {
             bool any = false;
             foreach (var g in Engine.Subtree(this)) if (g.activeInHierarchy) any |= Engine.Deliver(g, methodName, parameter);
             if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
-        }
-        public void SendMessageUpwards(string methodName) { SendMessageUpwards(methodName, null, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, object value) { SendMessageUpwards(methodName, value, SendMessageOptions.RequireReceiver); }
-        public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
-        public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-        {
-            bool any = false;
-            for (var t = tr; t != null; t = t.parentTr) if (t.gameObject.activeInHierarchy) any |= Engine.Deliver(t.gameObject, methodName, value);
-            if (!any && options == SendMessageOptions.RequireReceiver) Debug.LogError("SendMessageUpwards " + methodName + " has no receiver!");
         }
 
         public static GameObject Find(string name)
@@ -154,12 +107,6 @@ namespace UnityEngine
                 var t = g.tr.Find(parts[1]);
                 if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
             }
-            return null;
-        }
-        public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            foreach (var g in Engine.objects) if (!g.destroyed && g.tag == tag && g.activeInHierarchy) return g;
             return null;
         }
         public static GameObject[] FindGameObjectsWithTag(string tag)

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine (UnityEngine): Rect, Bounds, Ray, Plane and Matrix4x4 computed for real.
+// Stand-in for the Unity engine (UnityEngine): Rect, Bounds, Ray and Matrix4x4 computed for real.
 using System;
 using System.Globalization;
 
@@ -9,25 +9,16 @@ namespace UnityEngine
 		float m_x, m_y, m_w, m_h;
 		public Rect(float x, float y, float width, float height) { m_x = x; m_y = y; m_w = width; m_h = height; }
 		public Rect(Vector2 position, Vector2 size) : this(position.x, position.y, size.x, size.y) { }
-		public static Rect zero => new Rect(0, 0, 0, 0);
-		public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) => new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
 		public float x { get => m_x; set => m_x = value; }
 		public float y { get => m_y; set => m_y = value; }
 		public float width { get => m_w; set => m_w = value; }
 		public float height { get => m_h; set => m_h = value; }
-		public Vector2 position { get => new Vector2(m_x, m_y); set { m_x = value.x; m_y = value.y; } }
-		public Vector2 size { get => new Vector2(m_w, m_h); set { m_w = value.x; m_h = value.y; } }
 		public Vector2 center { get => new Vector2(m_x + m_w / 2f, m_y + m_h / 2f); set { m_x = value.x - m_w / 2f; m_y = value.y - m_h / 2f; } }
-		public Vector2 min { get => new Vector2(xMin, yMin); set { xMin = value.x; yMin = value.y; } }
-		public Vector2 max { get => new Vector2(xMax, yMax); set { xMax = value.x; yMax = value.y; } }
 		public float xMin { get => Math.Min(m_x, m_x + m_w); set { float o = xMax; m_x = value; m_w = o - m_x; } }
 		public float yMin { get => Math.Min(m_y, m_y + m_h); set { float o = yMax; m_y = value; m_h = o - m_y; } }
 		public float xMax { get => Math.Max(m_x, m_x + m_w); set => m_w = value - m_x; }
 		public float yMax { get => Math.Max(m_y, m_y + m_h); set => m_h = value - m_y; }
-		public void Set(float x, float y, float w, float h) { m_x = x; m_y = y; m_w = w; m_h = h; }
 		public bool Contains(Vector2 p) => p.x >= xMin && p.x < xMax && p.y >= yMin && p.y < yMax;
-		public bool Contains(Vector3 p) => Contains((Vector2)p);
-		public bool Overlaps(Rect o) => o.xMax > xMin && o.xMin < xMax && o.yMax > yMin && o.yMin < yMax;
 		public static bool operator ==(Rect a, Rect b) => a.m_x == b.m_x && a.m_y == b.m_y && a.m_w == b.m_w && a.m_h == b.m_h;
 		public static bool operator !=(Rect a, Rect b) => !(a == b);
 		public bool Equals(Rect o) => this == o;
@@ -49,12 +40,10 @@ namespace UnityEngine
 		public void Encapsulate(Vector3 p) => SetMinMax(Vector3.Min(min, p), Vector3.Max(max, p));
 		public void Encapsulate(Bounds b) { Encapsulate(b.min); Encapsulate(b.max); }
 		public void Expand(float amount) { m_e += new Vector3(amount, amount, amount) * 0.5f; }
-		public void Expand(Vector3 amount) { m_e += amount * 0.5f; }
 		public bool Contains(Vector3 p) { var a = min; var b = max; return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z; }
 		public bool Intersects(Bounds o) { var a = min; var b = max; var c = o.min; var d = o.max; return a.x <= d.x && b.x >= c.x && a.y <= d.y && b.y >= c.y && a.z <= d.z && b.z >= c.z; }
 		public Vector3 ClosestPoint(Vector3 p) => Vector3.Max(min, Vector3.Min(max, p));
 		public float SqrDistance(Vector3 p) => (ClosestPoint(p) - p).sqrMagnitude;
-		public bool IntersectRay(Ray r) => IntersectRay(r, out _);
 		public bool IntersectRay(Ray r, out float distance)
 		{
 			float t0 = float.NegativeInfinity, t1 = float.PositiveInfinity; var a = min; var b = max; distance = 0;
@@ -86,26 +75,6 @@ namespace UnityEngine
 		public override string ToString() => "Origin: " + m_o + ", Dir: " + m_d;
 	}
 
-	public struct Plane
-	{
-		Vector3 m_n; float m_d;
-		public Plane(Vector3 inNormal, Vector3 inPoint) { m_n = inNormal.normalized; m_d = -Vector3.Dot(m_n, inPoint); }
-		public Plane(Vector3 inNormal, float d) { m_n = inNormal.normalized; m_d = d; }
-		public Plane(Vector3 a, Vector3 b, Vector3 c) { m_n = Vector3.Cross(b - a, c - a).normalized; m_d = -Vector3.Dot(m_n, a); }
-		public Vector3 normal { get => m_n; set => m_n = value; }
-		public float distance { get => m_d; set => m_d = value; }
-		public float GetDistanceToPoint(Vector3 p) => Vector3.Dot(m_n, p) + m_d;
-		public bool GetSide(Vector3 p) => GetDistanceToPoint(p) > 0;
-		public bool SameSide(Vector3 a, Vector3 b) => GetSide(a) == GetSide(b);
-		public Vector3 ClosestPointOnPlane(Vector3 p) => p - m_n * GetDistanceToPoint(p);
-		public bool Raycast(Ray r, out float enter)
-		{
-			float vd = Vector3.Dot(r.direction, m_n), nd = -Vector3.Dot(r.origin, m_n) - m_d;
-			if (Math.Abs(vd) < 1e-12f) { enter = 0; return false; }
-			enter = nd / vd; return enter > 0;
-		}
-	}
-
 	public struct Matrix4x4 : IEquatable<Matrix4x4>
 	{
 		public float m00, m10, m20, m30, m01, m11, m21, m31, m02, m12, m22, m32, m03, m13, m23, m33;
@@ -127,8 +96,6 @@ namespace UnityEngine
 		public static Matrix4x4 identity => new Matrix4x4 { m00 = 1, m11 = 1, m22 = 1, m33 = 1 };
 		public Vector4 GetColumn(int c) => new Vector4(this[0, c], this[1, c], this[2, c], this[3, c]);
 		public Vector4 GetRow(int r) => new Vector4(this[r, 0], this[r, 1], this[r, 2], this[r, 3]);
-		public void SetColumn(int c, Vector4 v) { for (int r = 0; r < 4; r++) this[r, c] = v[r]; }
-		public void SetRow(int r, Vector4 v) { for (int c = 0; c < 4; c++) this[r, c] = v[c]; }
 		public static Matrix4x4 Translate(Vector3 v) { var m = identity; m.m03 = v.x; m.m13 = v.y; m.m23 = v.z; return m; }
 		public static Matrix4x4 Scale(Vector3 v) => new Matrix4x4 { m00 = v.x, m11 = v.y, m22 = v.z, m33 = 1 };
 		public static Matrix4x4 Rotate(Quaternion q)
@@ -139,7 +106,6 @@ namespace UnityEngine
 				m20 = 2 * (x * z - w * y), m21 = 2 * (y * z + w * x), m22 = 1 - 2 * (x * x + y * y), m33 = 1 };
 		}
 		public static Matrix4x4 TRS(Vector3 p, Quaternion q, Vector3 s) => Translate(p) * Rotate(q) * Scale(s);
-		public void SetTRS(Vector3 p, Quaternion q, Vector3 s) { this = TRS(p, q, s); }
 		public static Matrix4x4 Ortho(float l, float r, float b, float t, float n, float f) => new Matrix4x4 {
 			m00 = 2 / (r - l), m11 = 2 / (t - b), m22 = -2 / (f - n), m03 = -(r + l) / (r - l), m13 = -(t + b) / (t - b), m23 = -(f + n) / (f - n), m33 = 1 };
 		public static Matrix4x4 Perspective(float fov, float aspect, float n, float f)
@@ -147,7 +113,6 @@ namespace UnityEngine
 			float c = 1f / (float)Math.Tan(fov * Mathf.Deg2Rad / 2);
 			return new Matrix4x4 { m00 = c / aspect, m11 = c, m22 = -(f + n) / (f - n), m23 = -2 * f * n / (f - n), m32 = -1 };
 		}
-		public Matrix4x4 transpose { get { var m = new Matrix4x4(); for (int r = 0; r < 4; r++) for (int c = 0; c < 4; c++) m[r, c] = this[c, r]; return m; } }
 		public Matrix4x4 inverse => Inverse(this);
 		public static Matrix4x4 Inverse(Matrix4x4 m)
 		{
@@ -163,27 +128,7 @@ namespace UnityEngine
 			}
 			var o = new Matrix4x4(); for (int r = 0; r < 4; r++) for (int c = 0; c < 4; c++) o[r, c] = (float)a[r, 4 + c]; return o;
 		}
-		public float determinant
-		{
-			get
-			{
-				float d = 0; for (int c = 0; c < 4; c++) d += (c % 2 == 0 ? 1 : -1) * this[0, c] * Minor(c); return d;
-			}
-		}
-		float Minor(int col)
-		{
-			var v = new float[9]; int i = 0;
-			for (int r = 1; r < 4; r++) for (int c = 0; c < 4; c++) if (c != col) v[i++] = this[r, c];
-			return v[0] * (v[4] * v[8] - v[5] * v[7]) - v[1] * (v[3] * v[8] - v[5] * v[6]) + v[2] * (v[3] * v[7] - v[4] * v[6]);
-		}
-		public bool isIdentity => this == identity;
-		public Vector3 MultiplyPoint(Vector3 v)
-		{
-			float w = m30 * v.x + m31 * v.y + m32 * v.z + m33; if (w == 0) w = 1;
-			return new Vector3((m00 * v.x + m01 * v.y + m02 * v.z + m03) / w, (m10 * v.x + m11 * v.y + m12 * v.z + m13) / w, (m20 * v.x + m21 * v.y + m22 * v.z + m23) / w);
-		}
 		public Vector3 MultiplyPoint3x4(Vector3 v) => new Vector3(m00 * v.x + m01 * v.y + m02 * v.z + m03, m10 * v.x + m11 * v.y + m12 * v.z + m13, m20 * v.x + m21 * v.y + m22 * v.z + m23);
-		public Vector3 MultiplyVector(Vector3 v) => new Vector3(m00 * v.x + m01 * v.y + m02 * v.z, m10 * v.x + m11 * v.y + m12 * v.z, m20 * v.x + m21 * v.y + m22 * v.z);
 		public static Matrix4x4 operator *(Matrix4x4 a, Matrix4x4 b)
 		{
 			var m = new Matrix4x4();

@@ -1,5 +1,4 @@
 // Stand-in for the Unity engine (UnityEngine): plain but runnable; MonoBehaviour with coroutines and Invoke, and the yield instructions.
-using System;
 using System.Collections;
 
 namespace UnityEngine
@@ -8,8 +7,6 @@ namespace UnityEngine
     {
         internal bool awoken, live, started, startQueued;
         internal Engine.Callbacks cb;
-
-        public bool useGUILayout { get; set; } = true;
 
         public Coroutine StartCoroutine(IEnumerator routine) { return Engine.StartCo(this, routine, null); }
         public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
@@ -20,19 +17,12 @@ namespace UnityEngine
             var e = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 1 ? new[] { value } : null);
             return Engine.StartCo(this, e, methodName);
         }
-        public void StopCoroutine(IEnumerator routine) { Engine.StopCo(this, c => c.root == routine); }
-        public void StopCoroutine(Coroutine routine) { Engine.StopCo(this, c => routine != null && c == routine.state); }
         public void StopCoroutine(string methodName) { Engine.StopCo(this, c => c.name == methodName); }
         public void StopAllCoroutines() { Engine.StopCo(this, c => true); }
 
         public void Invoke(string methodName, float time) { Engine.AddInvoke(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Engine.AddInvoke(this, methodName, time, repeatRate); }
         public void CancelInvoke() { Engine.CancelInvokes(this, null); }
         public void CancelInvoke(string methodName) { Engine.CancelInvokes(this, methodName); }
-        public bool IsInvoking() { return Engine.invokes.Exists(i => i.owner == this); }
-        public bool IsInvoking(string methodName) { return Engine.invokes.Exists(i => i.owner == this && i.name == methodName); }
-
-        public static void print(object message) { Debug.Log(message); }
     }
 
     public class YieldInstruction { }

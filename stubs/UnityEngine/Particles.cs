@@ -5,7 +5,6 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ParticleSystemSimulationSpace { Local = 0, World = 1 }
 
 	public class ParticleSystem : Component
 	{
@@ -14,12 +13,9 @@ namespace UnityEngine
 			public Vector3 position { get; set; }
 			public Vector3 velocity { get; set; }
 			public float lifetime { get; set; }
-			public float remainingLifetime { get => lifetime; set => lifetime = value; }
 			public float startLifetime { get; set; }
 			public float size { get; set; }
-			public float startSize { get => size; set => size = value; }
 			public Color32 color { get; set; }
-			public Color32 startColor { get => color; set => color = value; }
 			public float rotation { get; set; }
 			public float angularVelocity { get; set; }
 			public uint randomSeed { get; set; }
@@ -34,21 +30,13 @@ namespace UnityEngine
 		public float startLifetime { get; set; } = 5f;
 		public float startSpeed { get; set; } = 5f;
 		public float startRotation { get; set; }
-		public float startDelay { get; set; }
 		public float gravityModifier { get; set; }
 		public bool loop { get; set; } = true;
 		public float duration { get; set; } = 5f;
 		public int maxParticles { get; set; } = 1000;
 		public float playbackSpeed { get; set; } = 1f;
 		public bool playOnAwake { get; set; } = true;
-		public ParticleSystemSimulationSpace simulationSpace { get; set; }
-		public uint randomSeed { get; set; }
-		public float time { get { Advance(); return elapsed; } set { Advance(); elapsed = value; } }
 		public bool isPlaying { get { Advance(); return playing && !paused; } }
-		public bool isPaused { get { Advance(); return paused; } }
-		public bool isStopped { get { Advance(); return !playing && !paused; } }
-		public bool isEmitting { get { Advance(); return playing && !paused && (loop || elapsed < duration); } }
-		public int particleCount { get { Advance(); return parts.Count; } }
 
 		// Plays on awake from the moment it was attached (the engine gives no per-frame hook to components).
 		internal override void EngineAttached() { started = false; playing = paused = false; parts.Clear(); last = Time.time; }
@@ -86,11 +74,8 @@ namespace UnityEngine
 		}
 		public void Stop() => Stop(true);
 		public void Stop(bool withChildren) { Advance(); playing = false; paused = false; elapsed = 0; if (withChildren) foreach (var c in Children()) c.Stop(false); }
-		public void Pause() => Pause(true);
-		public void Pause(bool withChildren) { Advance(); if (playing) paused = true; if (withChildren) foreach (var c in Children()) c.Pause(false); }
 		public void Clear() => Clear(true);
 		public void Clear(bool withChildren) { parts.Clear(); if (withChildren) foreach (var c in Children()) c.Clear(false); }
-		public bool IsAlive() => IsAlive(true);
 		public bool IsAlive(bool withChildren)
 		{
 			Advance(); if (playing || parts.Count > 0) return true;
@@ -156,9 +141,6 @@ namespace UnityEngine
 		public float maxEmission { get; set; } = 50f;
 		public Vector3 worldVelocity { get; set; }
 		public Vector3 localVelocity { get; set; }
-		public Vector3 rndVelocity { get; set; }
-		public bool useWorldSpace { get; set; } = true;
-		public int particleCount { get { Advance(); return parts.Count; } }
 		public Particle[] particles { get { Advance(); return parts.ToArray(); } set { Advance(); parts.Clear(); foreach (var p in value) if (p.energy > 0) parts.Add(p); } }
 		internal override void EngineAttached() { last = Time.time; }
 		void Advance()
@@ -181,20 +163,7 @@ namespace UnityEngine
 				parts.Add(new Particle { position = t != null ? t.position : Vector3.zero, velocity = worldVelocity + (t != null ? t.TransformDirection(localVelocity) : localVelocity), energy = e, startEnergy = e, size = Random.Range(minSize, maxSize), color = Color.white });
 			}
 		}
-		public void Emit() { Advance(); Add(Random.Range((int)minEmission, (int)maxEmission + 1)); }
 		public void Emit(int count) { Advance(); Add(count); }
-		public void Emit(Vector3 pos, Vector3 velocity, float size, float energy, Color color) { Advance(); parts.Add(new Particle { position = pos, velocity = velocity, size = size, energy = energy, startEnergy = energy, color = color }); }
-		public void ClearParticles() { parts.Clear(); }
-		public void Simulate(float dt) { last = Time.time - dt; Advance(); }
 	}
 
-	public class ParticleAnimator : Component
-	{
-		public bool autodestruct { get; set; }
-		public bool doesAnimateColor { get; set; } = true;
-		public Color[] colorAnimation { get; set; } = new Color[5];
-		public Vector3 force { get; set; }
-		public float damping { get; set; } = 1f;
-	}
-	public class ParticleRenderer : Renderer { }
 }

@@ -6,14 +6,14 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1, VelocityChange = 2 }
-	public enum QueryTriggerInteraction { UseGlobal = 0, Ignore = 1, Collide = 2 }
+	public enum ForceMode { Force = 0, Acceleration = 5, Impulse = 1 }
+	public enum QueryTriggerInteraction { UseGlobal = 0, Collide = 2 }
 	[Flags] public enum CollisionFlags { None = 0, Sides = 1, Above = 2, Below = 4 }
 	[Flags]
 	public enum RigidbodyConstraints
 	{
 		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-		FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+		FreezeAll = 126
 	}
 
 	public struct RaycastHit
@@ -23,8 +23,6 @@ namespace UnityEngine
 		public Vector3 normal { get; set; }
 		public float distance { get; set; }
 		public Collider collider => m_Collider;
-		public Transform transform => m_Collider != null ? m_Collider.transform : null;
-		public Rigidbody rigidbody => m_Collider != null ? m_Collider.attachedRigidbody : null;
 	}
 
 	public struct ContactPoint
@@ -32,45 +30,32 @@ namespace UnityEngine
 		internal Collider m_This, m_Other;
 		public Vector3 point { get; internal set; }
 		public Vector3 normal { get; internal set; }
-		public float separation { get; internal set; }
-		public Collider thisCollider => m_This;
-		public Collider otherCollider => m_Other;
 	}
 
 	public class Collision
 	{
 		internal Collider m_Collider; internal ContactPoint[] m_Contacts; internal Vector3 m_Rel;
-		public Collider collider => m_Collider;
 		public GameObject gameObject => m_Collider != null ? m_Collider.gameObject : null;
 		public Transform transform => m_Collider != null ? m_Collider.transform : null;
 		public Rigidbody rigidbody => m_Collider != null ? m_Collider.attachedRigidbody : null;
 		public ContactPoint[] contacts => m_Contacts;
-		public Vector3 relativeVelocity => m_Rel;
 	}
 
 	public class ControllerColliderHit
 	{
 		internal CharacterController m_Controller; internal Collider m_Collider;
-		public CharacterController controller => m_Controller;
-		public Collider collider => m_Collider;
 		public GameObject gameObject => m_Collider != null ? m_Collider.gameObject : null;
-		public Transform transform => m_Collider != null ? m_Collider.transform : null;
-		public Rigidbody rigidbody => m_Collider != null ? m_Collider.attachedRigidbody : null;
 		public Vector3 point { get; internal set; }
 		public Vector3 normal { get; internal set; }
 		public Vector3 moveDirection { get; internal set; }
 		public float moveLength { get; internal set; }
 	}
 
-	public class PhysicMaterial : Object { public float bounciness, dynamicFriction, staticFriction; }
-
 	public class Collider : Component
 	{
 		bool m_Enabled = true;
 		public bool enabled { get => m_Enabled; set => m_Enabled = value; }
 		public bool isTrigger { get; set; }
-		public PhysicMaterial material { get; set; }
-		public PhysicMaterial sharedMaterial { get => material; set => material = value; }
 		public Rigidbody attachedRigidbody { get { for (var t = transform; t != null; t = t.parent) { var r = t.GetComponent<Rigidbody>(); if (r != null) return r; } return null; } }
 		internal bool Live => this != null && m_Enabled && gameObject != null && gameObject.activeInHierarchy;
 		internal virtual bool IsSphere => false;
@@ -83,20 +68,17 @@ namespace UnityEngine
 			for (int i = 0; i < 8; i++) b.Encapsulate(t.TransformPoint(center + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z)));
 			return b;
 		}
-		public Vector3 ClosestPointOnBounds(Vector3 p) => bounds.ClosestPoint(p);
 		public Vector3 ClosestPoint(Vector3 p)
 		{
 			if (!IsSphere) return bounds.ClosestPoint(p);
 			Sphere(out var c, out var r); var d = p - c; return d.magnitude <= r ? p : c + d.normalized * r;
 		}
-		public bool Raycast(Ray ray, out RaycastHit hit, float maxDistance) => Physics.RayTest(this, ray, maxDistance, 0, out hit);
 	}
 
 	public class BoxCollider : Collider
 	{
 		public Vector3 center { get; set; }
 		public Vector3 size { get; set; } = Vector3.one;
-		public Vector3 extents { get => size * 0.5f; set => size = value * 2f; }
 		public override Bounds bounds => BoxBounds(center, size);
 	}
 
@@ -122,24 +104,11 @@ namespace UnityEngine
 		public override Bounds bounds { get { var s = Vector3.one * (2 * radius); s[direction] = Math.Max(height, 2 * radius); return BoxBounds(center, s); } }
 	}
 
-	public class MeshCollider : Collider
-	{
-		public Mesh sharedMesh { get; set; }
-		public bool convex { get; set; }
-		public override Bounds bounds => BoxBounds(sharedMesh != null ? sharedMesh.bounds.center : Vector3.zero, sharedMesh != null ? sharedMesh.bounds.size : Vector3.one);
-	}
-
 	public class CharacterController : Collider
 	{
-		float vy;
 		public Vector3 center { get; set; }
 		public float radius { get; set; } = 0.5f;
 		public float height { get; set; } = 2f;
-		public float slopeLimit { get; set; } = 45f;
-		public float stepOffset { get; set; } = 0.3f;
-		public float skinWidth { get; set; } = 0.08f;
-		public float minMoveDistance { get; set; }
-		public bool detectCollisions { get; set; } = true;
 		public bool isGrounded { get; private set; }
 		public Vector3 velocity { get; private set; }
 		public CollisionFlags collisionFlags { get; private set; }
@@ -161,12 +130,6 @@ namespace UnityEngine
 			foreach (var h in hits) if (this != null && gameObject != null) gameObject.SendMessage("OnControllerColliderHit", h, SendMessageOptions.DontRequireReceiver);
 			return flags;
 		}
-		public bool SimpleMove(Vector3 speed)
-		{
-			float dt = Time.deltaTime; vy = isGrounded ? 0 : vy + Physics.gravity.y * dt;
-			Move(new Vector3(speed.x, vy, speed.z) * dt);
-			return isGrounded;
-		}
 	}
 
 	public class Rigidbody : Component
@@ -179,39 +142,15 @@ namespace UnityEngine
 		public bool useGravity { get; set; } = true;
 		public bool isKinematic { get; set; }
 		public bool detectCollisions { get; set; } = true;
-		public bool freezeRotation { get => (constraints & RigidbodyConstraints.FreezeRotation) == RigidbodyConstraints.FreezeRotation; set => constraints = value ? constraints | RigidbodyConstraints.FreezeRotation : constraints & ~RigidbodyConstraints.FreezeRotation; }
 		public RigidbodyConstraints constraints { get; set; }
-		public CollisionDetectionMode collisionDetectionMode { get; set; }
-		public RigidbodyInterpolation interpolation { get; set; }
 		public float maxAngularVelocity { get; set; } = 7f;
-		public Vector3 centerOfMass { get; set; }
-		public Vector3 worldCenterOfMass => transform.TransformPoint(centerOfMass);
-		public Vector3 position { get => transform.position; set => transform.position = value; }
-		public Quaternion rotation { get => transform.rotation; set => transform.rotation = value; }
 		bool sleeping;
-		public void Sleep() { sleeping = true; velocity = angularVelocity = Vector3.zero; }
-		public void WakeUp() { sleeping = false; }
-		public bool IsSleeping() => sleeping;
-		public void MovePosition(Vector3 p) { transform.position = p; }
-		public void MoveRotation(Quaternion q) { transform.rotation = q; }
 		static Vector3 Delta(Vector3 f, float m, ForceMode mode)
 		{
 			float dt = Time.fixedDeltaTime;
 			switch (mode) { case ForceMode.Force: return f * (dt / m); case ForceMode.Acceleration: return f * dt; case ForceMode.Impulse: return f / m; default: return f; }
 		}
 		public void AddForce(Vector3 f, ForceMode mode = ForceMode.Force) { if (!isKinematic) { velocity += Delta(f, mass, mode); sleeping = false; } }
-		public void AddForce(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddForce(new Vector3(x, y, z), mode);
-		public void AddRelativeForce(Vector3 f, ForceMode mode = ForceMode.Force) => AddForce(transform.TransformDirection(f), mode);
-		public void AddTorque(Vector3 t, ForceMode mode = ForceMode.Force) { if (!isKinematic) angularVelocity += Delta(t, mass, mode); }
-		public void AddTorque(float x, float y, float z, ForceMode mode = ForceMode.Force) => AddTorque(new Vector3(x, y, z), mode);
-		public void AddRelativeTorque(Vector3 t, ForceMode mode = ForceMode.Force) => AddTorque(transform.TransformDirection(t), mode);
-		public void AddForceAtPosition(Vector3 f, Vector3 p, ForceMode mode = ForceMode.Force) { AddForce(f, mode); AddTorque(Vector3.Cross(p - worldCenterOfMass, f), mode); }
-		public void AddExplosionForce(float force, Vector3 at, float radius, float up = 0, ForceMode mode = ForceMode.Force)
-		{
-			var d = transform.position - at; float m = d.magnitude; if (radius > 0 && m > radius) return;
-			AddForce((m > 1e-5f ? d / m : Vector3.up) * force * (radius > 0 ? 1 - m / radius : 1), mode);
-		}
-		public Vector3 GetPointVelocity(Vector3 p) => velocity + Vector3.Cross(angularVelocity, p - worldCenterOfMass);
 
 		internal void Step(float dt)
 		{
@@ -231,29 +170,21 @@ namespace UnityEngine
 			if (angularVelocity.sqrMagnitude > 0) transform.rotation = Quaternion.AngleAxis(angularVelocity.magnitude * dt * Mathf.Rad2Deg, angularVelocity) * transform.rotation;
 		}
 	}
-	public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2 }
-	public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
 
 	public static class Physics
 	{
-		public const int IgnoreRaycastLayer = 4, DefaultRaycastLayers = -5, AllLayers = -1;
+		public const int DefaultRaycastLayers = -5, AllLayers = -1;
 		public static Vector3 gravity = new Vector3(0, -9.81f, 0);
 		public static bool queriesHitTriggers = true;
 		static readonly HashSet<(int, int)> ignoredPairs = new HashSet<(int, int)>();
-		static readonly uint[] layerIgnore = new uint[32];
 		static Dictionary<(Collider, Collider), bool> contacts = new Dictionary<(Collider, Collider), bool>();
 		static readonly Dictionary<(Collider, Collider), Vector3> relVel = new Dictionary<(Collider, Collider), Vector3>();
 
 		static (int, int) Key(Collider a, Collider b) => a.GetInstanceID() < b.GetInstanceID() ? (a.GetInstanceID(), b.GetInstanceID()) : (b.GetInstanceID(), a.GetInstanceID());
 		public static void IgnoreCollision(Collider a, Collider b, bool ignore = true) { if (a == null || b == null) return; if (ignore) ignoredPairs.Add(Key(a, b)); else ignoredPairs.Remove(Key(a, b)); }
 		public static bool GetIgnoreCollision(Collider a, Collider b) => a != null && b != null && ignoredPairs.Contains(Key(a, b));
-		public static void IgnoreLayerCollision(int l1, int l2, bool ignore = true)
-		{
-			if (ignore) { layerIgnore[l1] |= 1u << l2; layerIgnore[l2] |= 1u << l1; } else { layerIgnore[l1] &= ~(1u << l2); layerIgnore[l2] &= ~(1u << l1); }
-		}
-		public static bool GetIgnoreLayerCollision(int l1, int l2) => (layerIgnore[l1] & (1u << l2)) != 0;
-		internal static bool Ignored(Collider a, Collider b) => GetIgnoreCollision(a, b) || GetIgnoreLayerCollision(a.gameObject.layer, b.gameObject.layer);
-		internal static void ResetState() { ignoredPairs.Clear(); Array.Clear(layerIgnore, 0, 32); contacts.Clear(); relVel.Clear(); gravity = new Vector3(0, -9.81f, 0); queriesHitTriggers = true; LayerMask.ResetNames(); Random.InitState(0); }
+		internal static bool Ignored(Collider a, Collider b) => GetIgnoreCollision(a, b);
+		internal static void ResetState() { ignoredPairs.Clear(); contacts.Clear(); relVel.Clear(); gravity = new Vector3(0, -9.81f, 0); queriesHitTriggers = true; LayerMask.ResetNames(); Random.InitState(0); }
 
 		internal static List<Collider> Live()
 		{
@@ -325,8 +256,6 @@ namespace UnityEngine
 			=> Raycast(new Ray(origin, direction), out hitInfo, maxDistance, layerMask, q);
 		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
 			=> Raycast(new Ray(origin, direction), out _, maxDistance, layerMask, q);
-		public static bool Raycast(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
-			=> Raycast(ray, out _, maxDistance, layerMask, q);
 		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
 		{
 			var l = ray.direction == Vector3.zero ? new List<RaycastHit>() : Cast(ray, 0, maxDistance, layerMask, q);
@@ -334,16 +263,6 @@ namespace UnityEngine
 		}
 		public static RaycastHit[] RaycastAll(Ray ray, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
 			=> ray.direction == Vector3.zero ? new RaycastHit[0] : Cast(ray, 0, maxDistance, layerMask, q).ToArray();
-		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
-			=> RaycastAll(new Ray(origin, direction), maxDistance, layerMask, q);
-		public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers) => Linecast(start, end, out _, layerMask);
-		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers) => Raycast(start, end - start, out hitInfo, (end - start).magnitude, layerMask);
-		public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-			=> SphereCast(new Ray(origin, direction), radius, out hitInfo, maxDistance, layerMask);
-		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
-		{
-			var l = Cast(ray, radius, maxDistance, layerMask, QueryTriggerInteraction.UseGlobal); hitInfo = l.Count > 0 ? l[0] : default; return l.Count > 0;
-		}
 		public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask = AllLayers, QueryTriggerInteraction q = QueryTriggerInteraction.UseGlobal)
 		{
 			var l = new List<Collider>();
@@ -355,7 +274,6 @@ namespace UnityEngine
 			}
 			return l.ToArray();
 		}
-		public static bool CheckSphere(Vector3 position, float radius, int layerMask = DefaultRaycastLayers) => OverlapSphere(position, radius, layerMask).Length > 0;
 
 		static Vector3 Vel(Collider c) { var r = c.attachedRigidbody; return r != null ? r.velocity : Vector3.zero; }
 		static bool IsDynamic(Collider c) { var r = c.attachedRigidbody; return r != null && !r.isKinematic; }

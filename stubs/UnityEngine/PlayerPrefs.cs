@@ -11,7 +11,6 @@ namespace UnityEngine
     {
         static Dictionary<string, object> values;
         static string file;
-        static bool dirty;
 
         static string PathOf()
         {
@@ -47,23 +46,12 @@ namespace UnityEngine
             }
             return b.ToString();
         }
-        internal static void Unload() { values = null; dirty = false; }
-        internal static void SaveIfDirty() { if (dirty) Save(); }
+        internal static void Unload() { values = null; }
 
-        static void Put(string key, object v) { V[key] = v; dirty = true; }
-        public static void SetInt(string key, int value) { Put(key, value); }
-        public static void SetFloat(string key, float value) { Put(key, value); }
-        public static void SetString(string key, string value) { Put(key, value ?? ""); }
-        public static int GetInt(string key, int defaultValue = 0) { return V.TryGetValue(key, out var v) && v is int i ? i : defaultValue; }
-        public static float GetFloat(string key, float defaultValue = 0f) { return V.TryGetValue(key, out var v) && v is float f ? f : defaultValue; }
         public static string GetString(string key, string defaultValue = "") { return V.TryGetValue(key, out var v) && v is string s ? s : defaultValue; }
-        public static bool HasKey(string key) { return V.ContainsKey(key); }
-        public static void DeleteKey(string key) { if (V.Remove(key)) dirty = true; }
-        public static void DeleteAll() { V.Clear(); dirty = true; }
         public static void Save()
         {
             if (values == null) return;
-            dirty = false;
             var b = new StringBuilder();
             foreach (var kv in values)
             {

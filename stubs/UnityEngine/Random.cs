@@ -13,7 +13,6 @@ namespace UnityEngine
 			m_seed = seed; s0 = (uint)seed; s1 = s0 * 1812433253u + 1; s2 = s1 * 1812433253u + 1; s3 = s2 * 1812433253u + 1;
 			if ((s0 | s1 | s2 | s3) == 0) s3 = 1;
 		}
-		public static int seed { get => m_seed; set => InitState(value); }
 		static uint Next() { uint t = s0 ^ (s0 << 11); s0 = s1; s1 = s2; s2 = s3; s3 = s3 ^ (s3 >> 19) ^ t ^ (t >> 8); return s3; }
 		public static float value => (Next() & 0x7FFFFF) / 8388607f;
 		public static float Range(float min, float max) => min + (max - min) * value;
@@ -23,12 +22,8 @@ namespace UnityEngine
 			if (max > min) return min + (int)(Next() % (uint)((long)max - min));
 			return min - (int)(Next() % (uint)((long)min - max));
 		}
-		public static Vector2 insideUnitCircle { get { float a = Range(0f, 2 * Mathf.PI), r = Mathf.Sqrt(value); return new Vector2(Mathf.Cos(a) * r, Mathf.Sin(a) * r); } }
 		public static Vector3 onUnitSphere { get { float z = Range(-1f, 1f), a = Range(0f, 2 * Mathf.PI), r = Mathf.Sqrt(1 - z * z); return new Vector3(r * Mathf.Cos(a), r * Mathf.Sin(a), z); } }
 		public static Vector3 insideUnitSphere => onUnitSphere * (float)Math.Cbrt(value);
-		public static Quaternion rotation => Quaternion.Normalize(new Quaternion(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f)));
-		public static Quaternion rotationUniform => rotation;
-		public static Color ColorHSV() => Color.HSVToRGB(value, value, value);
 	}
 
 	public struct LayerMask
@@ -38,12 +33,6 @@ namespace UnityEngine
 		internal static void ResetNames() { Array.Clear(names, 0, 32); names[0] = "Default"; names[1] = "TransparentFX"; names[2] = "Ignore Raycast"; names[4] = "Water"; names[5] = "UI"; }
 		// Host API: names a layer (a name belongs to one layer only, so naming 18 "UI" takes it from the built-in 5).
 		public static void SetLayerName(int layer, string name) { for (int i = 0; i < 32; i++) if (names[i] == name) names[i] = null; names[layer] = name; }
-		int m_Mask;
-		public int value { get => m_Mask; set => m_Mask = value; }
-		public static implicit operator int(LayerMask m) => m.m_Mask;
-		public static implicit operator LayerMask(int i) => new LayerMask { m_Mask = i };
-		public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? names[layer] ?? "" : "";
 		public static int NameToLayer(string name) { for (int i = 0; i < 32; i++) if (names[i] != null && names[i] == name) return i; return -1; }
-		public static int GetMask(params string[] layers) { int m = 0; foreach (var n in layers) { int l = NameToLayer(n); if (l >= 0) m |= 1 << l; } return m; }
 	}
 }

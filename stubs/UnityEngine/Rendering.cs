@@ -7,19 +7,13 @@ using System.IO.Compression;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, BGRA32 = 14 }
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-	public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
-	public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
+	public enum TextureFormat { RGB24 = 3, RGBA32 = 4 }
+	public enum CameraClearFlags { Skybox = 1, Depth = 3, Nothing = 4 }
 
 	public class Shader : Object
 	{
 		static readonly Dictionary<string, Shader> known = new Dictionary<string, Shader>();
 		public static Shader Find(string name) { if (!known.TryGetValue(name, out var s)) known[name] = s = new Shader { name = name }; return s; }
-		public int maximumLOD { get; set; }
-		public bool isSupported => true;
 	}
 
 	public class Material : Object
@@ -33,35 +27,15 @@ namespace UnityEngine
 		T Get<T>(string n, T d) => props.TryGetValue(n, out var v) && v is T t ? t : d;
 		public Shader shader { get; set; }
 		public int renderQueue { get; set; } = 2000;
-		public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 		public Texture mainTexture { get => GetTexture("_MainTex"); set => SetTexture("_MainTex", value); }
-		public Vector2 mainTextureOffset { get => GetTextureOffset("_MainTex"); set => SetTextureOffset("_MainTex", value); }
-		public Vector2 mainTextureScale { get => GetTextureScale("_MainTex"); set => SetTextureScale("_MainTex", value); }
-		public bool HasProperty(string n) => props.ContainsKey(n) || n == "_Color" || n == "_MainTex";
-		public void SetColor(string n, Color c) => W()[n] = c;
-		public Color GetColor(string n) => Get(n, n == "_Color" ? Color.white : Color.clear);
-		public void SetFloat(string n, float f) => W()[n] = f;
-		public float GetFloat(string n) => Get(n, 0f);
-		public void SetInt(string n, int i) => W()[n] = (float)i;
-		public int GetInt(string n) => (int)Get(n, 0f);
-		public void SetVector(string n, Vector4 v) => W()[n] = v;
-		public Vector4 GetVector(string n) => Get(n, Vector4.zero);
 		public void SetTexture(string n, Texture t) => W()[n] = t;
 		public Texture GetTexture(string n) => Get<Texture>(n, null);
-		public void SetTextureOffset(string n, Vector2 v) => W()[n + "_ST_off"] = v;
-		public Vector2 GetTextureOffset(string n) => Get(n + "_ST_off", Vector2.zero);
-		public void SetTextureScale(string n, Vector2 v) => W()[n + "_ST_scale"] = v;
-		public Vector2 GetTextureScale(string n) => Get(n + "_ST_scale", Vector2.one);
-		public void CopyPropertiesFromMaterial(Material m) { props = new Dictionary<string, object>(m.props); owner = GetInstanceID(); }
 	}
 
 	public class Texture : Object
 	{
 		public virtual int width { get; set; }
 		public virtual int height { get; set; }
-		public FilterMode filterMode { get; set; } = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode { get; set; }
-		public int anisoLevel { get; set; } = 1;
 		public float mipMapBias { get; set; }
 	}
 
@@ -69,13 +43,7 @@ namespace UnityEngine
 	{
 		float start = float.NaN, pausedAt;
 		public bool loop { get; set; }
-		public float duration { get; set; }
-		public AudioClip audioClip { get; set; }
-		public bool isReadyToPlay => true;
-		public bool isPlaying => !float.IsNaN(start) && (loop || Time.unscaledTime - start < duration);
 		public void Play() { if (float.IsNaN(start)) start = Time.unscaledTime - pausedAt; }
-		public void Pause() { if (!float.IsNaN(start)) { pausedAt = Time.unscaledTime - start; start = float.NaN; } }
-		public void Stop() { start = float.NaN; pausedAt = 0; }
 	}
 
 	public class RenderTexture : Texture
@@ -84,35 +52,20 @@ namespace UnityEngine
 		public static RenderTexture active { get; set; }
 		public int depth { get; set; }
 		public RenderTexture(int width, int height, int depth) { this.width = width; this.height = height; this.depth = depth; pixels = new Color[Math.Max(0, width * height)]; }
-		public bool Create() => true;
-		public void Release() { }
-		public bool IsCreated() => true;
-		public void DiscardContents() { }
 	}
 
 	public class Texture2D : Texture
 	{
 		Color[] px;
 		public TextureFormat format { get; private set; }
-		public int mipmapCount => 1;
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{ this.width = width; this.height = height; this.format = format; px = new Color[width * height]; for (int i = 0; i < px.Length; i++) px[i] = new Color(0.8f, 0.8f, 0.8f, 0.8f); }
-		public Texture2D(int width, int height, TextureFormat format, bool mipmap, bool linear) : this(width, height, format, mipmap) { }
 		int Idx(int x, int y) => Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1);
 		public Color GetPixel(int x, int y) => px.Length == 0 ? Color.clear : px[Idx(x, y)];
-		public Color GetPixelBilinear(float u, float v) => GetPixel((int)(u * width), (int)(v * height));
 		public void SetPixel(int x, int y, Color c) { if (x >= 0 && y >= 0 && x < width && y < height) px[y * width + x] = c; }
 		public Color[] GetPixels() => (Color[])px.Clone();
-		public Color[] GetPixels(int x, int y, int w, int h) { var r = new Color[w * h]; for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) r[j * w + i] = GetPixel(x + i, y + j); return r; }
-		public void SetPixels(Color[] c) { Array.Copy(c, px, Math.Min(c.Length, px.Length)); }
-		public void SetPixels(int x, int y, int w, int h, Color[] c) { for (int j = 0; j < h; j++) for (int i = 0; i < w; i++) SetPixel(x + i, y + j, c[j * w + i]); }
-		public Color32[] GetPixels32() { var r = new Color32[px.Length]; for (int i = 0; i < px.Length; i++) r[i] = px[i]; return r; }
-		public void SetPixels32(Color32[] c) { for (int i = 0; i < Math.Min(c.Length, px.Length); i++) px[i] = c[i]; }
-		public void Apply() { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
-		public bool Resize(int w, int h) { width = w; height = h; px = new Color[w * h]; return true; }
-		public bool Resize(int w, int h, TextureFormat f, bool mip) { format = f; return Resize(w, h); }
 		// Reads from RenderTexture.active (what the cameras "rendered" into it), else from a black screen.
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true)
 		{
@@ -189,34 +142,12 @@ namespace UnityEngine
 
 	public class Mesh : Object
 	{
-		Vector3[] m_v = new Vector3[0];
-		public Vector3[] vertices { get => (Vector3[])m_v.Clone(); set { m_v = value ?? new Vector3[0]; RecalculateBounds(); } }
-		public int vertexCount => m_v.Length;
-		public int[] triangles { get; set; } = new int[0];
-		public Vector3[] normals { get; set; } = new Vector3[0];
-		public Vector2[] uv { get; set; } = new Vector2[0];
-		public Color[] colors { get; set; } = new Color[0];
 		public Bounds bounds { get; set; }
-		public void Clear() { m_v = new Vector3[0]; triangles = new int[0]; normals = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; bounds = default; }
-		public void RecalculateBounds() { if (m_v.Length == 0) { bounds = default; return; } var b = new Bounds(m_v[0], Vector3.zero); foreach (var v in m_v) b.Encapsulate(v); bounds = b; }
-		public void RecalculateNormals() { }
 	}
 
 	public class MeshFilter : Component
 	{
 		public Mesh sharedMesh { get; set; }
-		public Mesh mesh { get { if (sharedMesh == null) sharedMesh = new Mesh(); return sharedMesh; } set => sharedMesh = value; }
-	}
-
-	public class Sprite : Object
-	{
-		public Texture2D texture { get; private set; }
-		public Rect rect { get; private set; }
-		public Vector2 pivot { get; private set; }
-		public float pixelsPerUnit { get; private set; } = 100f;
-		public Bounds bounds => new Bounds(new Vector3((rect.width / 2 - pivot.x) / pixelsPerUnit, (rect.height / 2 - pivot.y) / pixelsPerUnit, 0), new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0));
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
-			=> new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
 	}
 
 	public class Renderer : Component
@@ -224,10 +155,8 @@ namespace UnityEngine
 		bool m_Enabled = true; Material[] m_Mats = new Material[0]; int instancedFor;
 		public bool enabled { get => m_Enabled; set => m_Enabled = value; }
 		public Material sharedMaterial { get => m_Mats.Length > 0 ? m_Mats[0] : null; set { if (m_Mats.Length == 0) m_Mats = new Material[1]; else m_Mats = (Material[])m_Mats.Clone(); m_Mats[0] = value; instancedFor = 0; } }
-		public Material[] sharedMaterials { get => (Material[])m_Mats.Clone(); set { m_Mats = (Material[])(value ?? new Material[0]).Clone(); instancedFor = 0; } }
 		// As the engine does: the first use of material(s) gives this renderer its own copies.
 		public Material material { get { Instance(); return sharedMaterial; } set => sharedMaterial = value; }
-		public Material[] materials { get { Instance(); return sharedMaterials; } set => sharedMaterials = value; }
 		void Instance()
 		{
 			if (instancedFor == GetInstanceID()) return;
@@ -247,69 +176,18 @@ namespace UnityEngine
 				return b;
 			}
 		}
-		public bool isVisible => m_Enabled && gameObject != null && gameObject.activeInHierarchy;
-		public int sortingOrder { get; set; }
-		public int sortingLayerID { get; set; }
-		public string sortingLayerName { get; set; } = "Default";
-		public bool castShadows { get; set; } = true;
-		public bool receiveShadows { get; set; } = true;
-		public bool useLightProbes { get; set; }
-		public int lightmapIndex { get; set; } = -1;
-		public Matrix4x4 localToWorldMatrix => Matrix4x4.TRS(transform.position, transform.rotation, transform.lossyScale);
 	}
 	public class MeshRenderer : Renderer { }
-	public class SkinnedMeshRenderer : Renderer
-	{
-		public Mesh sharedMesh { get; set; }
-		public Transform[] bones { get; set; } = new Transform[0];
-		public Transform rootBone { get; set; }
-		public override Bounds bounds => sharedMesh != null ? new Bounds(transform.TransformPoint(sharedMesh.bounds.center), Vector3.Scale(sharedMesh.bounds.size, transform.lossyScale)) : base.bounds;
-	}
-	public class SpriteRenderer : Renderer
-	{
-		public Sprite sprite { get; set; }
-		public Color color { get; set; } = Color.white;
-		public bool flipX { get; set; }
-		public bool flipY { get; set; }
-		public override Bounds bounds => sprite != null ? new Bounds(transform.TransformPoint(sprite.bounds.center), Vector3.Scale(sprite.bounds.size, transform.lossyScale)) : base.bounds;
-	}
-	public class LineRenderer : Renderer
-	{
-		Vector3[] pts = new Vector3[0];
-		public bool useWorldSpace { get; set; } = true;
-		public float startWidth { get; set; } = 1f;
-		public float endWidth { get; set; } = 1f;
-		public Color startColor { get; set; } = Color.white;
-		public Color endColor { get; set; } = Color.white;
-		public int positionCount { get => pts.Length; set => Array.Resize(ref pts, value); }
-		public void SetVertexCount(int n) => positionCount = n;
-		public void SetPosition(int i, Vector3 p) => pts[i] = p;
-		public Vector3 GetPosition(int i) => pts[i];
-		public void SetPositions(Vector3[] p) { pts = (Vector3[])p.Clone(); }
-		public void SetWidth(float s, float e) { startWidth = s; endWidth = e; }
-		public void SetColors(Color s, Color e) { startColor = s; endColor = e; }
-	}
-	public class TrailRenderer : Renderer
-	{
-		public float time { get; set; } = 5f;
-		public float startWidth { get; set; } = 1f;
-		public float endWidth { get; set; } = 1f;
-		public bool autodestruct { get; set; }
-		public void Clear() { }
-	}
 
 	public static class StaticBatchingUtility
 	{
-		public static void Combine(GameObject root) { }
 		public static void Combine(GameObject[] gos, GameObject root) { }
 	}
 
 	public class Camera : Behaviour
 	{
-		public static Camera current { get; internal set; }
 		public static Camera main { get { foreach (var c in Object.FindObjectsOfType<Camera>()) if (c.isActiveAndEnabled && c.CompareTag("MainCamera")) return c; return null; } }
 		public static Camera[] allCameras { get { var l = new List<Camera>(); foreach (var c in Object.FindObjectsOfType<Camera>()) if (c.isActiveAndEnabled) l.Add(c); return l.ToArray(); } }
-		public static int allCamerasCount => allCameras.Length;
 		float m_Aspect = -1;
 		public bool orthographic { get; set; }
 		public float orthographicSize { get; set; } = 5f;
@@ -317,16 +195,11 @@ namespace UnityEngine
 		public float nearClipPlane { get; set; } = 0.3f;
 		public float farClipPlane { get; set; } = 1000f;
 		public float aspect { get => m_Aspect > 0 ? m_Aspect : pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f; set => m_Aspect = value; }
-		public void ResetAspect() { m_Aspect = -1; }
 		public float depth { get; set; }
-		public int cullingMask { get; set; } = -1;
-		public int eventMask { get; set; } = -1;
 		public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0f);
 		public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
 		public Rect rect { get; set; } = new Rect(0, 0, 1, 1);
 		public RenderTexture targetTexture { get; set; }
-		public bool useOcclusionCulling { get; set; } = true;
-		public bool hdr { get; set; }
 		float ScreenW => targetTexture != null ? targetTexture.width : Screen.width;
 		float ScreenH => targetTexture != null ? targetTexture.height : Screen.height;
 		public Rect pixelRect
@@ -337,7 +210,6 @@ namespace UnityEngine
 		public int pixelWidth => (int)pixelRect.width;
 		public int pixelHeight => (int)pixelRect.height;
 		public Matrix4x4 worldToCameraMatrix => Matrix4x4.Scale(new Vector3(1, 1, -1)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse;
-		public Matrix4x4 cameraToWorldMatrix => worldToCameraMatrix.inverse;
 		public Matrix4x4 projectionMatrix
 		{
 			get
@@ -378,12 +250,5 @@ namespace UnityEngine
 
 	public class Light : Behaviour
 	{
-		public LightType type { get; set; } = LightType.Point;
-		public float intensity { get; set; } = 1f;
-		public Color color { get; set; } = Color.white;
-		public float range { get; set; } = 10f;
-		public float spotAngle { get; set; } = 30f;
-		public LightShadows shadows { get; set; }
-		public int cullingMask { get; set; } = -1;
 	}
 }

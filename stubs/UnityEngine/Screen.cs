@@ -11,7 +11,7 @@ namespace UnityEngine
     public sealed class Screen
     {
         static int w = 1280, h = 720;
-        internal static void Clear() { w = 1280; h = 720; fullScreen = false; showCursor = true; lockCursor = false; QualitySettings.vSyncCount = 1; QualitySettings.level = 3; Cursor.visible = true; Cursor.lockState = CursorLockMode.None; }
+        internal static void Clear() { w = 1280; h = 720; fullScreen = false; showCursor = true; lockCursor = false; QualitySettings.vSyncCount = 1; Cursor.visible = true; Cursor.lockState = CursorLockMode.None; }
         public static int width { get { return w; } }
         public static int height { get { return h; } }
         public static bool fullScreen { get; set; }
@@ -29,20 +29,14 @@ namespace UnityEngine
             }
         }
         public static void SetResolution(int width, int height, bool fullscreen) { w = width; h = height; fullScreen = fullscreen; }
-        public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate) { SetResolution(width, height, fullscreen); }
     }
 
     public sealed class QualitySettings
     {
-        internal static int level = 3;
         public static int vSyncCount { get; set; } = 1;
-        public static string[] names { get { return new[] { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" }; } }
-        public static int GetQualityLevel() { return level; }
-        public static void SetQualityLevel(int index) { level = index; }
-        public static void SetQualityLevel(int index, bool applyExpensiveChanges) { level = index; }
     }
 
-    public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
+    public enum CursorLockMode { None = 0 }
     public enum CursorMode { Auto = 0, ForceSoftware = 1 }
     public sealed class Cursor
     {

@@ -11,7 +11,7 @@ namespace pumpkin.display
 	public class DisplayObject : EventDispatcher
 	{
 		public string name = "";
-		public float x, y, width, height;
+		public float x, y;
 		public float scaleX = 1f, scaleY = 1f;
 		public bool visible = true;
 		public Color colorTransform = Color.white;
@@ -35,8 +35,6 @@ namespace pumpkin.display
 		internal readonly List<DisplayObject> children = new List<DisplayObject>();
 		public string symbolName { get; internal set; } = "";
 
-		public int numChildren { get { return children.Count; } }
-		public DisplayObject getChildAt(int i) { return children[i]; }
 
 		public DisplayObject addChild(DisplayObject d)
 		{

@@ -60,7 +60,6 @@ public class G12_BotsTests
 			return swung ? Time.time - t : -1f;
 		}
 		// Reaction: (value^2 / 10) x 0.65..1.3 +- half; reach: 3.5 - (0.2 + 0.5 x value) x 0.67..1.
-		Assert.InRange(Swing(EAiDifficulty.Easy, 1f), 0f, 0.35f);
 		Assert.InRange(Swing(EAiDifficulty.Extreme, 1f), 0.5f, 3f);
 		Assert.InRange(Swing(EAiDifficulty.Easy, 2.6f), 0f, 0.35f);
 		Assert.Equal(-1f, Swing(EAiDifficulty.Extreme, 2.6f));

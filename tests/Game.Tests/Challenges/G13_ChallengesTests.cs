@@ -17,9 +17,9 @@ public class G13_ChallengesTests
 		ChallengeScene.ShowMenu();
 		Assert.False(Item("Permadeath_01").Locked);
 		Assert.True(Item("Permadeath_02").Locked);
-		ChallengeScene.Press(KeyCode.RightArrow);
+		MenuScene.Press(KeyCode.RightArrow);
 		Engine.Run(0.5f);
-		ChallengeScene.Press(KeyCode.Return);
+		MenuScene.Press(KeyCode.Return);
 		Assert.True(AudioController.IsPlaying(ESound.SelectDisabled.ToString()));
 		Assert.Null(DataManager.Instance.CurrentMap);
 		// Once the save records the first challenge, the menu shown again unlocks the second and confirm picks its map.
@@ -28,7 +28,7 @@ public class G13_ChallengesTests
 		ChallengeScene.ShowMenu();
 		Assert.False(Item("Permadeath_02").Locked);
 		Assert.True(Item("Permadeath_03").Locked);
-		ChallengeScene.Press(KeyCode.Return);
+		MenuScene.Press(KeyCode.Return);
 		Assert.Equal("Permadeath_02", DataManager.Instance.CurrentMap.mapScene);
 		Assert.Empty(Engine.Exceptions);
 	}
@@ -52,9 +52,9 @@ public class G13_ChallengesTests
 		// On Steam every challenge is open and the sixth is left out of the carousel.
 		Assert.DoesNotContain(Items, i => i.Locked);
 		Assert.False(Item("Permadeath_06").gameObject.activeSelf);
-		ChallengeScene.Press(KeyCode.RightArrow);
+		MenuScene.Press(KeyCode.RightArrow);
 		Engine.Run(0.5f);
-		ChallengeScene.Press(KeyCode.Return);
+		MenuScene.Press(KeyCode.Return);
 		Assert.True(MatchScene.RunUntil(() => LevelManager.Instance != null && LevelManager.Instance.GameStarted, 30f));
 		Character knight = MatchScene.Players[0];
 		// The near nest sends out a skeleton; the far one waits for the knight.

@@ -38,9 +38,9 @@ public class G14_LeaderboardTests
 		// The player's row is this run's score, saved as the map's first local best.
 		Assert.Equal(1, (int)DataManager.Instance.GetHighScoreForMap("Permadeath_02").GetDataForDataName("Kills").Score);
 		// Down selects the next row; confirm on a row starts the challenge again.
-		ChallengeScene.Press(KeyCode.DownArrow);
+		MenuScene.Press(KeyCode.DownArrow);
 		Assert.Same(rows[1], board.CurrentItem);
-		ChallengeScene.Press(KeyCode.Return);
+		MenuScene.Press(KeyCode.Return);
 		Assert.True(MatchScene.RunUntil(() => LevelManager.Instance != null && LevelManager.Instance.GameStarted, 30f));
 		Assert.Empty(Engine.Exceptions);
 	}

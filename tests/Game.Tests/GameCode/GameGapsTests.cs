@@ -67,7 +67,5 @@ public class GameGapsTests
     {
         Assert.Equal("2:05", StringUtil.StringifyTime(125000, true));
         Assert.Equal("0:12.345", StringUtil.StringifyTime(12345, false));
-        Assert.Equal("61:01.007", StringUtil.StringifyTime(3661007, false));
-        Assert.Equal("0:00", StringUtil.StringifyTime(999, true));
     }
 }

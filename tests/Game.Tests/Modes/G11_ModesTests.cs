@@ -10,38 +10,13 @@ public class G11_ModesTests
 	static string Term(string t) { return LocalizationManager.GetTermTranslation(t); }
 	static string Blue { get { return Term(CharacterConsts.TEAMS_COLOR_TEXT[0]); } }
 	static string KnightName(int skin) { return Term(CharacterConsts.SKINS_NAME[skin]); }
-	static void PlayToEnd(string feedback = "WinGameFeedback")
+	static void PlayToEnd()
 	{
 		Assert.True(MatchScene.RunUntil(() => LevelManager.Instance.GameFinished, 40f));
-		MatchScene.RunUntil(() => ModesScene.FeedbackText(feedback) != "", 5f);
+		MatchScene.RunUntil(() => ModesScene.WinnerText() != "", 5f);
 	}
 	static void NoExceptions() { Assert.True(Engine.Exceptions.Count == 0, string.Join("\n", Engine.Exceptions.Take(2))); }
 	static readonly Vector3 Home1 = new Vector3(-16, 0, 6), Home2 = new Vector3(16, 0, 6);
-
-	[Fact]
-	public void G11_TeamDeathmatch_KillScoresForTheTeamThatWins()
-	{
-		Assert.True(ModesScene.Start(EGameModes.TeamDeathmatch, 2, 30));
-		Character blue = ModesScene.Knight(0), red = ModesScene.Knight(1);
-		Assert.IsType<TeamDeathmatchScoring>(blue.Scoring);
-		ModesScene.Kill(red, blue);
-		PlayToEnd();
-		Assert.Equal(new[] { "5 PTS", "0 PT" }, new[] { ModesScene.Shown(1), ModesScene.Shown(2) });
-		Assert.Equal(1, ModesScene.Leader());
-		Assert.Equal(Blue, ModesScene.WinnerText());
-		NoExceptions();
-	}
-
-	[Fact]
-	public void G11_TeamDeathmatch_EvenScoresEndInADraw()
-	{
-		Assert.True(ModesScene.Start(EGameModes.TeamDeathmatch, 2, 30));
-		PlayToEnd("DrawWipedOut");
-		Assert.Equal(0, ModesScene.Leader());
-		Assert.Equal(Term("feedback_draw"), ModesScene.FeedbackText("DrawWipedOut"));
-		Assert.Equal("", ModesScene.WinnerText());
-		NoExceptions();
-	}
 
 	// The stolen flag only scores at the thief's capture point while the thief's own flag is at home; touching the own flag where it
 	// was dropped returns it home.

@@ -29,7 +29,7 @@ public class G16_OnlineLobbyTests
 		Engine.Run(1f);
 		PlayerJoinMultiMenu.Instance.Show();
 		Engine.Run(1f);
-		OnlineScene.Press(KeyCode.Return);
+		MenuScene.Press(KeyCode.Return);
 		Engine.Run(2f);
 	}
 
@@ -71,7 +71,7 @@ public class G16_OnlineLobbyTests
 		Assert.Same(LobbySelectionMenu.Instance, BaseTransitioningMenu.CurrentMenu);
 		Assert.Equal("Rival1 1/8", Rows()[0]);
 
-		OnlineScene.Press(KeyCode.Return);
+		MenuScene.Press(KeyCode.Return);
 		Engine.Run(2f);
 		Assert.Equal(lobby, Lobbies.CurrentLobbyId);
 		Assert.Same(LobbyLevelSelectMenu.LobbyInstance, BaseTransitioningMenu.CurrentMenu);
@@ -119,12 +119,12 @@ public class G16_OnlineLobbyTests
 		Assert.Equal(new[] { "Rival2 7/8", "Rival4 2/8", "" }, Rows().Take(3));
 
 		SteamMatchmaking.Host_SetLobbyData(lobby, "nbrPlayers", "8");
-		OnlineScene.Press(KeyCode.Return);
+		MenuScene.Press(KeyCode.Return);
 		Engine.Run(3f);
 		Assert.False(Lobbies.IsInLobby);
 		Assert.False(LobbySelectionMenu.Instance.Locked);
-		OnlineScene.Press(KeyCode.DownArrow);
-		OnlineScene.Press(KeyCode.Return);
+		MenuScene.Press(KeyCode.DownArrow);
+		MenuScene.Press(KeyCode.Return);
 		Engine.Run(3f);
 		Assert.False(Lobbies.IsInLobby);
 		Assert.Same(LobbySelectionMenu.Instance, BaseTransitioningMenu.CurrentMenu);
@@ -142,13 +142,13 @@ public class G16_OnlineLobbyTests
 	{
 		OnlineScene.Boot();
 		OpenBrowser();
-		OnlineScene.Press(KeyCode.N);
+		MenuScene.Press(KeyCode.N);
 		Engine.Run(2f);
 		var lobby = Lobbies.CurrentLobbyId;
 		var rival = OnlineScene.Rival(1);
 		Joins(lobby, rival);
 		Engine.Run(1f);
-		OnlineScene.Press(KeyCode.Return);
+		MenuScene.Press(KeyCode.Return);
 		Engine.Run(2f);
 
 		OnlineScene.Say(lobby, rival, EChatMessageType.CHARACTER_SELECT_VALIDATION_REQUEST, Proto(new SteamUserCharacterInfo(rival, 0, 3, 0, false)));
@@ -171,7 +171,7 @@ public class G16_OnlineLobbyTests
 	{
 		OnlineScene.Boot();
 		OpenBrowser();
-		OnlineScene.Press(KeyCode.N);
+		MenuScene.Press(KeyCode.N);
 		Engine.Run(2f);
 		var lobby = Lobbies.CurrentLobbyId;
 		Assert.True(Lobbies.IsLobbyOwner);
@@ -181,9 +181,9 @@ public class G16_OnlineLobbyTests
 		Engine.Run(1f);
 		Assert.Equal("2", SteamMatchmaking.GetLobbyData(lobby, "nbrPlayers"));
 
-		OnlineScene.Press(KeyCode.RightArrow);
+		MenuScene.Press(KeyCode.RightArrow);
 		Engine.Run(0.5f);
-		OnlineScene.Press(KeyCode.Return);
+		MenuScene.Press(KeyCode.Return);
 		Engine.Run(2f);
 		Assert.Same(MultiplayerCharacterSelectionMenu.MultiplayerInstance, BaseTransitioningMenu.CurrentMenu);
 		Assert.Equal("Test_CTF", DataManager.Instance.CurrentMap.mapScene);
@@ -193,7 +193,7 @@ public class G16_OnlineLobbyTests
 		Engine.Run(0.5f);
 		Assert.True(Answer<SteamUserCharacterInfo>(lobby, EChatMessageType.CHARACTER_SELECT_VALIDATION_RESPONSE).success);
 
-		OnlineScene.Press(KeyCode.Return);
+		MenuScene.Press(KeyCode.Return);
 		Engine.Run(2f);
 		var team = SteamNewTeamSelectionMenu.SteamInstance;
 		Assert.Same(team, BaseTransitioningMenu.CurrentMenu);
@@ -201,10 +201,10 @@ public class G16_OnlineLobbyTests
 		Assert.Equal(8, slots.Select(x => x.SkinId).Distinct().Count());
 		SteamMatchmaking.Host_SetLobbyMemberData(lobby, rival, "team__0", "2");
 		OnlineScene.Say(lobby, rival, EChatMessageType.TEAM_CHANGE_REQUEST, Proto(new SteamUserCharacterInfo(rival, 0, 4, 2, false)));
-		OnlineScene.Press(KeyCode.LeftArrow);
+		MenuScene.Press(KeyCode.LeftArrow);
 		Engine.Run(1f);
 		Assert.Equal(new[] { 1, 2 }, slots.Where(x => x.User != null).Select(x => x.CurrentTeam).OrderBy(t => t));
-		OnlineScene.Press(KeyCode.Return);
+		MenuScene.Press(KeyCode.Return);
 		Engine.Run(3f);
 		Assert.True(BoltNetwork.isServer);
 		Assert.Equal(1, DataManager.Instance.PlayingCharacters[0].teamId);

@@ -35,15 +35,15 @@ public class G18_ConsoleOnlineMenusTests
 		Assert.True(LevelMenuData.Instance.entity.isOwner);
 		Assert.Matches(@"\.\.\. 4[0-4]$", Title(XboxOneOnlineLevelSelect.OnlineLevelSelectInstance));
 
-		OnlineScene.Press(KeyCode.RightArrow);
+		MenuScene.Press(KeyCode.RightArrow);
 		Engine.Run(0.5f);
-		OnlineScene.Press(KeyCode.Return);
+		MenuScene.Press(KeyCode.Return);
 		Engine.Run(2f);
 		Assert.Same(XboxOneOnlineCharacterSelectionMenu.ConsoleInstance, BaseTransitioningMenu.CurrentMenu);
 		Assert.Equal("Test_CTF", LevelMenuData.Instance.state.mapScene);
 		Assert.Equal((int)EConsoleMenus.CharacterSelect, LevelMenuData.Instance.state.currentMenu);
 
-		OnlineScene.Press(KeyCode.Return);
+		MenuScene.Press(KeyCode.Return);
 		Engine.Run(2f);
 		Assert.True(Players[0].state.characterSelected);
 		Assert.Same(XboxOneOnlineTeamSelectionMenu.XboxOneInstance, BaseTransitioningMenu.CurrentMenu);
@@ -72,8 +72,8 @@ public class G18_ConsoleOnlineMenusTests
 	{
 		OnlineScene.Boot(true);
 		Lobby();
-		OnlineScene.Press(KeyCode.RightArrow);
-		OnlineScene.Press(KeyCode.Return);
+		MenuScene.Press(KeyCode.RightArrow);
+		MenuScene.Press(KeyCode.Return);
 		Engine.Run(2f);
 		Assert.Matches(@"\.\.\. (29|30)$", XboxOneOnlineCharacterSelectionMenu.ConsoleInstance.GetComponent<MovieClipBehaviour>().movieClip.getChildByName<pumpkin.text.TextField>("title_txt").text);
 
@@ -81,10 +81,10 @@ public class G18_ConsoleOnlineMenusTests
 		Assert.True(Players[0].state.characterSelected);
 		Assert.Same(XboxOneOnlineTeamSelectionMenu.XboxOneInstance, BaseTransitioningMenu.CurrentMenu);
 
-		OnlineScene.Press(KeyCode.RightArrow);
+		MenuScene.Press(KeyCode.RightArrow);
 		Engine.Run(0.5f);
 		Assert.Equal(2, Players[0].state.teamId);
-		OnlineScene.Press(KeyCode.Return);
+		MenuScene.Press(KeyCode.Return);
 		Engine.Run(2f);
 		Assert.Equal(2, DataManager.Instance.PlayingCharacters[0].teamId);
 		Assert.Empty(Engine.Exceptions);

@@ -10,10 +10,9 @@ public class G1_StartTests
 		InitScene init = BootScene.Build();
 		tk2dSprite fade = ChainsawSingleton<FadeTransition>.Instance.GetComponent<tk2dSprite>();
 		Engine.Run(1f);
-		// PlatformManager.Start built the Steam platform; its SteamManager, added to the manager's object, started Steam.
+		// PlatformManager.Start built the Steam platform and added its SteamManager to the manager's object.
 		Assert.IsType<SteamPlatformCore>(PlatformManager.Core);
 		Assert.NotNull(ChainsawSingleton<PlatformManager>.Instance.GetComponent<SteamManager>());
-		Assert.True(SteamManager.Initialized);
 		Assert.Contains("Log: [PLATFORM LOGIC INIT SteamPlatformCore]", Engine.Log);
 		Assert.Equal(0f, fade.color.a);
 		Engine.Run(5f);

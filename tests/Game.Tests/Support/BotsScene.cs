@@ -41,10 +41,7 @@ public static class BotsScene
 		return p;
 	}
 
-	static SavedObject At(string resource, float x, float z)
-	{
-		return new SavedObject { ressourcePath = resource, position = new SerializedVector3(new Vector3(x, 0, z)) };
-	}
+	static SavedObject At(string resource, float x, float z) { return ModesScene.At(resource, new Vector3(x, 0, z)); }
 
 	public static SavedObject PowerUpPoint(float x, float z, bool special = false) { return At(special ? "SpecialPowerUpPoint" : "PowerUpPoint", x, z); }
 

@@ -28,10 +28,10 @@ public static class ChallengeScene
 		MapPrefabs();
 		AddMap("Permadeath_03");
 		AddMap("Permadeath_05");
-		AddMap("Permadeath_01", Enumerable.Range(0, 3).Select(i => Saved("PermaEnemySpawn", new Vector3(8 + 3 * i, 0, -8), "PermaSpawnId", i)).ToArray());
-		AddMap("Permadeath_02", Saved("NestLevel", Vector3.zero), Saved("Nest", new Vector3(-4, 0, -6)), Saved("Nest", new Vector3(40, 0, 10)));
-		AddMap("Permadeath_04", Saved("TrollLevel", Vector3.zero));
-		AddMap("Permadeath_06", Saved("Crystalor", new Vector3(20, 0, 0)));
+		AddMap("Permadeath_01", Enumerable.Range(0, 3).Select(i => ModesScene.At("PermaEnemySpawn", new Vector3(8 + 3 * i, 0, -8), "PermaSpawnId", i)).ToArray());
+		AddMap("Permadeath_02", ModesScene.At("NestLevel", Vector3.zero), ModesScene.At("Nest", new Vector3(-4, 0, -6)), ModesScene.At("Nest", new Vector3(40, 0, 10)));
+		AddMap("Permadeath_04", ModesScene.At("TrollLevel", Vector3.zero));
+		AddMap("Permadeath_06", ModesScene.At("Crystalor", new Vector3(20, 0, 0)));
 		Engine.Frame();
 		ControlsBar(m.transform);
 		DataManager.Instance.ClearPlayingPlayers();
@@ -42,13 +42,15 @@ public static class ChallengeScene
 		ChallengesMenu(steamMenu);
 	}
 
-	static void ControlsBar(Transform parent)
+	// The controls bar (also OnlineScene's).
+	public static GameObject ControlsBar(Transform parent)
 	{
 		var cv = Obj("ControlsVisual", parent);
 		cv.SetActive(false);
 		foreach (var n in new[] { "Cancel", "Confirm", "Refresh", "CreateLobby" }) { var g = Obj(n, cv.transform); Text("Text", g.transform); Sprite("Sprite", g.transform); }
 		cv.AddComponent<ControlsVisual>();
 		cv.SetActive(true);
+		return cv;
 	}
 
 	// Map objects as the level files name them ("Maps/<path>"): the challenge HUD and leaderboard, the nest level's managers and nests.
@@ -169,17 +171,10 @@ public static class ChallengeScene
 	public static void AddMap(string scene, params SavedObject[] level)
 	{
 		bool waves = scene == "Permadeath_01";
-		var content = new List<SavedObject> { waves ? Saved("PermadeathHud", Vector3.zero) : Saved("ChallengeHud", Vector3.zero),
-			waves ? Saved("PermadeathBoard", Vector3.zero) : Saved("BossLeaderboardData", Vector3.zero, "Level", "leaderboard_kills") };
+		var content = new List<SavedObject> { waves ? ModesScene.At("PermadeathHud", Vector3.zero) : ModesScene.At("ChallengeHud", Vector3.zero),
+			waves ? ModesScene.At("PermadeathBoard", Vector3.zero) : ModesScene.At("BossLeaderboardData", Vector3.zero, "Level", "leaderboard_kills") };
 		content.AddRange(level);
 		MatchScene.AddMap(scene, EGameModes.Permadeath, false, 1, content.ToArray());
-	}
-
-	public static SavedObject Saved(string path, Vector3 at, params object[] data)
-	{
-		var s = new SavedObject { ressourcePath = path, position = new SerializedVector3(at), additionalData = new Dictionary<string, object>() };
-		for (int i = 0; i + 1 < data.Length; i += 2) s.additionalData[(string)data[i]] = data[i + 1];
-		return s;
 	}
 
 	// The challenge level select as the menus scene holds it: the carousel item with one sub-item per challenge, each with its
@@ -220,8 +215,8 @@ public static class ChallengeScene
 		Engine.Run(0.5f);
 		ChallengeCharacterSelect.ChallengeInstance.Show();
 		Engine.Run(1f);
-		Press(KeyCode.Return);
-		Press(KeyCode.Return);
+		MenuScene.Press(KeyCode.Return);
+		MenuScene.Press(KeyCode.Return);
 		Engine.Run(1.5f);
 	}
 
@@ -237,10 +232,4 @@ public static class ChallengeScene
 	}
 
 	public static string[] Row(Component row) { return row.GetComponentsInChildren<tk2dTextMesh>().OrderBy(t => t.name).Select(t => t.text).ToArray(); }
-
-	public static void Press(KeyCode key)
-	{
-		Engine.SetKey(key, true); Engine.Frame();
-		Engine.SetKey(key, false); Engine.Frame();
-	}
 }

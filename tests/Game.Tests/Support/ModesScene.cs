@@ -9,8 +9,7 @@
 //                                                   victim's spawn invincibility is over; Put(character, position) moves a knight.
 //   ModesScene.Knight(i)                            player i's knight (skin i); Shown(slot): the score HUD text of a slot;
 //                                                   Leader(): the slot the HUD marks as leading (0 for none).
-//   ModesScene.WinnerText()                         the first text of the shown win feedback ("" when none);
-//   ModesScene.FeedbackText(name)                   the same for any feedback clip (e.g. "DrawWipedOut").
+//   ModesScene.WinnerText()                         the first text of the shown win feedback ("" when none).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -158,12 +157,10 @@ public static class ModesScene
 		MatchScene.RunUntil(() => { if (victim.IsAlive) victim.OnHit(killer, EPowerUp.Sword, 1); return !victim.IsAlive; }, 6f);
 	}
 
-	public static string WinnerText() { return FeedbackText("WinGameFeedback"); }
-
-	// The first text of the shown feedback whose name starts with that name ("" when none shows).
-	public static string FeedbackText(string name)
+	// The first text of the shown win feedback ("" when none shows).
+	public static string WinnerText()
 	{
-		var f = UnityEngine.Object.FindObjectsOfType<MovieClipWrapperBehaviour>().FirstOrDefault(w => w.name.StartsWith(name) && w.Visual != null && w.Visual.visible);
+		var f = UnityEngine.Object.FindObjectsOfType<MovieClipWrapperBehaviour>().FirstOrDefault(w => w.name.StartsWith("WinGameFeedback") && w.Visual != null && w.Visual.visible);
 		return f == null ? "" : f.Visual.getChildByName<MovieClip>("txt1").getChildByName<TextField>("txt").text;
 	}
 }

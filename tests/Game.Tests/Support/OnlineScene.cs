@@ -6,7 +6,6 @@
 //                               a ConsoleStarter in place of the Steam game starter; online.
 //   OnlineScene.Rival(n)        another Steam user (persona "Rival<n>").
 //   OnlineScene.Say(lobby, from, type, payload)   a lobby chat message of the game's format sent by another member.
-//   OnlineScene.Press(key)      a key down one frame, up the next.
 using System;
 using System.Linq;
 using Bolt;
@@ -17,13 +16,7 @@ using UnityEngine;
 
 public static class OnlineScene
 {
-	public static GameObject Go(string name, GameObject parent, params Type[] components)
-	{
-		var g = new GameObject(name);
-		if (parent != null) g.transform.SetParent(parent.transform, false);
-		foreach (var t in components) g.AddComponent(t);
-		return g;
-	}
+	public static GameObject Go(string name, GameObject parent, params Type[] components) { return MenuScene.Go(name, parent == null ? null : parent.transform, components); }
 	static GameObject Text(GameObject parent, string name) { return Go(name, parent, typeof(MeshRenderer), typeof(tk2dTextMesh)); }
 	static GameObject Sprite(GameObject parent, string name) { return Go(name, parent, typeof(MeshRenderer), typeof(tk2dSprite)); }
 	static T Inactive<T>(string name, Action<GameObject> build) where T : Component
@@ -36,7 +29,6 @@ public static class OnlineScene
 	}
 
 	public static CSteamID Rival(int n) { var id = new CSteamID(0x0110000100000010UL + (ulong)n); SteamFriends.Host_SetPersonaName(id, "Rival" + n); return id; }
-	public static void Press(KeyCode key) { Engine.SetKey(key, true); Engine.Frame(); Engine.SetKey(key, false); Engine.Frame(); }
 
 	public static void Say(CSteamID lobby, CSteamID from, EChatMessageType type, byte[] payload = null)
 	{
@@ -59,12 +51,7 @@ public static class OnlineScene
 		Go("MainMenu", null).AddComponent<MainMenu>().enabled = false; // the carousel, asleep under the online menus
 		Engine.RegisterResource("Network/BoltSteamServer", Engine.NewPrefab("BoltSteamServer", typeof(BoltSteamServerUpdater), typeof(BoltSteamServerLateUpdater)));
 		Engine.RegisterResource("Network/BoltSteamClient", Engine.NewPrefab("BoltSteamClient", typeof(BoltSteamClientUpdater), typeof(BoltSteamClientLateUpdater)));
-		var cv = Go("ControlsVisual", null);
-		cv.SetActive(false);
-		foreach (var n in new[] { "Cancel", "Confirm", "Refresh", "CreateLobby" }) { var b = Go(n, cv); Text(b, "Text"); Sprite(b, "Sprite"); }
-		cv.AddComponent<ControlsVisual>();
-		UnityEngine.Object.DontDestroyOnLoad(cv);
-		cv.SetActive(true);
+		UnityEngine.Object.DontDestroyOnLoad(ChallengeScene.ControlsBar(null));
 		Engine.Frame();
 		MatchScene.AddPlayers(players);
 		var menus = console

@@ -1,6 +1,6 @@
 // WeaponsScene: weapons, projectiles, power-ups, walls and map hazards on top of MatchScene (test scaffold, jobs G8–G10).
 //   Start(mode, players, map, bots)  MatchScene.Prepare (4 spawn points when bots come) + AddAll + the map's extra content from
-//                                    map(list) (objects made with At(resource, x, z[, data])) + MatchScene.Launch.
+//                                    map(list) (objects made with At(resource, x, z[, key, value...])) + MatchScene.Launch.
 //   AddAll()                         after MatchScene.Prepare: AllWeapons on the player knight, the projectile prefabs, the weapon
 //                                    managers, wall explosions and the temp wall, power-up prefabs (MatchScene.PowerUps), map resources:
 //                                    "Wall" (destructible), "Edge" (indestructible), "PowerUpSpawn", "PowerUpSpawnSpecial", "FixedShield",
@@ -28,10 +28,7 @@ public static class WeaponsScene
 		return MatchScene.Launch();
 	}
 
-	public static SavedObject At(string resource, float x, float z, Dictionary<string, object> data = null)
-	{
-		return new SavedObject { ressourcePath = resource, position = new SerializedVector3(new Vector3(x, 0, z)), additionalData = data ?? new Dictionary<string, object>() };
-	}
+	public static SavedObject At(string resource, float x, float z, params object[] data) { return ModesScene.At(resource, new Vector3(x, 0, z), data); }
 
 	public static void Place(Character c, float x, float z)
 	{

@@ -27,12 +27,6 @@ public class G20_PauseTests : IDisposable
 		Assert.True(MatchScene.Launch());
 	}
 
-	static void Press(KeyCode key)
-	{
-		Engine.SetKey(key, true); Engine.Frame();
-		Engine.SetKey(key, false); Engine.Frame();
-	}
-
 	[Fact]
 	public void G20_PauseFreezesTheMatchResumeThawsItAndQuitGoesBackToTheMenusAfterConfirmation()
 	{
@@ -45,7 +39,7 @@ public class G20_PauseTests : IDisposable
 		Engine.Run(0.5f);
 
 		// Escape pauses: time, sounds and tweens stop, the player's knight is held and the menu opens on "Resume".
-		Press(KeyCode.Escape);
+		MenuScene.Press(KeyCode.Escape);
 		float x = mover.transform.position.x, time = Time.time;
 		Engine.Run(1f);
 		Assert.True(PauseManager.Instance.IsGamePaused);
@@ -58,7 +52,7 @@ public class G20_PauseTests : IDisposable
 		Assert.Equal("- Resume -", PauseMenu.Instance.transform.Find("Resume/Text").GetComponent<tk2dTextMesh>().text);
 
 		// Confirming "Resume" unpauses after a tenth of a real second.
-		Press(KeyCode.Return);
+		MenuScene.Press(KeyCode.Return);
 		Engine.Run(0.2f);
 		Assert.False(PauseManager.Instance.IsGamePaused);
 		Assert.Equal(1f, Time.timeScale);
@@ -68,18 +62,18 @@ public class G20_PauseTests : IDisposable
 		Assert.True(mover.transform.position.x > x);
 
 		// "Quit" asks first: refusing keeps the game paused with the menu usable; accepting leaves for the menus.
-		Press(KeyCode.Escape);
-		Press(KeyCode.DownArrow);
-		Press(KeyCode.Return);
+		MenuScene.Press(KeyCode.Escape);
+		MenuScene.Press(KeyCode.DownArrow);
+		MenuScene.Press(KeyCode.Return);
 		var popup = PopupSpawner.Instance.GetActivePopupOfType<ConfirmationPopup>(EPopupTypes.ONLINE_IN_GAME_LEAVE_CONFIRMATION);
 		Assert.NotNull(popup);
 		Assert.True(PauseMenu.Instance.Locked);
-		Press(KeyCode.Escape);
+		MenuScene.Press(KeyCode.Escape);
 		Engine.Run(0.5f);
 		Assert.False(PauseMenu.Instance.Locked);
 		Assert.True(PauseManager.Instance.IsGamePaused);
-		Press(KeyCode.Return);
-		Press(KeyCode.Return);
+		MenuScene.Press(KeyCode.Return);
+		MenuScene.Press(KeyCode.Return);
 		Assert.True(MatchScene.RunUntil(() => Application.loadedLevelName == "StartMenus", 10f));
 		Engine.Run(1.5f);
 		Assert.Equal(1f, Time.timeScale);
@@ -105,8 +99,8 @@ public class G20_PauseTests : IDisposable
 		Assert.False(padKnight.mIsEnabled);
 		Assert.True(keyboardKnight.mIsEnabled);
 		// The keyboard neither closes the menu nor picks its items.
-		Press(KeyCode.Escape);
-		Press(KeyCode.Return);
+		MenuScene.Press(KeyCode.Escape);
+		MenuScene.Press(KeyCode.Return);
 		Engine.Run(0.5f);
 		Assert.True(PauseManager.Instance.IsGamePaused);
 		pad.SetControlValue(InControl.InputControlType.Start, 1f);

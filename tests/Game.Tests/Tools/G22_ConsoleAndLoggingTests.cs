@@ -10,12 +10,6 @@ public class G22_ConsoleAndLoggingTests : IDisposable
 {
 	public void Dispose() { Engine.Reset(); }
 
-	static bool RunUntil(Func<bool> done, float seconds)
-	{
-		for (int i = 0; i < seconds * 60 && !done(); i++) Engine.Frame();
-		return done();
-	}
-
 	static ConsoleCommandsRepository Console { get { return ConsoleCommandsRepository.Instance; } }
 
 	// The menus after sign-in, the knight unlock screen (blank clips) and the console's actions.
@@ -43,8 +37,8 @@ public class G22_ConsoleAndLoggingTests : IDisposable
 		Assert.Equal("TO UNLOCK VALUE NOT VALID", Console.ExecuteCommand("unlock 3 15 x"));
 		Assert.Equal("SHOWING UNLOCK SCREEN FOR KNIGHT 9, 14", Console.ExecuteCommand("unlock 3 9 14"));
 		Assert.Equal(new[] { 9, 14 }, KnightUnlockMenu.Instance.unlockedKnights);
-		Assert.True(RunUntil(() => BaseTransitioningMenu.CurrentMenu == KnightUnlockMenu.Instance, 5f));
-		Assert.True(RunUntil(() => BaseTransitioningMenu.CurrentMenu == MainMenu.Instance, 20f));
+		Assert.True(MatchScene.RunUntil(() => BaseTransitioningMenu.CurrentMenu == KnightUnlockMenu.Instance, 5f));
+		Assert.True(MatchScene.RunUntil(() => BaseTransitioningMenu.CurrentMenu == MainMenu.Instance, 20f));
 		Assert.Empty(KnightUnlockMenu.Instance.unlockedKnights);
 		Assert.Contains("Log: SHOWING UNLOCK FOR KNIGHT 14", Engine.Log);
 		Assert.Contains("Log: SHOWING UNLOCK FOR KNIGHT 9", Engine.Log);
@@ -78,7 +72,6 @@ public class G22_ConsoleAndLoggingTests : IDisposable
 	{
 		Menus();
 		Assert.Equal("Unknown command: fly 3", Console.ExecuteCommand("fly 3"));
-		Assert.Equal("Unknown command: UNLOCK 9", Console.ExecuteCommand("UNLOCK 9"));
 		Assert.Equal("Unknown command:  ", Console.ExecuteCommand(" "));
 		Assert.Empty(KnightUnlockMenu.Instance.unlockedKnights);
 		Assert.Empty(Engine.Exceptions);

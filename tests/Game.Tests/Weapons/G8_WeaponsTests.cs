@@ -24,10 +24,9 @@ public class G8_WeaponsTests
 		pad.SetControlValue(InputControlType.Action1, 0); Engine.Run(0.2f);
 	}
 
-	// The keyboard's knight faces +x with the weapon forced on it (as arms race does) and attacks for `hold` seconds; the enemy
+	// The keyboard's knight faces +x with the weapon forced on it (as arms race does; the sword's kill runs in G7) and attacks for `hold` seconds; the enemy
 	// stands dx away on x (the minigun aims by the Weapon bone of the scaffold's skin, which points its bullets to -x).
 	[Theory]
-	[InlineData(EPowerUp.Sword, 0.6f, 0.1f)]
 	[InlineData(EPowerUp.Bow, 3f, 0.1f)]
 	[InlineData(EPowerUp.Crossbow, 3f, 0.1f)]
 	[InlineData(EPowerUp.Boomerang, 2f, 0.1f)]
@@ -41,7 +40,7 @@ public class G8_WeaponsTests
 	{
 		Assert.True(WeaponsScene.Start(EGameModes.TeamDeathmatch, 2));
 		var k = Knights(2);
-		if (weapon != EPowerUp.Sword) k[0].PowerUpController.ForcePowerup(weapon);
+		k[0].PowerUpController.ForcePowerup(weapon);
 		Assert.Equal(weapon, k[0].PowerUpController.CurrentWeapon.WeaponType);
 		WeaponsScene.Place(k[0], 0, 0); WeaponsScene.Place(k[1], dx, 0);
 		WeaponsScene.Attack(hold);
@@ -80,7 +79,7 @@ public class G8_WeaponsTests
 		Assert.True(WeaponsScene.Start(EGameModes.TeamDeathmatch, 2, m =>
 		{
 			m.Add(WeaponsScene.At("Flamethrower", -10, 6));
-			m.Add(WeaponsScene.At("IceBallista", 10, -8, new System.Collections.Generic.Dictionary<string, object> { { "BallistaTeamId", 1 } }));
+			m.Add(WeaponsScene.At("IceBallista", 10, -8, "BallistaTeamId", 1));
 			m.Add(WeaponsScene.At("Edge", 10, 0));
 		}));
 		var k = Knights(2);

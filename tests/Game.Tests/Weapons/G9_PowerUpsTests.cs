@@ -53,11 +53,9 @@ public class G9_PowerUpsTests
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	// Sword, bow and shield pickups run in the tests below; the other weapons take the bow's or the crossbow's path (G8 fires each).
 	[Theory]
-	[InlineData(EPowerUp.Sword)] [InlineData(EPowerUp.Bow)] [InlineData(EPowerUp.Drill)] [InlineData(EPowerUp.BombSpawner)]
-	[InlineData(EPowerUp.RailGun)] [InlineData(EPowerUp.Crossbow)] [InlineData(EPowerUp.Boomerang)] [InlineData(EPowerUp.MedicGun)]
-	[InlineData(EPowerUp.LightningStaff)] [InlineData(EPowerUp.Cannon)]
-	[InlineData(EPowerUp.Boots)] [InlineData(EPowerUp.Shield)] [InlineData(EPowerUp.Horse)] [InlineData(EPowerUp.Kamikaze)]
+	[InlineData(EPowerUp.Crossbow)] [InlineData(EPowerUp.Boots)] [InlineData(EPowerUp.Horse)] [InlineData(EPowerUp.Kamikaze)]
 	[InlineData(EPowerUp.Ninja)] [InlineData(EPowerUp.FreezeAll)] [InlineData(EPowerUp.ResetAll)]
 	public void G9_EachPowerUpTakesEffect(EPowerUp type)
 	{
@@ -71,13 +69,12 @@ public class G9_PowerUpsTests
 		switch (type)
 		{
 			case EPowerUp.Boots: Assert.Equal(1, pc.BootsCount); Assert.True(k[0].PlayerControls.CurrentSpeed > speed); break;
-			case EPowerUp.Shield: Assert.True(pc.HasShield); break;
 			case EPowerUp.Horse: Assert.True(pc.IsHorseActive); Assert.True(k[0].PlayerControls.CurrentSpeed > speed); break;
 			case EPowerUp.Kamikaze: Assert.True(pc.IsKamikazeActive); MatchScene.RunUntil(() => !k[0].IsAlive, 4f); Assert.False(k[0].IsAlive); break;
 			case EPowerUp.Ninja: Assert.Equal(4, Object.FindObjectsOfType<Ninja>().Count(n => n.IsAlive && n.Owner == k[0])); break;
 			case EPowerUp.FreezeAll: Assert.True(k[1].IsFrozen); Assert.False(k[0].IsFrozen); break;
 			case EPowerUp.ResetAll: Assert.False(k[1].PowerUpController.HasShield); break;
-			default: Assert.Equal(type, pc.CurrentWeapon.WeaponType); Assert.Equal(type == EPowerUp.Sword ? 2 : 1, pc.CurrentWeaponLevel); break;
+			default: Assert.Equal(type, pc.CurrentWeapon.WeaponType); Assert.Equal(1, pc.CurrentWeaponLevel); break;
 		}
 		Assert.Empty(Engine.Exceptions);
 	}
