@@ -17,7 +17,7 @@ public class KickbackPositionEffect : AbstractPositionEffect
         if (mFinished) return;
 
         // Eases from the kicked position back over the stored offset to the original position.
-        mTransform.position = mEasing.InterpolateValue(mOffsetBetweenStartAndEnd, mKickedBackPosition, Time.realtimeSinceStartup - mStartTime, mDuration);
+        mTransform.position = mEasing.InterpolateValue(mOffsetBetweenStartAndEnd, mKickedBackPosition, ElapsedTime, mDuration);
 
         CheckFinish();
     }

@@ -26,7 +26,7 @@ public class KickbackRotationEffect : AbstractRotationEffect
 
         // Animates from the kicked pose by the offset. For example, original (0,0,0) with kickback
         // (0,0,30) goes from 30 back to 0. Uses real time, so Time.timeScale has no effect.
-        mTransform.rotation = Quaternion.Euler( mEasing.InterpolateValue( mOffsetBetweenStartAndEnd, mKickedBackRotation, Time.realtimeSinceStartup - mStartTime, mDuration ) );
+        mTransform.rotation = Quaternion.Euler( mEasing.InterpolateValue( mOffsetBetweenStartAndEnd, mKickedBackRotation, ElapsedTime, mDuration ) );
 
         CheckFinish();
     }

@@ -25,7 +25,7 @@ public class KickbackScaleEffect : AbstractScaleEffect
 
         // Goes from the kicked scale by the offset. For example, original (1,1,1) with kickback
         // (0.2,0.2,0.2) runs 1.2 down to 1. Uses real time.
-        mTransform.localScale = mEasing.InterpolateValue( mOffsetBetweenStartAndEnd, mKickedBackScale, Time.realtimeSinceStartup - mStartTime, mDuration );
+        mTransform.localScale = mEasing.InterpolateValue( mOffsetBetweenStartAndEnd, mKickedBackScale, ElapsedTime, mDuration );
 
         CheckFinish();
     }

@@ -30,7 +30,7 @@ public class ShakeScaleEffect : AbstractScaleEffect
         OffsetScale( Random.value * shakeForce - (shakeForce * 0.5f) );
 
         // Eases from the original force to zero. The new value applies from the next frame.
-        shakeForce = mEasing.InterpolateValue( Vector3.zero - originalShakeForce, originalShakeForce, Time.realtimeSinceStartup - mStartTime, mDuration );
+        shakeForce = mEasing.InterpolateValue( Vector3.zero - originalShakeForce, originalShakeForce, ElapsedTime, mDuration );
 
         CheckFinish();
     }

@@ -95,6 +95,11 @@ namespace EasyEffects
             }
         }
 
+        /// <summary>
+        /// Time since the start, held at the duration so the last frame lands on the target.
+        /// </summary>
+        protected float ElapsedTime { get { return Mathf.Min(Time.realtimeSinceStartup - mStartTime, mDuration); } }
+
         public bool HasReachedEndTime()
         {
             // A zero duration never counts as ended, so such effects run until stopped.

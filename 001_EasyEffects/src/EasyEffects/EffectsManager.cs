@@ -108,9 +108,8 @@ namespace EasyEffects
 
         void UpdateActiveEffects()
         {
-            // Counts are read each step because effects may finish and remove themselves during
-            // Update, so the next effect can be skipped for one frame.
-            for (int i = 0; i < mActiveEffects.Count; i++)
+            // Walks backwards, since effects may finish and remove themselves during Update.
+            for (int i = mActiveEffects.Count - 1; i >= 0; i--)
             {
                 mActiveEffects[i].Update();
             }

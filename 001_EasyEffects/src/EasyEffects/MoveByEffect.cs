@@ -24,7 +24,7 @@ namespace EasyEffects
                 return;
             }
 
-            mTransform.position = mEasing.InterpolateValue(mMoveByValue, mOriginalPosition, Time.realtimeSinceStartup - mStartTime, mDuration);
+            mTransform.position = mEasing.InterpolateValue(mMoveByValue, mOriginalPosition, ElapsedTime, mDuration);
 
             CheckFinish();
         }

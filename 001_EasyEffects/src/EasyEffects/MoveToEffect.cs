@@ -19,9 +19,9 @@ namespace EasyEffects
             if (mFinished) return;
             // The amount is the full distance, so the easing ends on the end position.
             if (mUseLocal)
-                mTransform.localPosition = mEasing.InterpolateValue( mEndPosition - mStartPosition, mStartPosition, Time.realtimeSinceStartup - mStartTime, Duration );
+                mTransform.localPosition = mEasing.InterpolateValue( mEndPosition - mStartPosition, mStartPosition, ElapsedTime, Duration );
             else
-                mTransform.position = mEasing.InterpolateValue( mEndPosition - mStartPosition, mStartPosition, Time.realtimeSinceStartup - mStartTime, Duration );
+                mTransform.position = mEasing.InterpolateValue( mEndPosition - mStartPosition, mStartPosition, ElapsedTime, Duration );
 
             CheckFinish();
         }

@@ -25,7 +25,7 @@ namespace EasyEffects
             // Eases from the original by the full amount. For example, start (0,90,0) with
             // rotateBy (0,180,0) ends at (0,270,0). Uses real time, so Time.timeScale has no
             // effect.
-            mTransform.localRotation = Quaternion.Euler( mEasing.InterpolateValue( mRotateByValue, mOriginalRotation, Time.realtimeSinceStartup - mStartTime, mDuration ) );
+            mTransform.localRotation = Quaternion.Euler( mEasing.InterpolateValue( mRotateByValue, mOriginalRotation, ElapsedTime, mDuration ) );
 
             CheckFinish();
         }

@@ -24,7 +24,7 @@ namespace EasyEffects
 
             // Eases from the original by the full amount. For example, original (1,1,1) with
             // scaleBy (1,0,0) ends at (2,1,1). Uses real time.
-            mTransform.localScale = mEasing.InterpolateValue( mScaleByValue, mOriginalScale, Time.realtimeSinceStartup - mStartTime, mDuration );
+            mTransform.localScale = mEasing.InterpolateValue( mScaleByValue, mOriginalScale, ElapsedTime, mDuration );
 
             CheckFinish();
         }

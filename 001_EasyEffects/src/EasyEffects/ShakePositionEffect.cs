@@ -20,7 +20,7 @@ namespace EasyEffects
             mTransform.position = mOriginalPosition;
             OffsetPosition(Random.value * shakeForce - shakeForce * .5f);
             // Eases from the original force toward zero, so the shake decays over the duration.
-            shakeForce = mEasing.InterpolateValue(Vector3.zero - originalShakeForce, originalShakeForce, Time.realtimeSinceStartup - mStartTime, mDuration);
+            shakeForce = mEasing.InterpolateValue(Vector3.zero - originalShakeForce, originalShakeForce, ElapsedTime, mDuration);
             CheckFinish();
         }
 

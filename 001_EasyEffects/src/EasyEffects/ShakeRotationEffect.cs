@@ -32,7 +32,7 @@ namespace EasyEffects
 
             // Eases from the original force down to zero. This frame used the previous force, so
             // the new value applies next frame.
-            shakeForce = mEasing.InterpolateValue( Vector3.zero - originalShakeForce, originalShakeForce, Time.realtimeSinceStartup - mStartTime, mDuration );
+            shakeForce = mEasing.InterpolateValue( Vector3.zero - originalShakeForce, originalShakeForce, ElapsedTime, mDuration );
 
             CheckFinish();
         }

@@ -24,7 +24,7 @@ namespace EasyEffects
 
             // The change is end minus start. For example, 0 to 10 over 2 seconds with linear
             // easing gives 5 at 1 second. Uses real time, so Time.timeScale has no effect.
-            float v = mEasing.InterpolateValue( mEndValue - mStartValue, mStartValue, Time.realtimeSinceStartup - mStartTime, mDuration );
+            float v = mEasing.InterpolateValue( mEndValue - mStartValue, mStartValue, ElapsedTime, mDuration );
             // A null callback is allowed; the tween then only runs out its time.
             if (mUpdateAction != null)
                 mUpdateAction.Invoke( v );

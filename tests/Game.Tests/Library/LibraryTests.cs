@@ -27,6 +27,9 @@ public class LibraryTests
             Assert.Equal(2f + 8f * middle, curve.InterpolateValue(8f, 2f, 2f, 4f), 4);
             Assert.Equal(10f, curve.InterpolateValue(8f, 2f, 4f, 4f), 4);
         }
+        // Sine in-out at a quarter and three quarters of the time (its out-in twin gives 2 + 4 sin 45°).
+        Assert.Equal(2f + 4f * (1f - Mathf.Sqrt(0.5f)), Easings.SINE_EASE_IN_OUT.InterpolateValue(8f, 2f, 1f, 4f), 4);
+        Near(new Vector3(1 + 2 * (1 + Mathf.Sqrt(0.5f)), 1, 1), Easings.SINE_EASE_IN_OUT.InterpolateValue(new Vector3(4, 0, 0), Vector3.one, 3f, 4f));
         Assert.Equal(10f, Easings.ELASTIC_EASE_OUT.InterpolateValue(8f, 2f, 4f, 4f), 4);
         Assert.Equal(2f, Easings.NONE.InterpolateValue(8f, 2f, 2f, 4f));
         Vector3 amount = new Vector3(4, 0, -8), from = new Vector3(1, 1, 1);
@@ -48,7 +51,6 @@ public class LibraryTests
         var go = new GameObject("Knight");
         go.transform.position = new Vector3(1, 2, 0);
         var log = new List<string>();
-        // End times are kept apart: in the frame an effect ends, the manager skips the next one in its list.
         var scale = ScaleByEffect.Create(go, Vector3.one, 0.25f);
         scale.OnFinished = () => log.Add("scaled");
         scale.Loop(1);
@@ -94,6 +96,16 @@ public class LibraryTests
         Frames(4, 0.25f);
         Assert.Equal(200f, go.transform.eulerAngles.z, 3);
         Assert.Equal(new[] { "scaled", "moved" }, log);
+
+        // Frames past the end time land on the target, and the move after the scale that ends in frame 2 is updated in it.
+        var other = new GameObject("Other");
+        ScaleByEffect.Create(other, new Vector3(1, 0.5f, 0), 0.5f).Start();
+        MoveByEffect.Create(other, new Vector3(2, 0, 0), 1f).Start();
+        Frames(2, 0.375f);
+        Near(new Vector3(2, 1.5f, 1), other.transform.localScale);
+        Near(new Vector3(1.5f, 0, 0), other.transform.position);
+        Engine.Frame(0.375f);
+        Near(new Vector3(2, 0, 0), other.transform.position);
         Assert.Empty(Engine.Exceptions);
     }
 
@@ -113,9 +125,10 @@ public class LibraryTests
         Engine.Frame(0.25f);
         Engine.Frame(0.25f);
         Assert.Equal(new[] { "up 2", "up 8" }, log);
-        Engine.Frame(0.25f);
-        Engine.Frame(0.25f);
-        Assert.Equal(new[] { "up 2", "up 8", "down 50", "down 0", "done" }, log);
+        // The last frame passes the down tween's end: it calls back its end value.
+        Engine.Frame(0.375f);
+        Engine.Frame(0.375f);
+        Assert.Equal(new[] { "up 2", "up 8", "down 25", "down 0", "done" }, log);
         // The finished queue and its tweens went back to the pool.
         Assert.Same(queue, EffectsQueue.Create());
         Assert.Same(up, TweenFloatEffect.Create(0f, 1f, 1f, null));
