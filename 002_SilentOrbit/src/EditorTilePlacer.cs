@@ -85,6 +85,8 @@ public class EditorTilePlacer : AbstractPlacementMode {
 		HandleTileChange();
 
 		if( mControls != null && mControls.Length > 0 ) {
+			// Its own controls update after it in a frame and clear their holds in LateUpdate, so it polls them first.
+			Array.ForEach( mControls, c => c.PollKeys() );
 			HandleControlsTilingAction();
 		}
 

@@ -110,7 +110,7 @@ public class GamepadControls : AbstractControls {
 
             // Saves the previous direction before overwriting it, so edge checks can compare the
             // two.
-            mCurrentSnapshot.lastDirection = Direction;
+            mCurrentSnapshot.lastDirection = mCurrentSnapshot.direction;
             // A dead zone of 0.25 drops small stick drift before the value is stored.
             mCurrentSnapshot.direction = ComputeJoystickInputs(xInput, yInput, 0.25f);
         }

@@ -67,6 +67,7 @@ public class WeaponController : ChainsawBehaviour
         // Cancels every pending Invoke on this component, including the delayed uses and stops
         // that subclasses schedule.
         CancelInvoke();
+        mIsGonnaUseWeapon = false;
 
         mUpdateDelayTimer = 0.0f;    
 

@@ -63,6 +63,21 @@ public class G12_BotsTests
 		Assert.InRange(Swing(EAiDifficulty.Extreme, 1f), 0.5f, 3f);
 		Assert.InRange(Swing(EAiDifficulty.Easy, 2.6f), 0f, 0.35f);
 		Assert.Equal(-1f, Swing(EAiDifficulty.Extreme, 2.6f));
+
+		// Killed while its swing waits (0.6 s at least at Extreme), the bot swings again once it is back.
+		BotsScene.Start(EGameModes.TeamDeathmatch, EAiDifficulty.Extreme);
+		var bot = MatchScene.Bots.Single();
+		var knight = MatchScene.Players.Single();
+		bot.Pathfinding.Deactivate();
+		knight.transform.position = bot.transform.position + bot.transform.right;
+		Engine.Run(0.3f);
+		Assert.False(bot.PowerUpController.CurrentWeapon.IsBeingUsed);
+		bot.Kill(false);
+		Assert.True(MatchScene.RunUntil(() => bot.IsAlive, 10f));
+		bot.Pathfinding.Deactivate();
+		knight.transform.position = bot.transform.position + bot.transform.right;
+		Assert.True(MatchScene.RunUntil(() => bot.PowerUpController.CurrentWeapon.IsBeingUsed, 4f));
+		Assert.Empty(Engine.Exceptions);
 	}
 
 	[Fact]

@@ -92,6 +92,9 @@ public class G19_MapEditorTests : IDisposable
 				cell.x = x; cell.y = y;
 			}
 		var map = mapObject.AddComponent<BlockMap>();
+		var pad = new InControl.InputDevice("Pad");
+		InControl.InputManager.AttachDevice(pad);
+		new GameObject("InControl").AddComponent<InControlWrapper>();
 		var placer = new GameObject("TilePlacer").AddComponent<EditorTilePlacer>();
 		placer.selectableTiles = new List<Block> { grass, rock };
 		placer.selectedTileOverlay = new GameObject("Overlay");
@@ -131,6 +134,12 @@ public class G19_MapEditorTests : IDisposable
 		Engine.Run(0.05f);
 		Engine.SetKey(KeyCode.LeftArrow, false);
 		Assert.Equal(new Vector3(46, 5, 0), placer.selectedTileOverlay.transform.position);
+		// A pad's A held paints the cell under the cursor; once let go, B held clears it.
+		void Hold(InControl.InputControlType button) { pad.SetControlValue(button, 1); Engine.Frame(); pad.SetControlValue(button, 0); Engine.Frame(); }
+		Hold(InControl.InputControlType.Action1);
+		Assert.Equal("Rock(Clone)", map.GetBlockAt(46, 5).name);
+		Hold(InControl.InputControlType.Action2);
+		Assert.Null(map.GetBlockAt(46, 5));
 
 		// The panel slides out while the mouse is over it and back when it leaves.
 		Engine.SetMousePosition(cam.WorldToScreenPoint(panel.transform.position));
@@ -173,7 +182,7 @@ public class G19_MapEditorTests : IDisposable
 		Engine.Run(0.1f);
 
 		var blocks = Object.FindObjectsOfType<OrientedBlock>();
-		Assert.Equal(24, blocks.Length);
+		Assert.Equal(23, blocks.Length);
 		Assert.Equal("Grass", Array.Find(blocks, b => b.transform.position == new Vector3(46, 6, 0)).name);
 		Assert.Equal("Rock", Array.Find(blocks, b => b.transform.position == new Vector3(48, 8, 0)).name);
 		var built = GameObject.Find("Banner");

@@ -103,6 +103,16 @@ public class G20_PauseTests : IDisposable
 		MenuScene.Press(KeyCode.Return);
 		Engine.Run(0.5f);
 		Assert.True(PauseManager.Instance.IsGamePaused);
+		// The pad picks "Quit"; in the confirmation a stick held down for a tenth of a second moves the highlight once, to "No".
+		void Hold(InControl.InputControlType control, float value, float seconds) { pad.SetControlValue(control, value); Engine.Run(seconds); pad.SetControlValue(control, 0f); Engine.Run(0.2f); }
+		Hold(InControl.InputControlType.LeftStickY, -1f, 0.1f);
+		Hold(InControl.InputControlType.Action1, 1f, 0.05f);
+		Assert.NotNull(PopupSpawner.Instance.GetActivePopupOfType<ConfirmationPopup>(EPopupTypes.ONLINE_IN_GAME_LEAVE_CONFIRMATION));
+		Hold(InControl.InputControlType.LeftStickY, -1f, 0.1f);
+		Hold(InControl.InputControlType.Action1, 1f, 0.05f);
+		Engine.Run(0.5f);
+		Assert.False(PauseMenu.Instance.Locked);
+		Assert.True(PauseManager.Instance.IsGamePaused);
 		pad.SetControlValue(InControl.InputControlType.Start, 1f);
 		Engine.Run(0.3f);
 		Assert.False(PauseManager.Instance.IsGamePaused);
