@@ -1,3 +1,4 @@
+// Stand-in for the outside debug console library (its output): lines go to the engine log.
 using UnityEngine;
 
 /// <summary>

@@ -1,3 +1,5 @@
+// Stand-in for the outside debug console library (its command registry): commands by name, and ExecuteCommand, the path
+// its window (not in the tree) takes with a typed line; an unknown command is answered, not run.
 using System.Collections.Generic;
 
 /// <summary>
