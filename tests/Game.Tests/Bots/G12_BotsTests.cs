@@ -47,13 +47,18 @@ public class G12_BotsTests
 	[Fact]
 	public void G12_SwordReactionTimeAndReachFollowTheDifficulty()
 	{
-		// The bot stands still (its legs stopped); a knight steps in front of it: seconds until the sword swings, -1 if it does not within 3 s.
+		// The bot stands still (its legs stopped); a knight steps in front of it.
+		void StepIn(CharacterAI bot, float distance)
+		{
+			bot.Pathfinding.Deactivate();
+			MatchScene.Players.Single().transform.position = bot.transform.position + bot.transform.right * distance;
+		}
+		// Seconds until the sword swings, -1 if it does not within 3 s.
 		float Swing(EAiDifficulty difficulty, float distance)
 		{
 			BotsScene.Start(EGameModes.TeamDeathmatch, difficulty);
 			var bot = MatchScene.Bots.Single();
-			bot.Pathfinding.Deactivate();
-			MatchScene.Players.Single().transform.position = bot.transform.position + bot.transform.right * distance;
+			StepIn(bot, distance);
 			float t = Time.time;
 			bool swung = MatchScene.RunUntil(() => bot.PowerUpController.CurrentWeapon.IsBeingUsed, 3f);
 			Assert.Empty(Engine.Exceptions);
@@ -67,15 +72,12 @@ public class G12_BotsTests
 		// Killed while its swing waits (0.6 s at least at Extreme), the bot swings again once it is back.
 		BotsScene.Start(EGameModes.TeamDeathmatch, EAiDifficulty.Extreme);
 		var bot = MatchScene.Bots.Single();
-		var knight = MatchScene.Players.Single();
-		bot.Pathfinding.Deactivate();
-		knight.transform.position = bot.transform.position + bot.transform.right;
+		StepIn(bot, 1f);
 		Engine.Run(0.3f);
 		Assert.False(bot.PowerUpController.CurrentWeapon.IsBeingUsed);
 		bot.Kill(false);
 		Assert.True(MatchScene.RunUntil(() => bot.IsAlive, 10f));
-		bot.Pathfinding.Deactivate();
-		knight.transform.position = bot.transform.position + bot.transform.right;
+		StepIn(bot, 1f);
 		Assert.True(MatchScene.RunUntil(() => bot.PowerUpController.CurrentWeapon.IsBeingUsed, 4f));
 		Assert.Empty(Engine.Exceptions);
 	}

@@ -8,11 +8,7 @@ using Xunit;
 public class G6_MatchSetupTests
 {
 	internal static void Press(KeyCode key) { Engine.SetKey(key, true); Engine.Frame(); Engine.SetKey(key, false); Engine.Run(0.3f); }
-	internal static void Press(InputDevice pad, InputControlType control)
-	{
-		pad.SetControlValue(control, 1f); Engine.Frame(); Engine.Frame();
-		pad.SetControlValue(control, 0f); Engine.Run(0.3f);
-	}
+	internal static void Press(InputDevice pad, InputControlType control) { MenuScene.Press(pad, control, 2f / 60f, 0.3f); }
 	internal static InputDevice Pad(string name) { var pad = new InputDevice(name); InputManager.AttachDevice(pad); return pad; }
 
 	// Boot, menus, the keyboard signs in and opens local versus; the character selection is shown.

@@ -9,11 +9,7 @@ public class G4_NavigationTests
 {
 	static InputDevice pad;
 
-	static void Pad(InputControlType control, float after = 0.5f)
-	{
-		pad.SetControlValue(control, 1); Engine.Frame();
-		pad.SetControlValue(control, 0); Engine.Run(after);
-	}
+	static void Pad(InputControlType control, float after = 0.5f) { MenuScene.Press(pad, control, after: after); }
 
 	static string Centre { get { return GameObject.Find("Slot1").transform.GetChild(0).GetChild(0).name; } }
 

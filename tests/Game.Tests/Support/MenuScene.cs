@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Reflection;
+using InControl;
 using UnityEngine;
 
 // The menu scene as the engine would find it: the persistent managers the boot makes (platform, data, controls,
@@ -211,6 +212,13 @@ public static class MenuScene
 	{
 		Engine.SetKey(key, true); Engine.Frame();
 		Engine.SetKey(key, false); Engine.Frame();
+	}
+
+	// Holds a pad's control at a value for `held` seconds (one frame by default), then lets it go for `after` seconds.
+	public static void Press(InputDevice pad, InputControlType control, float held = 1f / 60f, float after = 1f / 60f, float value = 1f)
+	{
+		pad.SetControlValue(control, value); Engine.Run(held);
+		pad.SetControlValue(control, 0f); Engine.Run(after);
 	}
 
 	// Managers and menus, then the keyboard signs in from the main menu and the storage loads; frames run

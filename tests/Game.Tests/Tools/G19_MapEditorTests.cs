@@ -135,10 +135,9 @@ public class G19_MapEditorTests : IDisposable
 		Engine.SetKey(KeyCode.LeftArrow, false);
 		Assert.Equal(new Vector3(46, 5, 0), placer.selectedTileOverlay.transform.position);
 		// A pad's A held paints the cell under the cursor; once let go, B held clears it.
-		void Hold(InControl.InputControlType button) { pad.SetControlValue(button, 1); Engine.Frame(); pad.SetControlValue(button, 0); Engine.Frame(); }
-		Hold(InControl.InputControlType.Action1);
+		MenuScene.Press(pad, InControl.InputControlType.Action1);
 		Assert.Equal("Rock(Clone)", map.GetBlockAt(46, 5).name);
-		Hold(InControl.InputControlType.Action2);
+		MenuScene.Press(pad, InControl.InputControlType.Action2);
 		Assert.Null(map.GetBlockAt(46, 5));
 
 		// The panel slides out while the mouse is over it and back when it leaves.

@@ -90,10 +90,7 @@ public class G20_PauseTests : IDisposable
 		foreach (var p in MatchScene.Players)
 			if (p.GetComponent<PlayerControls>().Controls is KeyboardControls) keyboardKnight = p.GetComponent<PlayerControls>(); else padKnight = p.GetComponent<PlayerControls>();
 
-		pad.SetControlValue(InControl.InputControlType.Start, 1f);
-		Engine.Run(0.1f);
-		pad.SetControlValue(InControl.InputControlType.Start, 0f);
-		Engine.Run(0.1f);
+		MenuScene.Press(pad, InControl.InputControlType.Start, 0.1f, 0.1f);
 		Assert.True(PauseManager.Instance.IsGamePaused);
 		Assert.Equal(new[] { padKnight.Controls }, PauseMenu.Instance.Controls);
 		Assert.False(padKnight.mIsEnabled);
@@ -104,12 +101,11 @@ public class G20_PauseTests : IDisposable
 		Engine.Run(0.5f);
 		Assert.True(PauseManager.Instance.IsGamePaused);
 		// The pad picks "Quit"; in the confirmation a stick held down for a tenth of a second moves the highlight once, to "No".
-		void Hold(InControl.InputControlType control, float value, float seconds) { pad.SetControlValue(control, value); Engine.Run(seconds); pad.SetControlValue(control, 0f); Engine.Run(0.2f); }
-		Hold(InControl.InputControlType.LeftStickY, -1f, 0.1f);
-		Hold(InControl.InputControlType.Action1, 1f, 0.05f);
+		MenuScene.Press(pad, InControl.InputControlType.LeftStickY, 0.1f, 0.2f, -1f);
+		MenuScene.Press(pad, InControl.InputControlType.Action1, 0.05f, 0.2f);
 		Assert.NotNull(PopupSpawner.Instance.GetActivePopupOfType<ConfirmationPopup>(EPopupTypes.ONLINE_IN_GAME_LEAVE_CONFIRMATION));
-		Hold(InControl.InputControlType.LeftStickY, -1f, 0.1f);
-		Hold(InControl.InputControlType.Action1, 1f, 0.05f);
+		MenuScene.Press(pad, InControl.InputControlType.LeftStickY, 0.1f, 0.2f, -1f);
+		MenuScene.Press(pad, InControl.InputControlType.Action1, 0.05f, 0.2f);
 		Engine.Run(0.5f);
 		Assert.False(PauseMenu.Instance.Locked);
 		Assert.True(PauseManager.Instance.IsGamePaused);

@@ -20,8 +20,7 @@ public class G8_WeaponsTests
 	static void PadAttack(Character c)
 	{
 		var pad = ((GamepadControls)((CharacterPlayer)c).PlayerControls.Controls).Data.gamepadDevice;
-		pad.SetControlValue(InputControlType.Action1, 1); Engine.Run(0.2f);
-		pad.SetControlValue(InputControlType.Action1, 0); Engine.Run(0.2f);
+		MenuScene.Press(pad, InputControlType.Action1, 0.2f, 0.2f);
 	}
 
 	// The keyboard's knight faces +x with the weapon forced on it (as arms race does; the sword's kill runs in G7) and attacks for `hold` seconds; the enemy
