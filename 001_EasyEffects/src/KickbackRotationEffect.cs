@@ -37,9 +37,11 @@ public class KickbackRotationEffect : AbstractRotationEffect
 
         OffsetRotation( mKickbackForce );
 
-        // Read back after the jump, so the offset is taken between wrapped Euler values.
+        // Read back after the jump, so the offset is taken between Euler values, each wrapped to the shortest turn.
         mKickedBackRotation = mTransform.rotation.eulerAngles;
-        mOffsetBetweenStartAndEnd = mOriginalRotation - mKickedBackRotation;
+        mOffsetBetweenStartAndEnd = new Vector3( Mathf.DeltaAngle( mKickedBackRotation.x, mOriginalRotation.x ),
+                                                 Mathf.DeltaAngle( mKickedBackRotation.y, mOriginalRotation.y ),
+                                                 Mathf.DeltaAngle( mKickedBackRotation.z, mOriginalRotation.z ) );
 
         return this;
     }
