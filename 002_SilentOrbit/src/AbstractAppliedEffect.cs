@@ -13,12 +13,12 @@ public class AbstractAppliedEffect : MonoBehaviour
     #region Unity lifecycle
 
     /// <summary>
-    /// Caches the transform and its world position when the component is added, for Reset.
+    /// Caches the transform and its local position when the component is added, for Reset.
     /// </summary>
     protected virtual void Awake()
     {
         mTrans = transform;
-        mOriginalPosition = mTrans.position;
+        mOriginalPosition = mTrans.localPosition;
     }
 
     protected virtual void Start()
@@ -59,10 +59,10 @@ public class AbstractAppliedEffect : MonoBehaviour
     }
 
     /// <summary>
-    /// Restores the world position saved in Awake, undoing every offset since then.
+    /// Restores the local position saved in Awake, undoing every offset since then.
     /// </summary>
     public virtual void Reset()
     {
-        mTrans.position = mOriginalPosition;
+        mTrans.localPosition = mOriginalPosition;
     }
 }
