@@ -54,7 +54,7 @@ public class AutoResizingText : ChainsawBehaviour
 		{
 			if (result[i] == '^')
 			{
-				result = result.Substring(0, i) + result.Substring(i + 2);
+				result = result.Substring(0, i) + result.Substring(Mathf.Min(i + 2, result.Length));
 			}
 		}
 		return result;
