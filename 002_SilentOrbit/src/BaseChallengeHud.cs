@@ -29,6 +29,7 @@ public class BaseChallengeHud : ChainsawBehaviour
     public void StartTimer()
     {
         mStartTime = Time.time;
+        mEndTime = -1;
         mTimerRunning = true;
     }
 
@@ -49,7 +50,7 @@ public class BaseChallengeHud : ChainsawBehaviour
     {
         get
         {
-            // After StopTimer the time stays frozen at the stop moment; StartTimer does not reset
+            // After StopTimer the time stays frozen at the stop moment; StartTimer resets
             // mEndTime back to -1.
             if (mEndTime == -1)
                 return Time.time - mStartTime;
