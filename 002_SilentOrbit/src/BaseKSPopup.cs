@@ -63,9 +63,10 @@ public class BaseKSPopup : AbstractPopup
 	
 	protected override void HideVisual()
 	{
-		EasyEffects.TweenFloatEffect.Create(0.0f, 1.0f, 0.4f, OnHideAlphaValueTweened).Start();
+		var lHideEffect = EasyEffects.TweenFloatEffect.Create(0.0f, 1.0f, 0.4f, OnHideAlphaValueTweened).Start();
+		lHideEffect.OnFinished = OnScaleFinished;
 		EasyEffects.ScaleByEffect.Create(mPopupContainer, new Vector3(-0.3f, -0.3f),
-		                                 BG_SHOWN_ALPHA, EasyEffects.Easings.BACK_EASE_IN).Start().OnFinished = OnScaleFinished;
+		                                 BG_SHOWN_ALPHA, EasyEffects.Easings.BACK_EASE_IN).Start();
 	}
 	
 	protected virtual void OnHideAlphaValueTweened(float obj)
