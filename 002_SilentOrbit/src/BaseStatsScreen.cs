@@ -467,6 +467,13 @@ public class BaseStatsScreen : ChainsawBehaviour
 			Transition.Instance.TransitionEndReached += OnTransitionHidden;
 			Transition.Instance.Hide();
 		}
+		else
+		{
+			mLocked = false;
+			StartCoroutine(WinLose());
+			mShownTime = Time.time;
+			mFlashingText.SetTimeLeft(COUNTDOWN_TIME);
+		}
 		
 		mMusic = AudioController.Play(ESound.StatScreenMusic.ToString());
 	}
