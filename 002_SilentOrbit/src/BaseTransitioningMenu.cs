@@ -62,8 +62,13 @@ public class BaseTransitioningMenu : ChainsawBehaviour {
 
         mNextMenu = aMenuToTransition;
 
-        Transition.Instance.TransitionIdleReached += OnTransitionShownCondition;
-        Transition.Instance.Show();
+        if (Transition.Instance.IsShown)
+            OnTransitionShownCondition();
+        else
+        {
+            Transition.Instance.TransitionIdleReached += OnTransitionShownCondition;
+            Transition.Instance.Show();
+        }
     }
 
     /// <summary>
@@ -72,6 +77,7 @@ public class BaseTransitioningMenu : ChainsawBehaviour {
     public void CancelTransitionWithCondition()
     {
         StopCoroutine(WAIT_FOR_CONDITION);
+        Transition.Instance.TransitionIdleReached -= OnTransitionShownCondition;
 
         mCondition = null;
         mNextMenu = null;
