@@ -32,15 +32,22 @@ public class CallbackDelayer : MonoBehaviour {
         // Due keys are collected first and removed afterwards so the dictionary is not changed
         // while it is being iterated.
         mDelayedActions.Slinq().ForEach(CheckForDelayCallback);
-        toRemove.Slinq().ForEach(s => mDelayedActions.Remove(s));
+        toRemove.Slinq().ForEach(RunDelayCallback);
         toRemove.Clear();
     }
 
     private void CheckForDelayCallback(KeyValuePair<string, STuple<Action, float>> keyValuePair) {
         // Each callback fires once, on the first frame at or after its due time.
         if(keyValuePair.Value.item1 <= Time.realtimeSinceStartup) {
-            keyValuePair.Value.item0();
             toRemove.Add(keyValuePair.Key);
+        }
+    }
+
+    private void RunDelayCallback(string aName) {
+        STuple<Action, float> action;
+        if(mDelayedActions.TryGetValue(aName, out action) && action.item1 <= Time.realtimeSinceStartup) {
+            mDelayedActions.Remove(aName);
+            action.item0();
         }
     }
 
