@@ -144,7 +144,7 @@ public class ChainsawBehaviour : MonoBehaviour
 		FieldInfo[] fields = GetType().GetFields();
 		foreach (FieldInfo fieldInfo in fields)
 		{
-			if ((fieldInfo.FieldType.IsValueType || System.Nullable.GetUnderlyingType(fieldInfo.FieldType) != null) && !fieldInfo.IsLiteral)
+			if ((!fieldInfo.FieldType.IsValueType || System.Nullable.GetUnderlyingType(fieldInfo.FieldType) != null) && !fieldInfo.IsLiteral)
 			{
 				fieldInfo.SetValue(this, null);
 			}
