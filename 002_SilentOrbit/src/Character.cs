@@ -438,6 +438,7 @@ public class Character : Bolt.EntityEventListener<ICharacterState>, IHitable
 		// The invincibility is ended by StopInvincibility through its name constant.
 		mIsInvincible = true;
 		mIsInvincibleInitOver = false;
+		CancelInvoke(SHOW_INVINCIBILITY_FUNC);
 		Invoke(SHOW_INVINCIBILITY_FUNC, mInvincibleTime);
 	}
 
@@ -454,7 +455,7 @@ public class Character : Bolt.EntityEventListener<ICharacterState>, IHitable
 
 	protected void StopInvincibility()
 	{
-		mIsInvincible = false;
+		mIsInvincible = mProtectedByGun;
 		mIsInvincibleInitOver = true;
 	}
 
