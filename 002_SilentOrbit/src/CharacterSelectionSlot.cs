@@ -616,7 +616,7 @@ public class CharacterSelectionSlot : BaseSelectionSlot
 	/// </summary>
 	int GetFreeSkinInDirection(int aDirection)
 	{
-		for(int i = mCurrentSkin + aDirection; i != mCurrentSkin; i += aDirection)
+		for(int i = (mCurrentSkin + aDirection + 14) % 14; i != mCurrentSkin; i = (i + aDirection + 14) % 14)
 		{
 			// Wraps at the fixed count of 14 skins.
 			if(i>= 14)

@@ -72,4 +72,23 @@ public class G6_MatchSetupTests
 		Assert.Equal(new[] { keySkin, padSkin }, MatchScene.Characters.Select(c => c.SkinId).OrderBy(s => s != keySkin).ToArray());
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	// With two skins unlocked: the keyboard takes skin 1, and the pad still showing skin 0 when the other pad takes it finds
+	// no free skin; the menu goes on.
+	[Fact]
+	public void G6_APickThatLeavesNoFreeSkinDoesNotHangTheMenu()
+	{
+		ToCharacterSelection();
+		DataManager.Instance.UnlockedSkins.RemoveAll(s => s > 1);
+		InputDevice pad1 = Pad("Pad 1"), pad2 = Pad("Pad 2");
+		Press(pad1, InputControlType.Action1);
+		Press(pad2, InputControlType.Action1);
+		Press(KeyCode.RightArrow); Press(KeyCode.RightArrow); Press(KeyCode.Return);
+		Press(pad1, InputControlType.DPadRight);
+		var pick = System.Threading.Tasks.Task.Run(() => Press(pad1, InputControlType.Action1));
+		Assert.True(pick.Wait(10000));
+		Assert.Equal(new[] { 1, 0 }, new[] { Skin(Slot(0)), Skin(Slot(1)) });
+		Assert.True(Slot(1).IsSelected);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
