@@ -73,11 +73,13 @@ public class CreatureWeaponController : ChainsawBehaviour
 
     protected virtual void UseWeapon()
     {
-        if (mReactionTime > 0 && !mIsGonnaUseWeapon)
+        if (mReactionTime > 0)
         {
+            if (mIsGonnaUseWeapon)
+                return;
             mIsGonnaUseWeapon = true;
             // Jitter of ±half the reaction time, so the real delay runs from 0.5 to 1.5 times it.
-            // While one is pending, later calls fire straight away through the else branch.
+            // While one is pending, later calls are ignored.
             Invoke("UseWeaponAfterReactionTime", mReactionTime + Random.Range(-mHalfReactionTime, mHalfReactionTime));
         }
         else
