@@ -125,7 +125,7 @@ public class DominationZone : Bolt.EntityBehaviour<IEmptyState>
 	/// </summary>
 	private void ComputeServerOffset(float aCaptureTime)
 	{
-		float timeOffset = aCaptureTime - BoltNetwork.serverTime;
+		float timeOffset = BoltNetwork.serverTime - aCaptureTime;
 		float totalPointFromOffset = Mathf.FloorToInt (timeOffset / TRIGGERING_TIME);
 
 		DominationScoring scoring = mLastCharacterInZone.Scoring as DominationScoring;

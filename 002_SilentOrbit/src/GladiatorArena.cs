@@ -87,10 +87,10 @@ public class GladiatorArena : Bolt.EntityBehaviour
 
 	public void DoCharacterEnteredZone(Character aCharacter, float aEnterTime)
 	{
-		// A positive gap, when the enter time is ahead of local server time, is wrapped into one
+		// A positive gap, the time since the enter time on the server, is wrapped into one
 		// tick interval. Example: 0.7s becomes 0.1s. A negative gap starts the timer below zero,
 		// which delays the first point.
-		float diffTime = aEnterTime - BoltNetwork.serverTime;
+		float diffTime = BoltNetwork.serverTime - aEnterTime;
 		if(diffTime > 0f) {
 			mCharacterToTime[aCharacter] = Mathf.Repeat (diffTime, POINTS_TRIGGER_TIME);
 		} else {
