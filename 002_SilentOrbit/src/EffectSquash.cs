@@ -42,8 +42,8 @@ public class EffectSquash : AbstractAppliedEffect
 
     protected void ApplyChanges()
     {
-        mScaleXApplied = Mathf.Sin(rotation) * xScaleMax;
-        mScaleYApplied = Mathf.Sin(rotation) * yScaleMax;
+        mScaleXApplied = Mathf.Sin(rotation * Mathf.Deg2Rad) * xScaleMax;
+        mScaleYApplied = Mathf.Sin(rotation * Mathf.Deg2Rad) * yScaleMax;
         OffsetLocalScale(mScaleXApplied, mScaleYApplied, 0);
     }
 
