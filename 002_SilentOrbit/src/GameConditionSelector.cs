@@ -87,6 +87,7 @@ public class GameConditionSelector : LevelSelectItemSelector
     private void ForceShow()
     {
         mVisible = true;
+        mIsSelectable = true;
 
         transform.localPosition = VISIBLE_POSITION;
         transform.localScale = new Vector3(0.9f, 0.9f, 1f);
@@ -95,6 +96,7 @@ public class GameConditionSelector : LevelSelectItemSelector
     private void ForceHide()
     {
         mVisible = false;
+        mIsSelectable = false;
 
         transform.localPosition = HIDDEN_POSITION;
         transform.localScale = Vector3.zero;
@@ -134,8 +136,8 @@ public class GameConditionSelector : LevelSelectItemSelector
 
         // Stops an in-progress hide by name so the two tweens do not fight.
         iTween.StopByName(gameObject, TWEEN_HIDE_NAME);
-        iTween.MoveTo(gameObject, iTween.Hash("position", VISIBLE_POSITION, "islocal", true, "time", 0.3f, "oncomplete", ON_SHOW_COMPLETE));
-        iTween.ScaleTo(gameObject, iTween.Hash("scale", new Vector3(0.9f, 0.9f, 1f), "time", 0.3f));
+        iTween.MoveTo(gameObject, iTween.Hash("name", TWEEN_SHOW_NAME, "position", VISIBLE_POSITION, "islocal", true, "time", 0.3f, "oncomplete", ON_SHOW_COMPLETE));
+        iTween.ScaleTo(gameObject, iTween.Hash("name", TWEEN_SHOW_NAME, "scale", new Vector3(0.9f, 0.9f, 1f), "time", 0.3f));
     }
 
     private void OnShowComplete()
@@ -157,8 +159,8 @@ public class GameConditionSelector : LevelSelectItemSelector
         mIsSelectable = false;
 
         iTween.StopByName(gameObject, TWEEN_SHOW_NAME);
-        iTween.MoveTo(gameObject, iTween.Hash("position", HIDDEN_POSITION, "islocal", true, "time", 0.3f, "oncomplete", ON_HIDE_COMPLETE));
-        iTween.ScaleTo(gameObject, iTween.Hash("scale", Vector3.zero, "time", 0.3f));
+        iTween.MoveTo(gameObject, iTween.Hash("name", TWEEN_HIDE_NAME, "position", HIDDEN_POSITION, "islocal", true, "time", 0.3f, "oncomplete", ON_HIDE_COMPLETE));
+        iTween.ScaleTo(gameObject, iTween.Hash("name", TWEEN_HIDE_NAME, "scale", Vector3.zero, "time", 0.3f));
     }
 
     private void OnHideComplete()
