@@ -146,6 +146,9 @@ public class LightningBolt : Bolt.EntityEventListener<ISyncedProjectileState> {
         }
         else if(aCollider.gameObject.layer.Equals(21)){
             //Hitting Eye
+            if(!entity.isOwner) {
+                return;
+            }
             mStaff.HitTarget(aCollider.gameObject);
 
             mTempCreature = CreatureManager.Instance.GetClosestCreature(transform.position); //FIND eye
