@@ -138,14 +138,15 @@ public class MapsManager: MonoBehaviour
 	public MapMetaData GetRandomMap(bool aIsOnline)
 	{
 		List<MapMetaData> aMaps = GetAllUnlockedVersusMaps(aIsOnline);
+		List<MapMetaData> aOtherModeMaps = aMaps.FindAll(m => DataManager.Instance.CurrentMap == null || m.gameMode != DataManager.Instance.CurrentMap.gameMode);
+		if (aOtherModeMaps.Count > 0)
+		{
+			aMaps = aOtherModeMaps;
+		}
 
 		int aMapsCount = aMaps.Count;
 		
-		int aIndex = -1;
-		while(aIndex == -1 || (DataManager.Instance.CurrentMap != null && aMaps[aIndex].gameMode == DataManager.Instance.CurrentMap.gameMode))
-		{
-			aIndex = Random.Range(0, aMapsCount);
-		}
+		int aIndex = Random.Range(0, aMapsCount);
 		return aMaps[aIndex];
 	}
 	

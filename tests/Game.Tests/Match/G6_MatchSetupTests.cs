@@ -91,4 +91,22 @@ public class G6_MatchSetupTests
 		Assert.True(Slot(1).IsSelected);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	// With team deathmatch the only mode unlocked, the random mode after a first pick still finds a map.
+	[Fact]
+	public void G6_TheRandomModeFindsAMapWhenOneModeIsUnlocked()
+	{
+		ToCharacterSelection();
+		foreach (EGameModes mode in DataManager.Instance.AllGameModes) if (mode != EGameModes.TeamDeathmatch) DataManager.Instance.LockGameMode(mode);
+		Press(KeyCode.Return); Press(KeyCode.Return); Engine.Run(2f);
+		// Team deathmatch first, then back at the level select the random mode.
+		Press(KeyCode.Return); Engine.Run(2f);
+		Press(KeyCode.Escape); Engine.Run(2f);
+		Press(KeyCode.D);
+		var pick = System.Threading.Tasks.Task.Run(() => { Press(KeyCode.Return); Engine.Run(5f); });
+		Assert.True(pick.Wait(10000));
+		Assert.True(NewTeamSelectionMenu.Instance.gameObject.activeSelf);
+		Assert.Equal("Map_TeamDeathmatch", DataManager.Instance.CurrentMap.mapScene);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
