@@ -123,9 +123,9 @@ public class MenuNavigator : MonoBehaviour
 		// Unlock screen can't be visible already.
 		if (KnightUnlockMenu.Instance.NeedsShowing)
         {
-			LobbyLevelSelectMenu.LobbyInstance.Hide();
+			LobbySelectionMenu.Instance.Hide();
 			
-            KnightUnlockMenu.Instance.nextMenu = LobbyLevelSelectMenu.LobbyInstance;
+            KnightUnlockMenu.Instance.nextMenu = LobbySelectionMenu.Instance;
             KnightUnlockMenu.Instance.Show();
 		}
 	}
