@@ -74,6 +74,7 @@ public class NewTeamSelectionMenu : BaseTransitioningMenu
 			AbstractControls controlsByInstanceId = ControlsManager.Instance.GetControlsByInstanceId(playingCharacterData.inputInstanceId);
 			// Skin ids on slots are characterType + 1; PopulateTeamID subtracts 1 to match them
 			// back.
+			this.mSlots[i].gameObject.SetActive(true);
 			this.mSlots[i].SetupSlot(controlsByInstanceId, playingCharacterData.characterType + 1);
 			if (this.mFillWithData)
 			{
@@ -170,7 +171,7 @@ public class NewTeamSelectionMenu : BaseTransitioningMenu
 		for (int i = 0; i < this.mSlots.Length; i++)
 		{
 			NewTeamSelectionSlot newTeamSelectionSlot = this.mSlots[i];
-			if (newTeamSelectionSlot.HandledByMe)
+			if (newTeamSelectionSlot.HandledByMe && newTeamSelectionSlot.gameObject.activeSelf)
 			{
 				// Players are found by skin, so two players sharing a character type would both
 				// resolve to the first.
@@ -187,7 +188,7 @@ public class NewTeamSelectionMenu : BaseTransitioningMenu
 			bool flag = false;
 			for (int i = 0; i < this.mSlots.Length; i++)
 			{
-				if (this.mSlots[i].IsTeamLess && this.mSlots[i].User != null)
+				if (this.mSlots[i].IsTeamLess && this.mSlots[i].User != null && this.mSlots[i].gameObject.activeSelf)
 				{
 					flag = true;
 					break;
@@ -219,7 +220,7 @@ public class NewTeamSelectionMenu : BaseTransitioningMenu
 		for (int i = 0; i < this.mSlots.Length; i++)
 		{
 			NewTeamSelectionSlot newTeamSelectionSlot = this.mSlots[i];
-			if (newTeamSelectionSlot.CurrentTeam == aTeamId)
+			if (newTeamSelectionSlot.CurrentTeam == aTeamId && newTeamSelectionSlot.gameObject.activeSelf)
 			{
 				num++;
 			}

@@ -92,6 +92,33 @@ public class G6_MatchSetupTests
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	// The team select, first shown to two players with bots off, gives a slot to a third who joined since, and starts with all three.
+	[Fact]
+	public void G6_APlayerWhoJoinsAfterAFirstVisitToTheTeamsGetsASlot()
+	{
+		ToCharacterSelection();
+		InputDevice pad1 = Pad("Pad 1"), pad2 = Pad("Pad 2");
+		Press(pad1, InputControlType.Action1); Press(pad1, InputControlType.Action1);
+		Press(KeyCode.Return); Press(KeyCode.Return); Engine.Run(2f);
+		for (int i = 0; i < 5; i++) Press(KeyCode.D);
+		Press(KeyCode.S); Press(KeyCode.S); Press(KeyCode.S); Press(KeyCode.A); Press(KeyCode.A);
+		Press(KeyCode.Return); Engine.Run(2f);
+		// Back to the knights, where everyone picks again and a second pad joins.
+		Press(KeyCode.Escape); Engine.Run(2f);
+		Press(KeyCode.Escape); Engine.Run(2f);
+		Press(pad2, InputControlType.Action1); Press(pad2, InputControlType.Action1);
+		Press(pad1, InputControlType.Action1);
+		Press(KeyCode.Return);
+		Press(KeyCode.Return); Engine.Run(2f);
+		Press(KeyCode.Return); Engine.Run(2f);
+		Assert.True(NewTeamSelectionMenu.Instance.gameObject.activeSelf);
+		Press(KeyCode.A); Press(pad1, InputControlType.DPadRight); Press(pad2, InputControlType.DPadLeft);
+		Press(KeyCode.Return); Engine.Run(3f);
+		Assert.Equal(new[] { 1, 2, 1 }, DataManager.Instance.PlayingCharacters.Select(p => p.teamId).ToArray());
+		Assert.Equal("MapLoader", Application.loadedLevelName);
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	// With team deathmatch the only mode unlocked, the random mode after a first pick still finds a map.
 	[Fact]
 	public void G6_TheRandomModeFindsAMapWhenOneModeIsUnlocked()
