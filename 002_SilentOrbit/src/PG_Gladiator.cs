@@ -35,7 +35,7 @@ public class PG_Gladiator : PG_GoToTarget {
 		}
 
 		if( mGoalManager.ClosestEnemy != null ){
-			mDistanceFromArenaSqr = (mTargetPosition - mGoalManager.GladiatorArena.transform.position).sqrMagnitude;
+			mDistanceFromArenaSqr = (mGoalManager.transform.position - mGoalManager.GladiatorArena.transform.position).sqrMagnitude;
 			mDistanceFromClosestEnemySqr = (mGoalManager.ClosestEnemy.transform.position - mGoalManager.transform.position).sqrMagnitude;
 			// Inside or near the arena (6 units), it fights only enemies that are also inside and
 			// within 2 units.
