@@ -35,9 +35,9 @@ public class PG_MobaDefend : PG_GoToTarget {
 		{
 			if (mGoalManager.TeamCrystals[i].IsAlive)
 			{
-				// The lookup uses this bot's position, so one and the same enemy is tested against
-				// every crystal and may be added more than once.
-				mTempCharacter = CharacterManager.Instance.GetClosestEnemyAlive(mGoalManager.TeamId, mGoalManager.transform.position);
+				// The lookup uses this crystal's position, so the enemy nearest each crystal is
+				// tested against it and may be added more than once.
+				mTempCharacter = CharacterManager.Instance.GetClosestEnemyAlive(mGoalManager.TeamId, mGoalManager.TeamCrystals[i].transform.position);
 				if (mTempCharacter != null)
 				{
 					float sqrDist = (mTempCharacter.transform.position - mGoalManager.TeamCrystals[i].transform.position).sqrMagnitude;
