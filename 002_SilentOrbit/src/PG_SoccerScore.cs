@@ -155,7 +155,7 @@ public class PG_SoccerScore : PG_GoToTarget {
 				}
 			}
 			
-		} else if(!mGoalManager.Pathfinding.IsForcingDirectMove) {
+		} else if(!mGoalManager.Pathfinding.IsForcingDirectMove && mGoalManager.SoccerBall.transform.position.x > -17.0f && mGoalManager.SoccerBall.transform.position.x < 18.0f) {
 			mGoalManager.Pathfinding.StartForceDirectMove();
 		}
 		
