@@ -182,10 +182,12 @@ public class PermadeathStats : ChainsawBehaviour
         // Confirm takes priority when both buttons are pressed in the same frame.
         if(mControls.Confirm)
         {
+            mShown = false;
             Restart();
         }
         else if(mControls.Cancel)
         {
+            mShown = false;
             BackToMenu();
         }
     }
