@@ -19,7 +19,7 @@ public class PlayerIndicator : MovieClipWrapperBehaviour
 	private bool		mKeepShown;
 
 	/// <summary>
-	/// Setting this shows or hides at once. Show(float) sets it to true, so Hide only animates out
+	/// Setting this shows or hides at once. Show(float) without a positive time sets it to true, so Hide only animates out
 	/// once it is false.
 	/// </summary>
 	public bool KeepShown
@@ -72,7 +72,7 @@ public class PlayerIndicator : MovieClipWrapperBehaviour
 
 		mVisual.gotoAndPlay (IN);
 		mColorArrow.gotoAndStop (mCharacter.SkinId + 1);
-		mKeepShown = true;
+		mKeepShown = aTime <= 0.0f;
 		mShown = true;
 
 		// A time of 0 or less keeps the indicator until Hide is called; a positive time hides it
