@@ -220,12 +220,12 @@ public class PowerUpManager : ChainsawBehaviour {
         // or a delay setter runs again.
         if (!LevelManager.Instance.GameFinished && !mIsDisabled && BoltGameStarter.Instance.BoltRunning) {
 
-            PowerUpSpawnPoint spawnPoint = GetStandardSpawnPosition();
+            PowerUpSpawnPoint spawnPoint = mStandardPowerUpsToSpawn.Count > 0 ? GetStandardSpawnPosition() : null;
             
             if (spawnPoint != null) {
 
-                // With an empty bag (e.g. after DisableAllPowerups or removals) this is 0 and the
-                // dictionary lookup below would index an empty list.
+                // An empty bag (e.g. after DisableAllPowerups or removals) gives no spawn point
+                // above, so this draw always has at least one entry.
                 int index = UnityEngine.Random.Range(0, mStandardPowerUpsToSpawn.Count);
 
                 // No back-to-back repeat: a draw equal to the last type is replaced by the first
@@ -333,7 +333,7 @@ public class PowerUpManager : ChainsawBehaviour {
 
         if (!LevelManager.Instance.GameFinished && !mIsDisabled && BoltGameStarter.Instance.BoltRunning) {
 
-            PowerUpSpawnPoint spawnPoint = GetSpecialSpawnPosition();
+            PowerUpSpawnPoint spawnPoint = mSpecialPowerUpsToSpawn.Count > 0 ? GetSpecialSpawnPosition() : null;
 
             if (spawnPoint != null) {
 
