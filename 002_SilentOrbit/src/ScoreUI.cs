@@ -470,14 +470,13 @@ public class ScoreUI : ChainsawSingleton<ScoreUI>
 
 		if (playerScoreHolder.Hidden && !scoreHolder.Hidden)
 		{
-			// Hidden holders always go to the end: with the ascending sort the sign is flipped so
-			// they still compare as larger.
-			return mSortedDesc ? -1 : 1; 
+			// Hidden holders always go to the end, whatever the sort direction.
+			return 1; 
 		}
 
 		if (!playerScoreHolder.Hidden && scoreHolder.Hidden)
 		{
-			return mSortedDesc ? 1 : -1;
+			return -1;
 		}
 
 		if (mSortedDesc)
