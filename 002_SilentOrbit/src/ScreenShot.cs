@@ -51,8 +51,8 @@ public class ScreenShot : MonoBehaviour
         mGrabShot = true;
 
         mSnapshotPosition = new Vector2(0, 0);
-        // Full frame at the configured resolution, grabbed in this frame's LateUpdate.
-        mSnapshotSize = new Vector2(width, height);
+        // Full frame at the configured resolution, no wider than the scaled screen, grabbed in this frame's LateUpdate.
+        mSnapshotSize = new Vector2(Mathf.Min(width, Mathf.RoundToInt(Screen.width * (height*1.0f / Screen.height))), height);
     }
 
     public void SaveSelectedArea(Vector2 aSnapshotPos, Vector2 aSnapshotSize)
