@@ -357,9 +357,8 @@ public class SkinHandler : ChainsawBehaviour
   		mTempAnimation.SwapBoneTexture(LEG_1, KNIGHTS, JAMBE_1_1, mReplaceAtlasName, EMPTY);
   		mTempAnimation.SwapBoneTexture(LEG_2, KNIGHTS, JAMBE_2_1, mReplaceAtlasName, EMPTY);
   		mTempAnimation.SwapBoneTexture(FOOT_1, KNIGHTS, PIED_1_1, mReplaceAtlasName, EMPTY);
-  		// The second foot swap matches on PIED_1_1 and not PIED_2_1. If FOOT_2 currently holds a
-  		// different frame, this swap may not hide it.
-  		mTempAnimation.SwapBoneTexture(FOOT_2, KNIGHTS, PIED_1_1, mReplaceAtlasName, EMPTY);
+  		// The second foot swap matches on PIED_2_1, the frame FOOT_2 is built with.
+  		mTempAnimation.SwapBoneTexture(FOOT_2, KNIGHTS, PIED_2_1, mReplaceAtlasName, EMPTY);
   	}
   }
   
@@ -392,14 +391,14 @@ public class SkinHandler : ChainsawBehaviour
   	
   		mTempAnimation.SwapBoneTexture(HORSE_STR, KNIGHTS, EMPTY, mReplaceAtlasName, EMPTY2);
       
-      // In team games, skins other than 1 get the red "_4" or blue "_1" legs. This does not
+      // In team games, skins other than blue skin 1 get the red "_4" or blue "_1" legs. This does not
       // reproduce the team-coloured legs that ChangeTeamVisual gives to skins from 12, so hiding
       // the mount shows the generic team legs for those skins.
       if (DataManager.Instance.CurrentMap.teamGame)
       {
-      // Skin 1 goes back to the prefab's own frames instead of being swapped, because its frames
-      // are the original ones.
-      if (mCurrentSkinId == 1)
+      // Skin 1 outside the red team goes back to the prefab's own frames instead of being swapped,
+      // because its frames are the original ones.
+      if (mCurrentSkinId == 1 && !isRedTeam)
   		{
   		 	mTempAnimation.RestoreBoneTexture(LEG_1);
   			mTempAnimation.RestoreBoneTexture(LEG_2);
