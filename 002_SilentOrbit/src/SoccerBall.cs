@@ -134,7 +134,10 @@ public class SoccerBall : Bolt.EntityBehaviour<ISoccerBallState> {
 
         lFriendliesAlive = lFriendliesAlive.FindAll((charac) => { return charac.TeamId == aTeamId && (charac.HasComponent<AbstractScoring>()); });
 
-        // Throws if the filtered list is empty, because Random.Range(0, 0) returns 0.
+        // Returns null if the filtered list is empty.
+        if (lFriendliesAlive.Count == 0) {
+            return null;
+        }
         int lRandomIndex = Random.Range(0, lFriendliesAlive.Count);
 
         return lFriendliesAlive[lRandomIndex];
@@ -191,6 +194,13 @@ public class SoccerBall : Bolt.EntityBehaviour<ISoccerBallState> {
             return;
         }
 
+        if (!mEnabled || LevelManager.Instance.GameFinished) {
+            if (LevelManager.Instance.GameFinished && mRumbleSound != null && mRumbleSound.IsPlaying()) {
+                mRumbleSound.Stop();
+            }
+            return;
+        }
+
         if (entity.isOwner) {
             MoveBall();
         }
@@ -203,13 +213,6 @@ public class SoccerBall : Bolt.EntityBehaviour<ISoccerBallState> {
             // speed of 7 gives 0.2.
             float lVolume = Mathf.Min(Mathf.Max(0.05f, mLastSpeedSqr / 35.0f), 1);
             mRumbleSound.volume = lVolume;
-        }
-
-        if (!mEnabled || LevelManager.Instance.GameFinished) {
-            if (LevelManager.Instance.GameFinished && mRumbleSound != null && mRumbleSound.IsPlaying()) {
-                mRumbleSound.Stop();
-            }
-            return;
         }
     }
     

@@ -36,8 +36,15 @@ public class SoccerGoal : ChainsawBehaviour, IContainsAdditionalData {
         // Credit goes to the opposing team, the team that shot into this goal.
         int lOpponentsTeam = mTeamId == 1 ? 2 : 1;
 
+        Character lScorer = mSoccerBall.GetLastHitCharacterForTeam(lOpponentsTeam);
+        // Nobody on that team can be credited yet: the goal stays open and is tried again.
+        if (lScorer == null) {
+            mIsScored = false;
+            return;
+        }
+
         ScoreSoccerGoalNotification lGoalNotification = ScoreSoccerGoalNotification.Create(Bolt.GlobalTargets.Everyone);
-        lGoalNotification.scorer = mSoccerBall.GetLastHitCharacterForTeam(lOpponentsTeam).entity;
+        lGoalNotification.scorer = lScorer.entity;
         lGoalNotification.Send();
 
         // The goal stays locked for 3 s so the ball sitting in the trigger cannot score again.

@@ -110,6 +110,20 @@ public class G11_SoccerTests
 		Assert.Equal(LocalizationManager.GetTermTranslation("feedback_blue_squad"), ModesB.Winner());
 	}
 
+	// A goal for a team that never touched the ball and has nobody alive counts once one of them respawns.
+	[Fact]
+	public void G11_Soccer_AGoalForADeadTeamCountsOnceItRespawns()
+	{
+		Assert.True(Start(20));
+		Character blue = ModesB.Team(1), red = ModesB.Team(2);
+		ModesScene.Kill(red, blue);
+		SoccerBall.Instance.transform.position = new Vector3(-15, 0, 0);
+		Assert.True(MatchScene.RunUntil(() => red.Scoring.TeamScore == 1, 5));
+		Assert.True(red.IsAlive);
+		Assert.Equal(0, blue.Scoring.TeamScore);
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	[Fact]
 	public void G11_Soccer_NoGoalEndsInADraw()
 	{
