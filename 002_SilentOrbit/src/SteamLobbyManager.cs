@@ -221,7 +221,7 @@ public class SteamLobbyManager : ChainsawBehaviour
 
     public void FindLobby()
     {
-        // Look for lobbies running the same build; the first one found is joined,
+        // Look for lobbies running the same build; the first open one with room is joined,
         // and if there's none, a new public lobby is created
         SteamMatchmaking.AddRequestLobbyListStringFilter("LobbyHostGameId", CURRENT_BUILD_ID, ELobbyComparison.k_ELobbyComparisonEqual);
         SteamAPICall_t apiCall = SteamMatchmaking.RequestLobbyList();
@@ -253,7 +253,9 @@ public class SteamLobbyManager : ChainsawBehaviour
         {
             CSteamID lobbyId = SteamMatchmaking.GetLobbyByIndex(i);
 
-            if(SteamMatchmaking.GetLobbyData(lobbyId, "LobbyHostGameId") == CURRENT_BUILD_ID)
+            if(SteamMatchmaking.GetLobbyData(lobbyId, "LobbyHostGameId") == CURRENT_BUILD_ID
+                && IsEnoughRoomForPlayers(lobbyId)
+                && GetLobbyStateForLobby(lobbyId) == ELobbyState.LevelSelection)
             {
                 JoinLobby(lobbyId);
                 return;
