@@ -39,6 +39,13 @@ public class SteamTeamSelectionMenu : TeamSelectionMenu
 
 	public override void Hide()
 	{
+		SteamLobbyManager.ChatHandler.OnTeamChangeRequest -= OnTeamChangeRequest;
+		SteamLobbyManager.ChatHandler.OnTeamChangeResponse -= OnTeamChangeResponse;
+		SteamLobbyManager.ChatHandler.OnStartWithTeams -= OnGameStartNotification;
+		SteamLobbyManager.ChatHandler.OnCharacterCancelNotification -= OnCharacterCancelNotification;
+
+		SteamLobbyManager.Instance.OnUserLeftLobby -= OnUserLeftLobby;
+
 		base.Hide();
 	}
 
