@@ -75,6 +75,7 @@ public class TeamCharacter : MovieClipWrapper
 		else if( ( mControls.Direction.y > 0.5f && mCanMove && !CanMoveInDirection(-1) ) || ( mControls.Direction.y < -0.5f && mCanMove && !CanMoveInDirection(1) ) )
 		{
 			AudioController.Play(ESound.SelectDisabled.ToString());
+			mCanMove = false;
 		}
 		else if(Mathf.Abs(mControls.Direction.y) < 0.5f)
 		{
