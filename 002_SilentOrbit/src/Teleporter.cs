@@ -16,10 +16,10 @@ public class Teleporter : ChainsawBehaviour
     private void OnTriggerEnter(Collider aOther)
     {
         Teleportable lTeleportable = aOther.GetComponent<Teleportable>();
-        if(lTeleportable != null)
+        if(lTeleportable != null && linkedTeleporter != null)
         {
-            // Any collider with a Teleportable on the same object is moved, on whichever peer this
-            // trigger fires.
+            // Any collider with a Teleportable on the same object is moved, if this pad has a link,
+            // on whichever peer this trigger fires.
             lTeleportable.TeleportToTeleporter(linkedTeleporter);
         }
     }
