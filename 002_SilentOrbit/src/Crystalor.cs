@@ -341,8 +341,8 @@ public class Crystalor : ChainsawBehaviour, IHitable {
 	}
 	
 	public void OnHit(Character aCharacter, EPowerUp aType, int aDamage) {
-		// Hits before the final state do nothing, since the eyes shield the boss.
-		if(mIsOnFinalState) {
+		// Hits before the final state do nothing, since the eyes shield the boss, nor do hits once it died.
+		if(mIsOnFinalState && mIsAlive) {
 			mLife--;
 			AudioController.Play(ESound.CrystalorHit.ToString(), transform);
 			if(mLife <= 0) {

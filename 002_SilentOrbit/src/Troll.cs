@@ -288,6 +288,9 @@ public class Troll : ChainsawBehaviour, IHitable {
     }
     
     public void OnHit(Character aCharacter, EPowerUp aType, int aDamage) {
+        if (!this.mIsAlive) {
+            return;
+        }
         float angle = Vector3.Angle(transform.right, (aCharacter.transform.position - transform.position));
         // Only hits from more than 120 degrees off the facing, that is from behind, do damage;
         // other hits spawn a shield effect between the troll and the attacker.

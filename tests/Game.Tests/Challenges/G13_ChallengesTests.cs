@@ -101,6 +101,8 @@ public class G13_ChallengesTests
 		{
 			knight.transform.position = trolls[t].transform.position - trolls[t].transform.right * 2;
 			for (int i = 0; i < 3; i++) trolls[t].OnHit(knight, EPowerUp.Sword, 1);
+			// A hit while it is dying does nothing more.
+			trolls[t].OnHit(knight, EPowerUp.Sword, 1);
 			Assert.Equal(t + 1, Kills);
 		}
 		knight.transform.position = new Vector3(-12, 0, -6);
