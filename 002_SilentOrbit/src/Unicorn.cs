@@ -56,6 +56,8 @@ public class Unicorn : ChainsawBehaviour
 		trailSpawnPoint.y += 0.5f;
 		// A fresh trail is instantiated on every activation and is not parented, so Update has to
 		// move it each frame.
+		CancelInvoke ("RemoveTrailFx");
+		RemoveTrailFx ();
 		mRainbowTrailFx = (GameObject.Instantiate (mRainbowTrailFxPrefab, trailSpawnPoint, Quaternion.identity) as GameObject).GetComponent<ParticleSystem>();
 		mRainbowTrailFx.Play();
 	}
