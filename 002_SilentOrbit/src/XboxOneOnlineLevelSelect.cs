@@ -208,6 +208,7 @@ public class XboxOneOnlineLevelSelect : OnlineLevelSelectMenu
 		mProhibitShowingLeavePopup = false;
 		mTransitionHidden = false;
 		mSelectionDone = false;
+		mRandomized = false;
 
 		GlobalEvents.RegisterEvent("LevelDataObjectCreatedEvent", OnLevelMenuDataCreated);
 		GlobalEvents.RegisterEvent("LevelDataObjectDestroyedEvent", OnLevelMenuDataDestroyed);

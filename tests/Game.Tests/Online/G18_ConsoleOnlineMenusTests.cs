@@ -64,6 +64,12 @@ public class G18_ConsoleOnlineMenusTests
 		Assert.Contains(state.mapScene, new[] { "Test_Grail", "Test_CTF" });
 		Assert.Equal(state.mapScene, DataManager.Instance.CurrentMap.mapScene);
 		Assert.Same(XboxOneOnlineCharacterSelectionMenu.ConsoleInstance, BaseTransitioningMenu.CurrentMenu);
+		// Back at the level select (as when the level data goes away), its countdown runs out into a random map again.
+		XboxOneOnlineCharacterSelectionMenu.ConsoleInstance.TransitionToNextMenu(XboxOneOnlineLevelSelect.OnlineLevelSelectInstance);
+		Engine.Run(2f);
+		Assert.Same(XboxOneOnlineLevelSelect.OnlineLevelSelectInstance, BaseTransitioningMenu.CurrentMenu);
+		Engine.Run(48f);
+		Assert.Same(XboxOneOnlineCharacterSelectionMenu.ConsoleInstance, BaseTransitioningMenu.CurrentMenu);
 		Assert.Empty(Engine.Exceptions);
 	}
 
