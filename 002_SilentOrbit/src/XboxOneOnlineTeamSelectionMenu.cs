@@ -188,6 +188,7 @@ public class XboxOneOnlineTeamSelectionMenu : NewTeamSelectionMenu
         base.Show();
 
         Locked = false;
+        mRandomized = false;
 
         GlobalEvents.RegisterEvent("LevelDataObjectDestroyedEvent", OnLevelMenuDataDestroyed);
 
@@ -197,7 +198,7 @@ public class XboxOneOnlineTeamSelectionMenu : NewTeamSelectionMenu
 
         mTitleField.text = mBaseTitle + COUNTDOWN_TIME;
 
-        if (LevelMenuData.Instance.entity.isAttachedAndOwner())
+        if (LevelMenuData.Instance != null && LevelMenuData.Instance.entity.isAttachedAndOwner())
         {
             ControlsVisual.Instance.SetTexts("all_confirm", "all_controls_quit");
         }
@@ -208,7 +209,7 @@ public class XboxOneOnlineTeamSelectionMenu : NewTeamSelectionMenu
 
         // The owner records the start time in the replicated state so peers that join later can
         // pick up the same countdown.
-        if (LevelMenuData.Instance.entity.isOwner)
+        if (LevelMenuData.Instance != null && LevelMenuData.Instance.entity.isOwner)
         {
             LevelMenuData.Instance.state.lastCountdownMenu = (int)EConsoleMenus.TeamSelection;
             LevelMenuData.Instance.state.lastCountdownTime = BoltNetwork.serverTime;
