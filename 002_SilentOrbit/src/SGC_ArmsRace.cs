@@ -23,12 +23,12 @@ public class SGC_ArmsRace : SecondaryGoalController
 	{
 		if (!this.mGoalManager.PowerUpControllerAI.IsKamikazeActive)
 		{
-			bool flag = false;
+			bool defending = false;
 			if (!this.mIsInDefenseMode && DataManager.Instance.AIDifficulty < EAiDifficulty.Hard)
 			{
-				flag = this.UpdateDefense();
+				defending = this.UpdateDefense();
 			}
-			if (!flag)
+			if (!defending)
 			{
 				if (!this.mIsInDefenseMode)
 				{
@@ -51,17 +51,17 @@ public class SGC_ArmsRace : SecondaryGoalController
 						// The grab radius grows with wall destruction, e.g. 0.5 * 16 = 8. It is
 						// floored at 5 so bots still grab very close items when few walls are
 						// gone.
-						float num = WallManager.Instance.DestroyedWallPercent * 16f;
-						num = Mathf.Max(num, 5f);
+						float grabDistanceSqr = WallManager.Instance.DestroyedWallPercent * 16f;
+						grabDistanceSqr = Mathf.Max(grabDistanceSqr, 5f);
 						// A close power-up wins only if it is also nearer than the weapon;
 						// otherwise a close weapon is taken.
-						if (this.mPowerUpDistanceSqr < num && this.mPowerUpDistanceSqr < this.mWeaponDistanceSqr)
+						if (this.mPowerUpDistanceSqr < grabDistanceSqr && this.mPowerUpDistanceSqr < this.mWeaponDistanceSqr)
 						{
 							this.mChosenClosestPowerUp = this.mClosestPowerUp;
 							this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindPowerUp);
 							this.SetOccupied();
 						}
-						else if (this.mWeaponDistanceSqr < num)
+						else if (this.mWeaponDistanceSqr < grabDistanceSqr)
 						{
 							this.mChosenClosestWeapon = this.mClosestWeapon;
 							this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindWeapon);
@@ -104,17 +104,17 @@ public class SGC_ArmsRace : SecondaryGoalController
 	/// </summary>
 	private void ChooseBestSecondaryGoal()
 	{
-		bool flag = true;
-		bool flag2 = true;
+		bool pickWeapon = true;
+		bool pickPowerUp = true;
 		if (this.mWeaponDistanceSqr > 300f)
 		{
-			flag = false;
+			pickWeapon = false;
 		}
 		if (this.mPowerUpDistanceSqr > 300f)
 		{
-			flag2 = false;
+			pickPowerUp = false;
 		}
-		if (flag && flag2)
+		if (pickWeapon && pickPowerUp)
 		{
 			if (Mathf.Abs(this.mWeaponDistanceSqr - this.mPowerUpDistanceSqr) < 4f)
 			{
@@ -135,20 +135,20 @@ public class SGC_ArmsRace : SecondaryGoalController
 			}
 			else if ((double)this.mWeaponDistanceSqr < (double)this.mPowerUpDistanceSqr)
 			{
-				flag2 = false;
+				pickPowerUp = false;
 			}
 			else
 			{
-				flag = false;
+				pickWeapon = false;
 			}
 		}
-		if (flag)
+		if (pickWeapon)
 		{
 			this.mChosenClosestWeapon = this.mClosestWeapon;
 			this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindWeapon);
 			this.SetOccupied();
 		}
-		else if (flag2)
+		else if (pickPowerUp)
 		{
 			this.mChosenClosestPowerUp = this.mClosestPowerUp;
 			this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindPowerUp);

@@ -51,15 +51,15 @@ public class SGC_Domination : SecondaryGoalController
 						}
 						// Example: 0.25 destroyed gives 4, raised to the floor of 5; 0.75 gives
 						// 12.
-						float num = WallManager.Instance.DestroyedWallPercent * 16f;
-						num = Mathf.Max(num, 5f);
-						if (this.mPowerUpDistanceSqr < num && this.mPowerUpDistanceSqr < this.mWeaponDistanceSqr)
+						float grabDistanceSqr = WallManager.Instance.DestroyedWallPercent * 16f;
+						grabDistanceSqr = Mathf.Max(grabDistanceSqr, 5f);
+						if (this.mPowerUpDistanceSqr < grabDistanceSqr && this.mPowerUpDistanceSqr < this.mWeaponDistanceSqr)
 						{
 							this.mChosenClosestPowerUp = this.mClosestPowerUp;
 							this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindPowerUp);
 							this.SetOccupied();
 						}
-						else if (this.mWeaponDistanceSqr < num)
+						else if (this.mWeaponDistanceSqr < grabDistanceSqr)
 						{
 							this.mChosenClosestWeapon = this.mClosestWeapon;
 							this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindWeapon);
@@ -102,17 +102,17 @@ public class SGC_Domination : SecondaryGoalController
 		// goal must be a PG_GoToTarget, or the "as" cast yields null and the call throws.
 		if ((this.mGoalManager.CurrentPrimaryGoal as PG_GoToTarget).GetTargetDistanceSqr() > 6f * 6f)
 		{
-			bool flag = true;
-			bool flag2 = true;
+			bool pickWeapon = true;
+			bool pickPowerUp = true;
 			if (this.mWeaponDistanceSqr > 300f)
 			{
-				flag = false;
+				pickWeapon = false;
 			}
 			if (this.mPowerUpDistanceSqr > 300f)
 			{
-				flag2 = false;
+				pickPowerUp = false;
 			}
-			if (flag && flag2)
+			if (pickWeapon && pickPowerUp)
 			{
 				// Items whose squared distances differ by less than 4 are treated as equal, and
 				// the choice is random with 49% for the weapon.
@@ -134,20 +134,20 @@ public class SGC_Domination : SecondaryGoalController
 				}
 				else if ((double)this.mWeaponDistanceSqr < (double)this.mPowerUpDistanceSqr)
 				{
-					flag2 = false;
+					pickPowerUp = false;
 				}
 				else
 				{
-					flag = false;
+					pickWeapon = false;
 				}
 			}
-			if (flag)
+			if (pickWeapon)
 			{
 				this.mChosenClosestWeapon = this.mClosestWeapon;
 				this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindWeapon);
 				this.SetOccupied();
 			}
-			else if (flag2)
+			else if (pickPowerUp)
 			{
 				this.mChosenClosestPowerUp = this.mClosestPowerUp;
 				this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindPowerUp);

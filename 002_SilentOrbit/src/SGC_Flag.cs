@@ -66,13 +66,13 @@ public class SGC_Flag : SecondaryGoalController
 						this.mPowerUpDistanceSqr = (this.mGoalManager.transform.position - this.mClosestPowerUp.transform.position).sqrMagnitude;
 						this.mPowerUpDistanceFromCapturePointSqr = (this.mClosestPowerUp.transform.position - this.mCapturePointPosition).sqrMagnitude;
 					}
-					float num = WallManager.Instance.DestroyedWallPercent * 16f;
-					num = Mathf.Max(num, 5f);
-					if (this.mPowerUpDistanceSqr < num && this.mPowerUpDistanceSqr < this.mWeaponDistanceSqr)
+					float grabDistanceSqr = WallManager.Instance.DestroyedWallPercent * 16f;
+					grabDistanceSqr = Mathf.Max(grabDistanceSqr, 5f);
+					if (this.mPowerUpDistanceSqr < grabDistanceSqr && this.mPowerUpDistanceSqr < this.mWeaponDistanceSqr)
 					{
 						this.FindPowerUp();
 					}
-					else if (this.mWeaponDistanceSqr < num)
+					else if (this.mWeaponDistanceSqr < grabDistanceSqr)
 					{
 						this.FindWeapon();
 					}
@@ -136,17 +136,17 @@ public class SGC_Flag : SecondaryGoalController
 	}
 	private void ChooseBestSecondaryGoalTake()
 	{
-		bool flag = true;
-		bool flag2 = true;
+		bool pickWeapon = true;
+		bool pickPowerUp = true;
 		if (this.mWeaponDistanceSqr > 300f)
 		{
-			flag = false;
+			pickWeapon = false;
 		}
 		if (this.mPowerUpDistanceSqr > 300f)
 		{
-			flag2 = false;
+			pickPowerUp = false;
 		}
-		if (flag && flag2)
+		if (pickWeapon && pickPowerUp)
 		{
 			if (Mathf.Abs(this.mWeaponDistanceSqr - this.mPowerUpDistanceSqr) < 4f)
 			{
@@ -162,18 +162,18 @@ public class SGC_Flag : SecondaryGoalController
 			}
 			else if ((double)this.mWeaponDistanceSqr < (double)this.mPowerUpDistanceSqr)
 			{
-				flag2 = false;
+				pickPowerUp = false;
 			}
 			else
 			{
-				flag = false;
+				pickWeapon = false;
 			}
 		}
-		if (flag)
+		if (pickWeapon)
 		{
 			this.FindWeapon();
 		}
-		else if (flag2)
+		else if (pickPowerUp)
 		{
 			this.FindPowerUp();
 		}
@@ -189,25 +189,25 @@ public class SGC_Flag : SecondaryGoalController
 	/// </summary>
 	private void ChooseBestSecondaryGoalCapture()
 	{
-		bool flag = true;
-		bool flag2 = true;
+		bool pickWeapon = true;
+		bool pickPowerUp = true;
 		if (this.mWeaponDistanceSqr > 300f || this.mDistanceFromCapturePointSqr - this.mWeaponDistanceFromCapturePointSqr <= 4f)
 		{
-			flag = false;
+			pickWeapon = false;
 		}
 		if (this.mPowerUpDistanceSqr > 300f || this.mDistanceFromCapturePointSqr - this.mPowerUpDistanceFromCapturePointSqr <= 4f)
 		{
-			flag2 = false;
+			pickPowerUp = false;
 		}
-		if (flag && (double)(this.mWeaponDistanceFromCapturePointSqr - 4f * 4f) > (double)this.mDistanceFromCapturePointSqr)
+		if (pickWeapon && (double)(this.mWeaponDistanceFromCapturePointSqr - 4f * 4f) > (double)this.mDistanceFromCapturePointSqr)
 		{
-			flag = false;
+			pickWeapon = false;
 		}
-		if (flag2 && (double)(this.mPowerUpDistanceFromCapturePointSqr - 4f * 4f) > (double)this.mDistanceFromCapturePointSqr)
+		if (pickPowerUp && (double)(this.mPowerUpDistanceFromCapturePointSqr - 4f * 4f) > (double)this.mDistanceFromCapturePointSqr)
 		{
-			flag2 = false;
+			pickPowerUp = false;
 		}
-		if (flag && flag2)
+		if (pickWeapon && pickPowerUp)
 		{
 			if (Mathf.Abs(this.mWeaponDistanceSqr - this.mPowerUpDistanceSqr) < 4f)
 			{
@@ -223,18 +223,18 @@ public class SGC_Flag : SecondaryGoalController
 			}
 			else if ((double)this.mWeaponDistanceSqr < (double)this.mPowerUpDistanceSqr)
 			{
-				flag2 = false;
+				pickPowerUp = false;
 			}
 			else
 			{
-				flag = false;
+				pickWeapon = false;
 			}
 		}
-		if (flag)
+		if (pickWeapon)
 		{
 			this.FindWeapon();
 		}
-		else if (flag2)
+		else if (pickPowerUp)
 		{
 			this.FindPowerUp();
 		}

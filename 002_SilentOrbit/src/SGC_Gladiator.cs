@@ -99,21 +99,21 @@ public class SGC_Gladiator : SecondaryGoalController
 	}
 	private void ChooseBestSecondaryGoal()
 	{
-		bool flag = true;
-		bool flag2 = true;
+		bool pickWeapon = true;
+		bool pickPowerUp = true;
 		// Choices are made only while outside the arena and more than 4 units from it. Items are
 		// limited to 9 units (81 squared).
 		if (!this.mGoalManager.CharacterAI.IsInGladiatorArena && (this.mGoalManager.transform.position - this.mGoalManager.GladiatorArena.transform.position).sqrMagnitude > 16f)
 		{
 			if (this.mWeaponDistanceSqr > 81f)
 			{
-				flag = false;
+				pickWeapon = false;
 			}
 			if (this.mPowerUpDistanceSqr > 81f)
 			{
-				flag2 = false;
+				pickPowerUp = false;
 			}
-			if (flag && flag2)
+			if (pickWeapon && pickPowerUp)
 			{
 				if (Mathf.Abs(this.mWeaponDistanceSqr - this.mPowerUpDistanceSqr) < 4f)
 				{
@@ -133,20 +133,20 @@ public class SGC_Gladiator : SecondaryGoalController
 				}
 				else if ((double)this.mWeaponDistanceSqr < (double)this.mPowerUpDistanceSqr)
 				{
-					flag2 = false;
+					pickPowerUp = false;
 				}
 				else
 				{
-					flag = false;
+					pickWeapon = false;
 				}
 			}
-			if (flag)
+			if (pickWeapon)
 			{
 				this.mChosenClosestWeapon = this.mClosestWeapon;
 				this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindWeapon);
 				this.SetOccupied();
 			}
-			else if (flag2)
+			else if (pickPowerUp)
 			{
 				this.mChosenClosestPowerUp = this.mClosestPowerUp;
 				this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindPowerUp);

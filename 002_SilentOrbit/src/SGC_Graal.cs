@@ -50,15 +50,15 @@ public class SGC_Graal : SecondaryGoalController
 						{
 							this.mPowerUpDistanceSqr = (this.mGoalManager.transform.position - this.mClosestPowerUp.transform.position).sqrMagnitude;
 						}
-						float num = WallManager.Instance.DestroyedWallPercent * 16f;
-						num = Mathf.Max(num, 5f);
-						if (this.mPowerUpDistanceSqr < num && this.mPowerUpDistanceSqr < this.mWeaponDistanceSqr)
+						float grabDistanceSqr = WallManager.Instance.DestroyedWallPercent * 16f;
+						grabDistanceSqr = Mathf.Max(grabDistanceSqr, 5f);
+						if (this.mPowerUpDistanceSqr < grabDistanceSqr && this.mPowerUpDistanceSqr < this.mWeaponDistanceSqr)
 						{
 							this.mChosenClosestPowerUp = this.mClosestPowerUp;
 							this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindPowerUp);
 							this.SetOccupied();
 						}
-						else if (this.mWeaponDistanceSqr < num)
+						else if (this.mWeaponDistanceSqr < grabDistanceSqr)
 						{
 							this.mChosenClosestWeapon = this.mClosestWeapon;
 							this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindWeapon);
@@ -121,17 +121,17 @@ public class SGC_Graal : SecondaryGoalController
 	}
 	private void ChooseBestSecondaryGoalTake()
 	{
-		bool flag = true;
-		bool flag2 = true;
+		bool pickWeapon = true;
+		bool pickPowerUp = true;
 		if (this.mWeaponDistanceSqr > 300f)
 		{
-			flag = false;
+			pickWeapon = false;
 		}
 		if (this.mPowerUpDistanceSqr > 300f)
 		{
-			flag2 = false;
+			pickPowerUp = false;
 		}
-		if (flag && flag2)
+		if (pickWeapon && pickPowerUp)
 		{
 			if (Mathf.Abs(this.mWeaponDistanceSqr - this.mPowerUpDistanceSqr) < 4f)
 			{
@@ -151,20 +151,20 @@ public class SGC_Graal : SecondaryGoalController
 			}
 			else if ((double)this.mWeaponDistanceSqr < (double)this.mPowerUpDistanceSqr)
 			{
-				flag2 = false;
+				pickPowerUp = false;
 			}
 			else
 			{
-				flag = false;
+				pickWeapon = false;
 			}
 		}
-		if (flag)
+		if (pickWeapon)
 		{
 			this.mChosenClosestWeapon = this.mClosestWeapon;
 			this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindWeapon);
 			this.SetOccupied();
 		}
-		else if (flag2)
+		else if (pickPowerUp)
 		{
 			this.mChosenClosestPowerUp = this.mClosestPowerUp;
 			this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindPowerUp);
@@ -178,27 +178,27 @@ public class SGC_Graal : SecondaryGoalController
 	}
 	private void ChooseBestSecondaryGoalCapture()
 	{
-		bool flag = true;
-		bool flag2 = true;
+		bool pickWeapon = true;
+		bool pickPowerUp = true;
 		if (this.mWeaponDistanceSqr > 300f)
 		{
-			flag = false;
+			pickWeapon = false;
 		}
 		if (this.mPowerUpDistanceSqr > 300f)
 		{
-			flag2 = false;
+			pickPowerUp = false;
 		}
 		// Rejects an item whose squared distance to the capture point exceeds the bot's own by
 		// more than 16. This keeps detours heading roughly toward the capture point.
-		if (flag && (this.mClosestWeapon.transform.position - this.mCapturePointPosition).sqrMagnitude - 16f > this.mDistanceFromCapturePointSqr)
+		if (pickWeapon && (this.mClosestWeapon.transform.position - this.mCapturePointPosition).sqrMagnitude - 16f > this.mDistanceFromCapturePointSqr)
 		{
-			flag = false;
+			pickWeapon = false;
 		}
-		if (flag2 && (this.mClosestPowerUp.transform.position - this.mCapturePointPosition).sqrMagnitude - 16f > this.mDistanceFromCapturePointSqr)
+		if (pickPowerUp && (this.mClosestPowerUp.transform.position - this.mCapturePointPosition).sqrMagnitude - 16f > this.mDistanceFromCapturePointSqr)
 		{
-			flag2 = false;
+			pickPowerUp = false;
 		}
-		if (flag && flag2)
+		if (pickWeapon && pickPowerUp)
 		{
 			if (Mathf.Abs(this.mWeaponDistanceSqr - this.mPowerUpDistanceSqr) < 4f)
 			{
@@ -218,20 +218,20 @@ public class SGC_Graal : SecondaryGoalController
 			}
 			else if ((double)this.mWeaponDistanceSqr < (double)this.mPowerUpDistanceSqr)
 			{
-				flag2 = false;
+				pickPowerUp = false;
 			}
 			else
 			{
-				flag = false;
+				pickWeapon = false;
 			}
 		}
-		if (flag)
+		if (pickWeapon)
 		{
 			this.mChosenClosestWeapon = this.mClosestWeapon;
 			this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindWeapon);
 			this.SetOccupied();
 		}
-		else if (flag2)
+		else if (pickPowerUp)
 		{
 			this.mChosenClosestPowerUp = this.mClosestPowerUp;
 			this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindPowerUp);
