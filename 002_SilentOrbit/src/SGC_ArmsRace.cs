@@ -133,7 +133,7 @@ public class SGC_ArmsRace : SecondaryGoalController
 				}
 				return;
 			}
-			else if ((double)this.mWeaponDistanceSqr < (double)this.mPowerUpDistanceSqr)
+			else if (this.mWeaponDistanceSqr < this.mPowerUpDistanceSqr)
 			{
 				pickPowerUp = false;
 			}

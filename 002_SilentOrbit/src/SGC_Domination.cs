@@ -132,7 +132,7 @@ public class SGC_Domination : SecondaryGoalController
 					}
 					return;
 				}
-				else if ((double)this.mWeaponDistanceSqr < (double)this.mPowerUpDistanceSqr)
+				else if (this.mWeaponDistanceSqr < this.mPowerUpDistanceSqr)
 				{
 					pickPowerUp = false;
 				}

@@ -160,7 +160,7 @@ public class SGC_Flag : SecondaryGoalController
 				}
 				return;
 			}
-			else if ((double)this.mWeaponDistanceSqr < (double)this.mPowerUpDistanceSqr)
+			else if (this.mWeaponDistanceSqr < this.mPowerUpDistanceSqr)
 			{
 				pickPowerUp = false;
 			}
@@ -199,11 +199,11 @@ public class SGC_Flag : SecondaryGoalController
 		{
 			pickPowerUp = false;
 		}
-		if (pickWeapon && (double)(this.mWeaponDistanceFromCapturePointSqr - 4f * 4f) > (double)this.mDistanceFromCapturePointSqr)
+		if (pickWeapon && (this.mWeaponDistanceFromCapturePointSqr - 4f * 4f) > this.mDistanceFromCapturePointSqr)
 		{
 			pickWeapon = false;
 		}
-		if (pickPowerUp && (double)(this.mPowerUpDistanceFromCapturePointSqr - 4f * 4f) > (double)this.mDistanceFromCapturePointSqr)
+		if (pickPowerUp && (this.mPowerUpDistanceFromCapturePointSqr - 4f * 4f) > this.mDistanceFromCapturePointSqr)
 		{
 			pickPowerUp = false;
 		}
@@ -221,7 +221,7 @@ public class SGC_Flag : SecondaryGoalController
 				}
 				return;
 			}
-			else if ((double)this.mWeaponDistanceSqr < (double)this.mPowerUpDistanceSqr)
+			else if (this.mWeaponDistanceSqr < this.mPowerUpDistanceSqr)
 			{
 				pickPowerUp = false;
 			}

@@ -131,7 +131,7 @@ public class SGC_Gladiator : SecondaryGoalController
 					}
 					return;
 				}
-				else if ((double)this.mWeaponDistanceSqr < (double)this.mPowerUpDistanceSqr)
+				else if (this.mWeaponDistanceSqr < this.mPowerUpDistanceSqr)
 				{
 					pickPowerUp = false;
 				}

@@ -69,7 +69,7 @@ public class SGC_Graal : SecondaryGoalController
 							this.mDistanceFromCapturePointSqr = (this.mGoalManager.transform.position - this.mCapturePointPosition).sqrMagnitude;
 							// A carrier detours only if both items are more than 4 squared units
 							// closer than the capture point, and then only on a 10% roll.
-							if ((double)(this.mDistanceFromCapturePointSqr - 4f) > (double)this.mPowerUpDistanceSqr && (double)(this.mDistanceFromCapturePointSqr - 4f) > (double)this.mWeaponDistanceSqr && UnityEngine.Random.Range(0, 100) > 90)
+							if ((this.mDistanceFromCapturePointSqr - 4f) > this.mPowerUpDistanceSqr && (this.mDistanceFromCapturePointSqr - 4f) > this.mWeaponDistanceSqr && UnityEngine.Random.Range(0, 100) > 90)
 							{
 								this.ChooseBestSecondaryGoalCapture();
 							}
@@ -149,7 +149,7 @@ public class SGC_Graal : SecondaryGoalController
 				}
 				return;
 			}
-			else if ((double)this.mWeaponDistanceSqr < (double)this.mPowerUpDistanceSqr)
+			else if (this.mWeaponDistanceSqr < this.mPowerUpDistanceSqr)
 			{
 				pickPowerUp = false;
 			}
@@ -216,7 +216,7 @@ public class SGC_Graal : SecondaryGoalController
 				}
 				return;
 			}
-			else if ((double)this.mWeaponDistanceSqr < (double)this.mPowerUpDistanceSqr)
+			else if (this.mWeaponDistanceSqr < this.mPowerUpDistanceSqr)
 			{
 				pickPowerUp = false;
 			}
@@ -236,7 +236,7 @@ public class SGC_Graal : SecondaryGoalController
 			this.mChosenClosestPowerUp = this.mClosestPowerUp;
 			this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.FindPowerUp);
 		}
-		else if (this.mGoalManager.ClosestEnemy != null && this.mDistanceFromClosestEnemySqr < 25f && (double)(this.mGoalManager.ClosestEnemy.transform.position - this.mCapturePointPosition).sqrMagnitude < (double)this.mDistanceFromCapturePointSqr && UnityEngine.Random.Range(0, 100) > 50)
+		else if (this.mGoalManager.ClosestEnemy != null && this.mDistanceFromClosestEnemySqr < 25f && (this.mGoalManager.ClosestEnemy.transform.position - this.mCapturePointPosition).sqrMagnitude < this.mDistanceFromCapturePointSqr && UnityEngine.Random.Range(0, 100) > 50)
 		{
 			this.mGoalManager.AddSecondaryGoal(ESecondaryGoal.KillEnemy);
 			this.SetOccupied();
