@@ -59,9 +59,9 @@ public class NameTagHandler : ChainsawBehaviour
 	{
 		float x = mTxt.GetEstimatedMeshBoundsForString(mTxt.text).size.x;
 		// Adds 25% padding: text 80 wide with original width 50 gives scale x 2.
-		float num = x + x * 0.25f;
-		float num2 = num / mOriginalWidth;
-		Vector3 scale = new Vector3(num2, mNametagBg.scale.y, mNametagBg.scale.z);
+		float paddedWidth = x + x * 0.25f;
+		float scaleX = paddedWidth / mOriginalWidth;
+		Vector3 scale = new Vector3(scaleX, mNametagBg.scale.y, mNametagBg.scale.z);
 		mNametagBg.scale = scale;
 	}
 }

@@ -44,19 +44,18 @@ public class NewTeamSelectionMenu : BaseTransitioningMenu
 		base.Show();
 		this.mFirstControls = ControlsManager.Instance.FirstControl;
 		ControlsVisual.Instance.SetTexts(START_GAME_STR, BACK_STR);
-		bool flag = BaseTransitioningMenu.mLastActiveMenu == NewLevelSelectionMenu.Instance;
+		bool fromLevelSelect = BaseTransitioningMenu.mLastActiveMenu == NewLevelSelectionMenu.Instance;
 		// Returning from level selection discards the saved team layout.
-		this.mFillWithData = (this.mFillWithData && !flag);
+		this.mFillWithData = (this.mFillWithData && !fromLevelSelect);
 		this.SetupSlots();
 		GameStatus.SetGameStatus(EGameStatus.LOCAL_TEAM_SELECT);
 	}
 
 	public override void Hide()
 	{
-		NewTeamSelectionSlot[] array = this.mSlots;
-		for (int i = 0; i < array.Length; i++)
+		for (int i = 0; i < this.mSlots.Length; i++)
 		{
-			NewTeamSelectionSlot newTeamSelectionSlot = array[i];
+			NewTeamSelectionSlot newTeamSelectionSlot = this.mSlots[i];
 			newTeamSelectionSlot.OnMenuHidden();
 		}
 		base.Hide();
@@ -67,7 +66,7 @@ public class NewTeamSelectionMenu : BaseTransitioningMenu
 		// Skins taken by players are removed so bots never reuse them.
 		this.mAvailableSkins = new List<int>();
 		this.mAvailableSkins.AddRange(DataManager.Instance.UnlockedSkins);
-		int num = 0;
+		int playersCount = 0;
 		for (int i = 0; i < DataManager.Instance.PlayingCharacters.Count; i++)
 		{
 			PlayingCharacterData playingCharacterData = DataManager.Instance.PlayingCharacters[i];
@@ -82,19 +81,19 @@ public class NewTeamSelectionMenu : BaseTransitioningMenu
 			}
 			this.mSlots[i].OnMenuShown();
 			this.mAvailableSkins.Remove(playingCharacterData.characterType);
-			num++;
+			playersCount++;
 		}
-		this.SetupBots(num);
+		this.SetupBots(playersCount);
 	}
 
 	protected void SetupBots(int aStartIndex)
 	{
 		// With no AI difficulty, bot slots are hidden instead of filled.
-		bool flag = DataManager.Instance.AIDifficulty == EAiDifficulty.None;
+		bool noBots = DataManager.Instance.AIDifficulty == EAiDifficulty.None;
 		for (int i = aStartIndex; i < this.mSlots.Length; i++)
 		{
-			this.mSlots[i].gameObject.SetActive(!flag);
-			if (!flag)
+			this.mSlots[i].gameObject.SetActive(!noBots);
+			if (!noBots)
 			{
 				int availableSkin = this.GetAvailableSkin();
 				this.mSlots[i].SetupBotSlot(availableSkin + 1);
@@ -185,16 +184,16 @@ public class NewTeamSelectionMenu : BaseTransitioningMenu
 	{
 		get
 		{
-			bool flag = false;
+			bool anyTeamless = false;
 			for (int i = 0; i < this.mSlots.Length; i++)
 			{
 				if (this.mSlots[i].IsTeamLess && this.mSlots[i].User != null && this.mSlots[i].gameObject.activeSelf)
 				{
-					flag = true;
+					anyTeamless = true;
 					break;
 				}
 			}
-			return !flag && this.TeamsAreBalanced();
+			return !anyTeamless && this.TeamsAreBalanced();
 		}
 	}
 
@@ -208,23 +207,23 @@ public class NewTeamSelectionMenu : BaseTransitioningMenu
 
 	private bool TeamsAreBalanced()
 	{
-		int nbrMembersInTeam = this.GetNbrMembersInTeam(1);
+		int nbrMembersInTeam1 = this.GetNbrMembersInTeam(1);
 		int nbrMembersInTeam2 = this.GetNbrMembersInTeam(2);
 		// Each team may hold at most four; without bots both teams need at least one member.
-		return nbrMembersInTeam <= 4 && nbrMembersInTeam2 <= 4 && ((nbrMembersInTeam > 0 && nbrMembersInTeam2 > 0) || !(DataManager.Instance.AIDifficulty == EAiDifficulty.None));
+		return nbrMembersInTeam1 <= 4 && nbrMembersInTeam2 <= 4 && ((nbrMembersInTeam1 > 0 && nbrMembersInTeam2 > 0) || !(DataManager.Instance.AIDifficulty == EAiDifficulty.None));
 	}
 
 	protected int GetNbrMembersInTeam(int aTeamId)
 	{
-		int num = 0;
+		int nbrMembers = 0;
 		for (int i = 0; i < this.mSlots.Length; i++)
 		{
 			NewTeamSelectionSlot newTeamSelectionSlot = this.mSlots[i];
 			if (newTeamSelectionSlot.CurrentTeam == aTeamId && newTeamSelectionSlot.gameObject.activeSelf)
 			{
-				num++;
+				nbrMembers++;
 			}
 		}
-		return num;
+		return nbrMembers;
 	}
 }

@@ -58,25 +58,25 @@ public class SteamUserWrapper : AbstractPlatformUserWrapper
 	/// </summary>
 	protected int GetNextUserIndex()
 	{
-		int num = 0;
-		bool flag = true;
-		while (flag)
+		int index = 0;
+		bool inUse = true;
+		while (inUse)
 		{
-			flag = false;
+			inUse = false;
 			for (int i = 0; i < mUsers.Count; i++)
 			{
-				if (mUsers[i].PlayerIndex == num)
+				if (mUsers[i].PlayerIndex == index)
 				{
-					flag = true;
+					inUse = true;
 					break;
 				}
 			}
-			if (flag)
+			if (inUse)
 			{
-				num++;
+				index++;
 			}
 		}
-		return num;
+		return index;
 	}
 
 	public override void LoggedOut(AbstractControls aControls, bool aRollbackUnlocks)
