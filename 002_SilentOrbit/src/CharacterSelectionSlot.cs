@@ -616,13 +616,13 @@ public class CharacterSelectionSlot : BaseSelectionSlot
 	/// </summary>
 	int GetFreeSkinInDirection(int aDirection)
 	{
-		for(int i = (mCurrentSkin + aDirection + 14) % 14; i != mCurrentSkin; i = (i + aDirection + 14) % 14)
+		for(int i = (mCurrentSkin + aDirection + CharacterConsts.NBR_SKINS) % CharacterConsts.NBR_SKINS; i != mCurrentSkin; i = (i + aDirection + CharacterConsts.NBR_SKINS) % CharacterConsts.NBR_SKINS)
 		{
-			// Wraps at the fixed count of 14 skins.
-			if(i>= 14)
+			// Wraps at the fixed count of NBR_SKINS skins.
+			if(i>= CharacterConsts.NBR_SKINS)
 				i = 0;
 			else if(i<0)
-				i = 13;
+				i = CharacterConsts.NBR_SKINS - 1;
 
 			if(mMenu.CheckSkinAvailable(i) && DataManager.Instance.SkinIsUnlocked(i))
 				return i;
