@@ -460,7 +460,7 @@ public class BaseStatsScreen : ChainsawBehaviour
 		}
 		
 		// Input and the countdown stay locked until the transition has finished hiding;
-		// OnTransitionHidden starts them.
+		// OnTransitionHidden starts them, at once when no transition is shown.
 		if (Transition.Instance.IsShown)
 		{
 			mLocked = true;
@@ -469,10 +469,7 @@ public class BaseStatsScreen : ChainsawBehaviour
 		}
 		else
 		{
-			mLocked = false;
-			StartCoroutine(WinLose());
-			mShownTime = Time.time;
-			mFlashingText.SetTimeLeft(COUNTDOWN_TIME);
+			OnTransitionHidden();
 		}
 		
 		mMusic = AudioController.Play(ESound.StatScreenMusic.ToString());
