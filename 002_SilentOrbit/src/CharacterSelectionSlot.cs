@@ -618,12 +618,6 @@ public class CharacterSelectionSlot : BaseSelectionSlot
 	{
 		for(int i = (mCurrentSkin + aDirection + CharacterConsts.NBR_SKINS) % CharacterConsts.NBR_SKINS; i != mCurrentSkin; i = (i + aDirection + CharacterConsts.NBR_SKINS) % CharacterConsts.NBR_SKINS)
 		{
-			// Wraps at the fixed count of NBR_SKINS skins.
-			if(i>= CharacterConsts.NBR_SKINS)
-				i = 0;
-			else if(i<0)
-				i = CharacterConsts.NBR_SKINS - 1;
-
 			if(mMenu.CheckSkinAvailable(i) && DataManager.Instance.SkinIsUnlocked(i))
 				return i;
 
