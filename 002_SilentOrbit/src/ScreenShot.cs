@@ -51,8 +51,10 @@ public class ScreenShot : MonoBehaviour
         mGrabShot = true;
 
         mSnapshotPosition = new Vector2(0, 0);
-        // Full frame at the configured resolution, no wider than the scaled screen, grabbed in this frame's LateUpdate.
-        mSnapshotSize = new Vector2(Mathf.Min(width, Mathf.RoundToInt(Screen.width * (height*1.0f / Screen.height))), height);
+        // Full frame at the configured resolution, no wider than the render texture DoSnapshot reads,
+        // grabbed in this frame's LateUpdate.
+        float lScale = height*1.0f / Screen.height;
+        mSnapshotSize = new Vector2(Mathf.Min(width, Mathf.RoundToInt(Screen.width*lScale)), height);
     }
 
     public void SaveSelectedArea(Vector2 aSnapshotPos, Vector2 aSnapshotSize)
