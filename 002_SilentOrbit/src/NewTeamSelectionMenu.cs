@@ -47,6 +47,8 @@ public class NewTeamSelectionMenu : BaseTransitioningMenu
 		bool fromLevelSelect = BaseTransitioningMenu.mLastActiveMenu == NewLevelSelectionMenu.Instance;
 		// Returning from level selection discards the saved team layout.
 		this.mFillWithData = (this.mFillWithData && !fromLevelSelect);
+		// Slots hidden for missing bots on an earlier visit come back; SetupBots hides the unused ones again.
+		System.Array.ForEach(this.mSlots, s => s.gameObject.SetActive(true));
 		this.SetupSlots();
 		GameStatus.SetGameStatus(EGameStatus.LOCAL_TEAM_SELECT);
 	}
@@ -73,7 +75,6 @@ public class NewTeamSelectionMenu : BaseTransitioningMenu
 			AbstractControls controlsByInstanceId = ControlsManager.Instance.GetControlsByInstanceId(playingCharacterData.inputInstanceId);
 			// Skin ids on slots are characterType + 1; PopulateTeamID subtracts 1 to match them
 			// back.
-			this.mSlots[i].gameObject.SetActive(true);
 			this.mSlots[i].SetupSlot(controlsByInstanceId, playingCharacterData.characterType + 1);
 			if (this.mFillWithData)
 			{

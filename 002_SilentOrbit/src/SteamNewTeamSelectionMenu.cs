@@ -101,7 +101,6 @@ public class SteamNewTeamSelectionMenu : NewTeamSelectionMenu
 		for (int i=0; i < lPlayers.Count; i++)
 		{
 			SteamUserCharacterInfo	lData = lPlayers[i];
-			mSlots[i].gameObject.SetActive(true);
 			if (lData.steamID != SteamUser.GetSteamID().m_SteamID)
 			{
 				// Lobby skin ids are 0-based and slot skin ids 1-based, hence the +1.

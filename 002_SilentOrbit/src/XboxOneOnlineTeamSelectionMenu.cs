@@ -109,7 +109,6 @@ public class XboxOneOnlineTeamSelectionMenu : NewTeamSelectionMenu
         {
             XboxOneOnlineTeamSelectionSlot slot = mSlots[i] as XboxOneOnlineTeamSelectionSlot;
             PlayerMenuData data = allPlayerMenuData[i];
-            mSlots[i].gameObject.SetActive(true);
 
             // Slots owned by another peer are not set up locally; only their data is attached
             // below.
