@@ -10,6 +10,8 @@ public class G6_MatchSetupTests
 	internal static void Press(KeyCode key) { Engine.SetKey(key, true); Engine.Frame(); Engine.SetKey(key, false); Engine.Run(0.3f); }
 	internal static void Press(InputDevice pad, InputControlType control) { MenuScene.Press(pad, control, 2f / 60f, 0.3f); }
 	internal static InputDevice Pad(string name) { var pad = new InputDevice(name); InputManager.AttachDevice(pad); return pad; }
+	// Runs the steps on another thread so that a hang fails the test after 10 s instead of stalling the run.
+	static void WithinTenSeconds(System.Action steps) { Assert.True(System.Threading.Tasks.Task.Run(steps).Wait(10000)); }
 
 	// Boot, menus, the keyboard signs in and opens local versus; the character selection is shown.
 	internal static void ToCharacterSelection()
@@ -85,8 +87,7 @@ public class G6_MatchSetupTests
 		Press(pad2, InputControlType.Action1);
 		Press(KeyCode.RightArrow); Press(KeyCode.RightArrow); Press(KeyCode.Return);
 		Press(pad1, InputControlType.DPadRight);
-		var pick = System.Threading.Tasks.Task.Run(() => Press(pad1, InputControlType.Action1));
-		Assert.True(pick.Wait(10000));
+		WithinTenSeconds(() => Press(pad1, InputControlType.Action1));
 		Assert.Equal(new[] { 1, 0 }, new[] { Skin(Slot(0)), Skin(Slot(1)) });
 		Assert.True(Slot(1).IsSelected);
 		Assert.Empty(Engine.Exceptions);
@@ -130,8 +131,7 @@ public class G6_MatchSetupTests
 		Press(KeyCode.Return); Engine.Run(2f);
 		Press(KeyCode.Escape); Engine.Run(2f);
 		Press(KeyCode.D);
-		var pick = System.Threading.Tasks.Task.Run(() => { Press(KeyCode.Return); Engine.Run(5f); });
-		Assert.True(pick.Wait(10000));
+		WithinTenSeconds(() => { Press(KeyCode.Return); Engine.Run(5f); });
 		Assert.True(NewTeamSelectionMenu.Instance.gameObject.activeSelf);
 		Assert.Equal("Map_TeamDeathmatch", DataManager.Instance.CurrentMap.mapScene);
 		Assert.Empty(Engine.Exceptions);
