@@ -41,9 +41,9 @@ public class BombSpawner : Weapon
 
 	void ThrowBomb(Vector3 aPosition, Quaternion aRotation)
 	{
-        // Overrides the spawn position and rotation with the values given to DoUse.
+        // Keeps the position ActivateBomb chose (off the wall ahead, at ground height) and takes
+        // the rotation given to DoUse.
         BoltEntity newBomb = BombManager.Instance.ActivateBomb(this).entity;
-        newBomb.transform.position = aPosition;
         newBomb.transform.rotation = aRotation;
     }
 }
