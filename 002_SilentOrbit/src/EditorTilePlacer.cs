@@ -140,9 +140,8 @@ public class EditorTilePlacer : AbstractPlacementMode {
 		}
 		
 		Vector2 lMovement = new Vector2();
-		// Directions are subtracted, inverting the controls' axes relative to the map grid; the
-		// sum is then clamped to one cell per axis.
-		Array.ForEach( mControls, c => lMovement -= c.Direction );
+		// The directions of all controls are summed, then clamped to one cell per axis.
+		Array.ForEach( mControls, c => lMovement += c.Direction );
 
 		lMovement.x = Mathf.Clamp( lMovement.x, -1, 1 );
 		lMovement.y = Mathf.Clamp( lMovement.y, -1, 1 );

@@ -129,10 +129,10 @@ public class G19_MapEditorTests : IDisposable
 		Assert.Equal("Rock(Clone)", map.GetBlockAt(48, 8).name);
 		Click(cam, map.GetBlockAt(45, 5), 1);
 		Assert.Null(map.GetBlockAt(45, 5));
-		// The keys move the cursor one cell per step, against the grid's axes.
-		Engine.SetKey(KeyCode.LeftArrow, true);
+		// The keys move the cursor one cell per step, along the grid's axes.
+		Engine.SetKey(KeyCode.RightArrow, true);
 		Engine.Run(0.05f);
-		Engine.SetKey(KeyCode.LeftArrow, false);
+		Engine.SetKey(KeyCode.RightArrow, false);
 		Assert.Equal(new Vector3(46, 5, 0), placer.selectedTileOverlay.transform.position);
 		// A pad's A held paints the cell under the cursor; once let go, B held clears it.
 		MenuScene.Press(pad, InControl.InputControlType.Action1);
