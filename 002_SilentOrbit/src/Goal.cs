@@ -131,7 +131,6 @@ public class Goal : ChainsawBehaviour
                 // If the distance is less than 5m to last position
                 if ((mGoalManager.transform.position - mLastDirectMovePosition).sqrMagnitude <= 25)
                 {                    
-                    mStuckTimer = 0;
                     mIsFacingIndestructibleWall = true;
                     mIsReadyForWallCheck = false;
                     // Cancels the pending ResetWallCheck so only the 1 s recovery timer remains.
@@ -140,6 +139,7 @@ public class Goal : ChainsawBehaviour
                     Invoke("ResetWallCheck", 1);
                 }
                 
+                mStuckTimer = 0;
                 mLastDirectMovePosition = mGoalManager.transform.position;
             }
 
@@ -182,13 +182,15 @@ public class Goal : ChainsawBehaviour
                 tempInt = -tempInt;
             }
 
-            // Rotates the absolute point, not the offset, by 90 degrees about the origin in the XZ
-            // plane, with a random sign.
+            // Rotates the offset from the creature by 90 degrees in the XZ plane, with a random
+            // sign.
+            mTempVector3_1 -= mGoalManager.transform.position;
             float tempFloat = mTempVector3_1.x;
             mTempVector3_1.x = -mTempVector3_1.z;
             mTempVector3_1.z = tempFloat;
 
             mTempVector3_1 *= tempInt;
+            mTempVector3_1 += mGoalManager.transform.position;
 
             if (Pathfinder2D.Instance.MapLimit.Contains(new Vector2(mTempVector3_1.x, mTempVector3_1.z)) == true)
             {                
@@ -196,7 +198,8 @@ public class Goal : ChainsawBehaviour
             }
             else
             {
-                mTempVector3_1 *= -1;
+                // The other side: the offset mirrored through the creature.
+                mTempVector3_1 = mGoalManager.transform.position * 2 - mTempVector3_1;
                 if (Pathfinder2D.Instance.MapLimit.Contains(new Vector2(mTempVector3_1.x, mTempVector3_1.z)) == true)
                 {
                     return mTempVector3_1;
