@@ -45,8 +45,8 @@ public class NewTeamSelectionMenu : BaseTransitioningMenu
 		this.mFirstControls = ControlsManager.Instance.FirstControl;
 		ControlsVisual.Instance.SetTexts(START_GAME_STR, BACK_STR);
 		bool fromLevelSelect = BaseTransitioningMenu.mLastActiveMenu == NewLevelSelectionMenu.Instance;
-		// Returning from level selection discards the saved team layout.
-		this.mFillWithData = (this.mFillWithData && !fromLevelSelect);
+		// The saved team layout is restored only when coming from the level selection.
+		this.mFillWithData = (this.mFillWithData && fromLevelSelect);
 		// Slots hidden for missing bots on an earlier visit come back; SetupBots hides the unused ones again.
 		System.Array.ForEach(this.mSlots, s => s.gameObject.SetActive(true));
 		this.SetupSlots();

@@ -71,9 +71,9 @@ public class TeamSelectionMenu : BaseTransitioningMenu
 
 		bool lFromNextMenu = mLastActiveMenu == NewLevelSelectionMenu.Instance;
 
-		// Coming back from the level selection discards the request to restore earlier team
-		// choices, since the slots are rebuilt from scratch.
-		mFillWithData = mFillWithData && !lFromNextMenu;
+		// A request to restore earlier team choices holds only when coming from the level
+		// selection, where the slots are rebuilt; any other way in discards it.
+		mFillWithData = mFillWithData && lFromNextMenu;
 
 		// Slots are rebuilt on first show and whenever the player returns from the level selection
 		// menu.
