@@ -31,9 +31,9 @@ namespace EasyEffects
             {
                 mCurrentEffect = mEffects[0];
                 // Started unregistered, because the queue calls its Update rather than the
-                // manager.
-                mCurrentEffect.Start( false );
+                // manager. The callback is set first, as in OnCurrentEffectFinished.
                 mCurrentEffect.OnFinished = OnCurrentEffectFinished;
+                mCurrentEffect.Start( false );
             }
 
             return this;
