@@ -294,9 +294,10 @@ public class Boomerang : Bolt.EntityEventListener<ISyncedProjectileState>
 		}
 		else//ground
 		{
-			// Flag true makes the other peers run OnHitWall, stopping and fading the boomerang
-			// there. The owner keeps flying.
+			// Flag true makes the other peers run OnHitWall too, so the boomerang stops and fades
+			// on every peer.
 			mBoomerangThrower.HitTarget(aCollider.gameObject);
+			OnHitWall();
 			RequestPlayHitFX(true);
 		}
 	}
