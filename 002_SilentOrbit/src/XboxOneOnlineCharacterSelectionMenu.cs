@@ -81,7 +81,7 @@ public class XboxOneOnlineCharacterSelectionMenu : CharacterSelectionMenu
 
         // The host stamps the countdown start into the networked state; a guest that shows the
         // menu later reads it back, so both count from the same server time.
-        if (LevelMenuData.Instance.entity.isOwner)
+        if ((LevelMenuData.Instance != null) && LevelMenuData.Instance.entity.isOwner)
         {
             LevelMenuData.Instance.state.lastCountdownMenu = (int) EConsoleMenus.CharacterSelect;
             LevelMenuData.Instance.state.lastCountdownTime = BoltNetwork.serverTime;
