@@ -82,8 +82,7 @@ public class SGC_Moba : SecondaryGoalController
 
     bool UpdateDefense()
     {
-        // Only Easy bots defend in this mode, so mDistanceFromClosestEnemySqr is refreshed only on
-        // Easy.
+        // Only Easy bots defend in this mode.
         if (DataManager.Instance.AIDifficulty == EAiDifficulty.Easy && mGoalManager.ClosestEnemy != null)
         {
             mDistanceFromClosestEnemySqr = (mGoalManager.transform.position - mGoalManager.ClosestEnemy.transform.position).sqrMagnitude;

@@ -42,8 +42,13 @@ public class SecondaryGoalController : ChainsawBehaviour {
 	}
 
 	protected virtual void Update() {
-		if (mIsActive && mGoalManager.IsActive)
+		if (mIsActive && mGoalManager.IsActive) {
+			// Refreshed here for every difficulty, since the pickers read it even where their
+			// defence check does not run.
+			if (mGoalManager.ClosestEnemy != null)
+				mDistanceFromClosestEnemySqr = (mGoalManager.transform.position - mGoalManager.ClosestEnemy.transform.position).sqrMagnitude;
 			UpdateController();
+		}
 	}
 
 	protected virtual void UpdateController() {
