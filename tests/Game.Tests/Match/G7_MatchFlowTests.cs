@@ -53,6 +53,12 @@ public class G7_MatchFlowTests
 		Assert.True(Time.time - shown < 10f);
 		Assert.True(MatchScene.RunUntil(() => NewLevelSelectionMenu.Instance.gameObject.activeSelf && !Transition.Instance.IsShown, 5f));
 		Assert.Equal(EGameModes.TeamDeathmatch, NewLevelSelectionMenu.Instance.GetComponentInChildren<GameModeSelector>().CurrentGameMode);
+
+		// On to the team select: each player's slot (skin id = skin + 1) is back on the team it played for.
+		MenuScene.Press(KeyCode.Return);
+		Assert.True(MatchScene.RunUntil(() => NewTeamSelectionMenu.Instance.gameObject.activeSelf && !Transition.Instance.IsShown, 5f));
+		Assert.Equal(new[] { "1/1", "2/2" }, NewTeamSelectionMenu.Instance.GetComponentsInChildren<NewTeamSelectionSlot>()
+			.Select(s => s.SkinId + "/" + s.CurrentTeam).ToArray());
 		Assert.Empty(Engine.Exceptions);
 	}
 }
