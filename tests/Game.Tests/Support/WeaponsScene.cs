@@ -98,7 +98,7 @@ public static class WeaponsScene
 			Trigger<SphereCollider>(a, 0.2f); Sprite(a);
 			a.GetComponent<Arrow>().mTrailFxPrefab = Fx;
 		}
-		var boomerang = Entity(BoltPrefabs.Boomerang, "Boomerang", typeof(Boomerang));
+		var boomerang = Body(Entity(BoltPrefabs.Boomerang, "Boomerang", typeof(Boomerang)));
 		Trigger<SphereCollider>(boomerang, 0.4f); Sprite(boomerang);
 		boomerang.GetComponent<Boomerang>().mTrailFxPrefab = Fx;
 		var bomb = Entity(BoltPrefabs.Bomb, "Bomb", typeof(CharacterController), typeof(Bomb));

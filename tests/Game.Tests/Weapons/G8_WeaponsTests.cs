@@ -71,6 +71,39 @@ public class G8_WeaponsTests
 		Assert.Empty(Engine.Exceptions);
 	}
 
+	// A bomb thrown at a wall less than a unit ahead lies one unit in front of the thrower, at ground height, with only a small push.
+	[Fact]
+	public void G8_BombThrownAtACloseWallLiesOneUnitAhead()
+	{
+		Assert.True(WeaponsScene.Start(EGameModes.TeamDeathmatch, 2, m => m.Add(WeaponsScene.At("Edge", 5.4f, 2))));
+		var k = Knights(2);
+		k[0].PowerUpController.ForcePowerup(EPowerUp.BombSpawner);
+		WeaponsScene.Place(k[0], 4, 2); WeaponsScene.Place(k[1], -8, -4);
+		Engine.SetKey(KeyCode.Space, true);
+		Assert.True(MatchScene.RunUntil(() => Object.FindObjectOfType<Bomb>() != null, 1f));
+		Engine.SetKey(KeyCode.Space, false);
+		Engine.Run(0.25f); // the fuse burns 1 s
+		Assert.InRange(Vector3.Distance(new Vector3(5, 0, 2), Object.FindObjectOfType<Bomb>().transform.position), 0f, 0.3f);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	// The keyboard knight's boomerang thrown at an indestructible wall stops there instead of flying on through it.
+	[Fact]
+	public void G8_BoomerangStopsAtAnIndestructibleWall()
+	{
+		Assert.True(WeaponsScene.Start(EGameModes.TeamDeathmatch, 2, m => m.Add(WeaponsScene.At("Edge", 3, 0))));
+		var k = Knights(2);
+		k[0].PowerUpController.ForcePowerup(EPowerUp.Boomerang);
+		WeaponsScene.Place(k[0], 0, 0); WeaponsScene.Place(k[1], -8, -4);
+		float farthest = float.MinValue;
+		Engine.SetKey(KeyCode.Space, true);
+		Engine.Frame();
+		Engine.SetKey(KeyCode.Space, false);
+		MatchScene.RunUntil(() => { var b = Object.FindObjectOfType<Boomerang>(); if (b != null) farthest = Mathf.Max(farthest, b.transform.position.x); return false; }, 1f);
+		Assert.InRange(farthest, 1.5f, 2.5f); // reached the wall (its face at x = 2.5) and went no farther
+		Assert.Empty(Engine.Exceptions);
+	}
+
 	// The map hazards: a flamethrower burns the knight in front of it, the ice ballista of team 1 freezes the enemy it aims at.
 	[Fact]
 	public void G8_FlamethrowerBurnsAndIceBallistaFreezes()
