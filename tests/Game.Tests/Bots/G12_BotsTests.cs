@@ -103,4 +103,59 @@ public class G12_BotsTests
 		Assert.True(bot.transform.position.x > 0);
 		Assert.Empty(Engine.Exceptions);
 	}
+
+	[Fact]
+	public void G12_AKamikazeBotKeepsHeadingForItsTargetPastTheTwoSecondStuckCheck()
+	{
+		// A kamikaze bot running straight at a knight 34 units away closes in every frame: the 2 s stuck samples see it moving and it never backs off.
+		Assert.True(BotsScene.Start(EGameModes.LastManStanding, EAiDifficulty.Medium));
+		var bot = MatchScene.Bots.Single();
+		var knight = MatchScene.Players.Single();
+		bot.transform.position = new Vector3(17, 0, 0);
+		knight.transform.position = new Vector3(-17, 0, 0);
+		Engine.Frame();
+		bot.PowerUpController.ForcePowerup(EPowerUp.Kamikaze);
+		float distance = float.MaxValue;
+		for (int i = 0; i < 156; i++)
+		{
+			Engine.Frame();
+			float now = (bot.transform.position - knight.transform.position).magnitude;
+			Assert.True(now <= distance + 0.001f, "backed off at " + i / 60f + " s: " + distance + " -> " + now);
+			Assert.Equal(knight.transform.position, bot.Pathfinding.Path.Last());
+			distance = now;
+		}
+		Assert.InRange(distance, 8f, 12f);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void G12_ABotCorneredAtTheMapEdgeFleesToASpotBesideIt()
+	{
+		// Pressed against the right edge by a knight on its left (the straight flee point off the map), the bot flees 5 units sideways, not to the far origin.
+		Assert.True(BotsScene.Start(EGameModes.TeamDeathmatch, EAiDifficulty.Medium));
+		var bot = MatchScene.Bots.Single();
+		var knight = MatchScene.Players.Single();
+		knight.HitByMedicGun(); // outlives the bot's sword
+		bot.transform.position = new Vector3(20, 0, -6);
+		knight.transform.position = new Vector3(16, 0, -6);
+		var path = bot.Pathfinding.Path;
+		Assert.True(MatchScene.RunUntil(() => path.Count > 0 && (path.Last() - knight.transform.position).magnitude < 0.1f, 1f));
+		// It goes at the knight, then (after 1-2 s at its side) flees: the first move ending over 4.5 units off (its unstuck step is 4).
+		Assert.True(MatchScene.RunUntil(() => path.Count > 0 && (path.Last() - bot.transform.position).magnitude > 4.5f, 5f));
+		Assert.InRange((path.Last() - bot.transform.position).magnitude, 4.5f, 5.5f);
+		Assert.InRange(path.Last().x - bot.transform.position.x, -1f, 1f);
+		Assert.Empty(Engine.Exceptions);
+	}
+
+	[Fact]
+	public void G12_HardBotsTakeNoKillEnemyGoalAgainstAFarKnight()
+	{
+		// On Hard (no defence check) with no pickups, the picker sees the knight is over 5 units away and never adds KillEnemy.
+		Assert.True(BotsScene.Start(EGameModes.LastManStanding, EAiDifficulty.Hard));
+		var bot = MatchScene.Bots.Single();
+		var knight = MatchScene.Players.Single();
+		Assert.False(MatchScene.RunUntil(() => bot.GoalManager.CurrentSecondaryGoal is SG_KillEnemy, 2f));
+		Assert.True((bot.transform.position - knight.transform.position).magnitude > 6f);
+		Assert.Empty(Engine.Exceptions);
+	}
 }
